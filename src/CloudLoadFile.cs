@@ -1,0 +1,230 @@
+using System;
+using System.Collections;
+using System.Drawing.Drawing2D;
+using Assets.A.Module.Cloud;
+using UnityEngine;
+using XUPorterJSON;
+public class CloudLoadFile{
+	private Hashtable jsonObject;
+
+	private int allDepth;
+
+	public CloudLoadFile(string path){
+		Init(path);
+	}
+
+	public CloudLoadFile(Hashtable json, bool isjson)
+	{
+		Init(json, isjson);
+	}
+
+	private void Init(string text)
+	{
+		try
+		{
+			OReadData oReadData = new OReadData(text);
+			string json = oReadData.ReadString();
+			jsonObject = MiniJsonExtensions.hashtableFromJson(json);
+		}
+		catch
+		{
+		}
+	}
+
+	private void Init(Hashtable json, bool isjson)
+	{
+		try
+		{
+			jsonObject = json;
+		}
+		catch
+		{
+		}
+	}
+
+	public DHeader getHeader()
+	{
+		DHeader dHeader = new DHeader();
+		try
+		{
+			Hashtable hashtable = (Hashtable)jsonObject["Header"];
+			dHeader.Platform = hashtable["Platform"].ToString();
+			dHeader.Version = hashtable["Version"].ToString();
+			dHeader.Name = hashtable["Name"].ToString();
+			dHeader.StoryName = hashtable["StoryName"].ToString();
+			dHeader.SaveTime = hashtable["SaveTime"].ToString();
+			dHeader.IsFreeLimit = ((Convert.ToInt32(hashtable["IsFreeLimit"].ToString()) == 1) ? true : false);
+			return dHeader;
+		}
+		catch
+		{
+			return dHeader;
+		}
+	}
+
+	public DLogic getLogic()
+	{
+		Hashtable json = (Hashtable)jsonObject["Logic"];
+		allDepth = -1;
+		DLogic logic = getLogic(json);
+		DLogic dLogic = new DLogic();
+		dLogic.allDepth = allDepth;
+		dLogic.Depth = logic.Depth;
+		dLogic.StoryId = logic.StoryId;
+		dLogic.Pos = logic.Pos;
+		dLogic.IsHaveSub = logic.IsHaveSub;
+		dLogic.IndentStacks = logic.IndentStacks;
+		dLogic.SubStory = logic.SubStory;
+		allDepth = -1;
+		return dLogic;
+	}
+
+	private DLogic getLogic(Hashtable json)
+	{
+		allDepth++;
+		DLogic dLogic = new DLogic();
+		try
+		{
+			int depth = Convert.ToInt32(json["Depth"]);
+			int storyId = Convert.ToInt32(json["StoryId"]);
+			int pos = Convert.ToInt32(json["Pos"]);
+			int haveSub = Convert.ToInt32(json["IsHaveSub"]);
+			if (json["IndentStack"].ToString() != string.Empty)
+			{
+				Hashtable hashtable = (Hashtable)json["IndentStack"];
+				int length = Convert.ToInt32(hashtable["length"]);
+				string[] array = new string[length];
+				for (int i = 0; i < length; i++)
+				{
+					array[i] = hashtable[i + string.Empty].ToString();
+				}
+				dLogic = new DLogic(depth, storyId, pos, haveSub, array, null);
+			}
+			if (json["SubStory"].ToString() != string.Empty)
+			{
+				Hashtable subJson = (Hashtable)json["SubStory"];
+				if (haveSub == 1)
+				{
+					dLogic.SubStory = getLogic(subJson);
+				}
+			}
+			return dLogic;
+		}
+		catch
+		{
+			return dLogic;
+		}
+	}
+
+	public DCanvas getCanvas()
+	{
+		DCanvas dCanvas = new DCanvas();
+		try
+		{
+			Hashtable hashtable = (Hashtable)jsonObject["Canvas"];
+			dCanvas.FloatStatus = Convert.ToInt32(hashtable["FloatStatus"]);
+			dCanvas.WeatherType = Convert.ToInt32(hashtable["WeatherType"]);
+			string[] array = hashtable["Layers"].ToString().Split("\\|".ToCharArray());
+			dCanvas.Layers = array;
+			dCanvas.CuiIndex = Convert.ToInt32(hashtable["CuiIndex"]);
+			return dCanvas;
+		}
+		catch
+		{
+			return dCanvas;
+		}
+	}
+
+	public DMusic getMusic()
+	{
+		DMusic dMusic = new DMusic();
+		try
+		{
+			Hashtable hashtable = (Hashtable)jsonObject["Music"];
+			dMusic.BGM = hashtable["BGM"].ToString();
+			dMusic.BGS = hashtable["BGS"].ToString();
+			dMusic.SE = hashtable["SE"].ToString();
+			dMusic.Voice = hashtable["Voice"].ToString();
+			dMusic.BGMV = Convert.ToInt32(hashtable["BGMV"]);
+			dMusic.BGSV = Convert.ToInt32(hashtable["BGSV"]);
+			dMusic.SEV = Convert.ToInt32(hashtable["SEV"]);
+			dMusic.VoiceV = Convert.ToInt32(hashtable["VoiceV"]);
+			
+			dMusic.BGMFade = ((hashtable["BGMFade"].ToString() == "1") ? true : false);
+			
+			dMusic.BGMFadeTime = Convert.ToInt32(hashtable["BGMFadeTime"]);
+			
+			dMusic.BGMFadeTimeMax = Convert.ToInt32(hashtable["BGMFadeTimeMax"]);
+			
+			dMusic.BGSFade = ((hashtable["BGSFade"].ToString() == "1") ? true : false);
+			dMusic.VoiceFadeTime = Convert.ToInt32(hashtable["VoiceFadeTime"]);
+			dMusic.VoiceFadeTimeMax = Convert.ToInt32(hashtable["VoiceFadeTimeMax"]);
+			return dMusic;
+		}
+		catch
+		{
+			return dMusic;
+		}
+	}
+
+	public DSystemDefine getSystemDefine()
+	{
+		DSystemDefine dSystemDefine = new DSystemDefine();
+		try
+		{
+			Hashtable hashtable = (Hashtable)jsonObject["SystemDefine"];
+			string[] array = hashtable["Vars"].ToString().Split("\\|".ToCharArray());
+			dSystemDefine.Vars = array;
+			string[] array2 = hashtable["String"].ToString().Split("\\|".ToCharArray());
+			dSystemDefine.String = array2;
+			return dSystemDefine;
+		}
+		catch
+		{
+			return dSystemDefine;
+		}
+	}
+
+	public DGameReplay getRePlay()
+	{
+		DGameReplay dGameReplay = new DGameReplay();
+		try
+		{
+			Hashtable hashtable = (Hashtable)jsonObject["RePlay"];
+			int length = Convert.ToInt32(hashtable["length"]);
+			string[] array = new string[length];
+			for (int i = 0; i < length; i++)
+			{
+				if (hashtable[i + i + string.Empty] != null)
+				{
+					array[i] = CMessage.TextAnalysisNull(hashtable[i + i + string.Empty].ToString());
+				}
+				else
+				{
+					array[i] = string.Empty;
+				}
+			}
+			dGameReplay.ReplayMessage = array;
+			return dGameReplay;
+		}
+		catch
+		{
+			return dGameReplay;
+		}
+	}
+
+	public DThumbnail getThumbnail()
+	{
+		DThumbnail dThumbnail = new DThumbnail();
+		try
+		{
+			Hashtable hashtable = (Hashtable)jsonObject["Thumbnail"];
+			dThumbnail.base64 = hashtable["base64"].ToString();
+			return dThumbnail;
+		}
+		catch
+		{
+			return dThumbnail;
+		}
+	}
+}

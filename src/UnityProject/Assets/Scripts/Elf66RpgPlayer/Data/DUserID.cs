@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.IO;
+
+public class DUserID
+{
+    public DUserID()
+    {
+        if (!File.Exists(OVal.userIDPath))
+        {
+            List<byte> list = new List<byte>();
+            OWriteData.writeString(list, OVal.userId);
+            OWriteData.writeFile(list.ToArray(), OVal.userIDPath);
+        }
+        else
+        {
+            OReadData oReadData = new OReadData(OVal.userIDPath);
+            string text = oReadData.ReadString();
+            if (!text.Equals(OVal.userId))
+            {
+                if (File.Exists(OVal.ExVarPath))
+                {
+                    File.Delete(OVal.ExVarPath);
+                }
+                this.SaveData(OVal.userId);
+            }
+        }
+    }
+    private void SaveData(string userId)
+    {
+        if (File.Exists(OVal.userIDPath))
+        {
+            File.Delete(OVal.userIDPath);
+            List<byte> list = new List<byte>();
+            OWriteData.writeString(list, userId);
+            OWriteData.writeFile(list.ToArray(), OVal.userIDPath);
+        }
+        else
+        {
+            OVal.print(OVal.userIDPath + "  不存在");
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.A.Module.Cloud
+{
+    public class DGameReplay
+    {
+        public string[] ReplayMessage;
+    }
+}

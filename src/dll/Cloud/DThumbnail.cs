@@ -1,0 +1,9 @@
+namespace Assets.A.Module.Cloud
+{
+    public class DThumbnail
+    {
+        public string base64;
+
+        public string screenShot;
+    }
+}
