@@ -195,9 +195,9 @@ public class CloudLoadFile{
 			string[] array = new string[length];
 			for (int i = 0; i < length; i++)
 			{
-				if (hashtable[i + i + string.Empty] != null)
+				if (hashtable[i + string.Empty] != null)
 				{
-					array[i] = CMessage.TextAnalysisNull(hashtable[i + i + string.Empty].ToString());
+					array[i] = CMessage.TextAnalysisNull(hashtable[i + string.Empty].ToString());
 				}
 				else
 				{

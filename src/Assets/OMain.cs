@@ -1420,7 +1420,7 @@ public class OMain : MonoBehaviour
              Debug.LogError("Load GameBin Errror:" + www.error);
          }
          string tags = read.ReadMs();
-         if (tags != "ORGDAT") yield return null;
+         if (tags != "ORGDAT") yield break;
          OVal.data.headr = new DHeadr(read);
          OVal.data.GWidth = OVal.data.headr.GWidth;
          OVal.data.GHeight = OVal.data.headr.GHeight;

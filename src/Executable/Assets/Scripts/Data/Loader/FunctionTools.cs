@@ -69,8 +69,9 @@ public class FunctionTools
     /// <param name="array_Fields">字段存储列表</param>
     /// <param name="s_Name">GameObject Name属性</param>
     /// <returns>返回的Json格式字符串</returns>
-    public static string JsonDateCombination(string s_Name, Dictionary<string, string> array_Fields, string[] s_SpecialString = null)
+    public static string JsonDateCombination(string s_Name, Dictionary<string, string> array_Fields, params string[] s_SpecialString)
     {
+        if (s_SpecialString != null && s_SpecialString.Length == 0) s_SpecialString = null;   // params 无参数时为空数组
         string jsonStr = string.Empty;
         string concentrationStr = string.Empty;
 
@@ -165,8 +166,9 @@ public class FunctionTools
         return jsonStr;
     }
 
-    public static string SpecialJsonCombination(Dictionary<string, string> array_Fields, string[] s_SpecialString = null)
+    public static string SpecialJsonCombination(Dictionary<string, string> array_Fields, params string[] s_SpecialString)
     {
+        if (s_SpecialString != null && s_SpecialString.Length == 0) s_SpecialString = null;   // params 无参数时为空数组
         string jsonStr = string.Empty;
         string concentrationStr = string.Empty;
 
