@@ -30,6 +30,9 @@ namespace Game.Tests
             OVal.DataVersion = 0;
             OVal.system = null;
             OVal.data = null;
+            OVal.canvas = null;
+            OVal.logic = null;
+            OVal.scene = null;
             NotifySystem.RemoveAllListening();
         }
 

@@ -1,10 +1,10 @@
 /// <summary>
-/// 界面语言：NONE 不显示语言按钮，CN 简体，TW 繁体，EN 英文
+/// 界面语言：CN 简体（默认，普通包不设语言），TW 繁体，EN 英文，NONE 不显示语言按钮
 /// </summary>
 public enum LangType
 {
-    NONE,
     CN,
     TW,
-    EN
+    EN,
+    NONE
 }

@@ -1,20 +1,39 @@
 /// <summary>
-/// 事件对象的上下文：IEventList 先调用 SetEM(e, m)，再 new IEventMaker.X(im)
+/// 事件对象的上下文：IEventList 先调用 SetEM(e, m)，再 new IEventMaker.X(im)；
+/// 同一个 IEventMaker 用于所有事件，所以每个事件对象在构造时复制 e 和 m
 /// </summary>
-public class IEventMaker
+public partial class IEventMaker
 {
+    private DEvent e;
+    private IMain m;
+
     /// <summary>保存下一个事件对象用的事件和解释器</summary>
     public void SetEM(DEvent e, IMain m)
     {
-        throw new System.NotImplementedException();
+        this.e = e;
+        this.m = m;
+    }
+
+    /// <summary>所有事件的基类：事件、参数与解释器</summary>
+    public abstract class IEvent : IEventBase
+    {
+        protected DEvent e;
+        protected string[] args;
+        protected IMain m;
+
+        protected IEvent(IEventMaker im)
+        {
+            e = im.e;
+            args = im.e.Argv;
+            m = im.m;
+        }
     }
 
     /// <summary>100 显示文本</summary>
-    public class IText : IEventBase
+    public class IText : IEvent
     {
-        public IText(IEventMaker im)
+        public IText(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -24,11 +43,10 @@ public class IEventMaker
     }
 
     /// <summary>101 文本（变体）</summary>
-    public class ITextDif : IEventBase
+    public class ITextDif : IEvent
     {
-        public ITextDif(IEventMaker im)
+        public ITextDif(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -38,11 +56,10 @@ public class IEventMaker
     }
 
     /// <summary>1010 文本（变体）</summary>
-    public class ITextDifEX : IEventBase
+    public class ITextDifEX : IEvent
     {
-        public ITextDifEX(IEventMaker im)
+        public ITextDifEX(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -52,11 +69,10 @@ public class IEventMaker
     }
 
     /// <summary>1011 文本（变体）</summary>
-    public class ITextDifEX2 : IEventBase
+    public class ITextDifEX2 : IEvent
     {
-        public ITextDifEX2(IEventMaker im)
+        public ITextDifEX2(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -66,11 +82,10 @@ public class IEventMaker
     }
 
     /// <summary>102 文本结束</summary>
-    public class ITextEnd : IEventBase
+    public class ITextEnd : IEvent
     {
-        public ITextEnd(IEventMaker im)
+        public ITextEnd(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -80,11 +95,10 @@ public class IEventMaker
     }
 
     /// <summary>103 自动播放</summary>
-    public class IAutoPlay : IEventBase
+    public class IAutoPlay : IEvent
     {
-        public IAutoPlay(IEventMaker im)
+        public IAutoPlay(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -94,11 +108,10 @@ public class IEventMaker
     }
 
     /// <summary>104 快进</summary>
-    public class IQuickPlay : IEventBase
+    public class IQuickPlay : IEvent
     {
-        public IQuickPlay(IEventMaker im)
+        public IQuickPlay(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -108,11 +121,10 @@ public class IEventMaker
     }
 
     /// <summary>108 文本选项</summary>
-    public class ITextChoice : IEventBase
+    public class ITextChoice : IEvent
     {
-        public ITextChoice(IEventMaker im)
+        public ITextChoice(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -122,39 +134,10 @@ public class IEventMaker
     }
 
     /// <summary>109 关闭文本</summary>
-    public class IDieposeText : IEventBase
+    public class IDieposeText : IEvent
     {
-        public IDieposeText(IEventMaker im)
+        public IDieposeText(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>150 更新界面</summary>
-    public class IUpdateUI : IEventBase
-    {
-        public IUpdateUI(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>151 返回游戏画面</summary>
-    public class IBackGame : IEventBase
-    {
-        public IBackGame(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -164,11 +147,10 @@ public class IEventMaker
     }
 
     /// <summary>200 条件分歧</summary>
-    public class IIF : IEventBase
+    public class IIF : IEvent
     {
-        public IIF(IEventMaker im)
+        public IIF(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -178,11 +160,10 @@ public class IEventMaker
     }
 
     /// <summary>201 条件分歧结束</summary>
-    public class IIfEnd : IEventBase
+    public class IIfEnd : IEvent
     {
-        public IIfEnd(IEventMaker im)
+        public IIfEnd(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -192,11 +173,10 @@ public class IEventMaker
     }
 
     /// <summary>202 循环</summary>
-    public class ILoop : IEventBase
+    public class ILoop : IEvent
     {
-        public ILoop(IEventMaker im)
+        public ILoop(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -206,11 +186,10 @@ public class IEventMaker
     }
 
     /// <summary>203 回到循环开头</summary>
-    public class ILoopAboveStart : IEventBase
+    public class ILoopAboveStart : IEvent
     {
-        public ILoopAboveStart(IEventMaker im)
+        public ILoopAboveStart(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -220,11 +199,10 @@ public class IEventMaker
     }
 
     /// <summary>204 按钮分歧</summary>
-    public class IButtonDif : IEventBase
+    public class IButtonDif : IEvent
     {
-        public IButtonDif(IEventMaker im)
+        public IButtonDif(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -234,11 +212,10 @@ public class IEventMaker
     }
 
     /// <summary>205 按钮分歧结束</summary>
-    public class IButtonDifEnd : IEventBase
+    public class IButtonDifEnd : IEvent
     {
-        public IButtonDifEnd(IEventMaker im)
+        public IButtonDifEnd(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -248,11 +225,10 @@ public class IEventMaker
     }
 
     /// <summary>206 跳转剧情</summary>
-    public class IJumStory : IEventBase
+    public class IJumStory : IEvent
     {
-        public IJumStory(IEventMaker im)
+        public IJumStory(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -262,11 +238,10 @@ public class IEventMaker
     }
 
     /// <summary>207 变量操作</summary>
-    public class IVar : IEventBase
+    public class IVar : IEvent
     {
-        public IVar(IEventMaker im)
+        public IVar(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -276,11 +251,10 @@ public class IEventMaker
     }
 
     /// <summary>208 返回标题</summary>
-    public class IBackTitle : IEventBase
+    public class IBackTitle : IEvent
     {
-        public IBackTitle(IEventMaker im)
+        public IBackTitle(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -290,11 +264,10 @@ public class IEventMaker
     }
 
     /// <summary>209 跳出循环</summary>
-    public class ILoopBreaK : IEventBase
+    public class ILoopBreaK : IEvent
     {
-        public ILoopBreaK(IEventMaker im)
+        public ILoopBreaK(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -304,11 +277,10 @@ public class IEventMaker
     }
 
     /// <summary>210 等待</summary>
-    public class IWait : IEventBase
+    public class IWait : IEvent
     {
-        public IWait(IEventMaker im)
+        public IWait(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -318,11 +290,10 @@ public class IEventMaker
     }
 
     /// <summary>211 选项条件</summary>
-    public class IIfChoice : IEventBase
+    public class IIfChoice : IEvent
     {
-        public IIfChoice(IEventMaker im)
+        public IIfChoice(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -332,11 +303,10 @@ public class IEventMaker
     }
 
     /// <summary>212 按钮分歧的一个选项</summary>
-    public class IButtonDifChoose : IEventBase
+    public class IButtonDifChoose : IEvent
     {
-        public IButtonDifChoose(IEventMaker im)
+        public IButtonDifChoose(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -346,25 +316,10 @@ public class IEventMaker
     }
 
     /// <summary>213 二周目变量</summary>
-    public class IVarsEx : IEventBase
+    public class IVarsEx : IEvent
     {
-        public IVarsEx(IEventMaker im)
+        public IVarsEx(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>214 打开菜单</summary>
-    public class ICallMenu : IEventBase
-    {
-        public ICallMenu(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -374,39 +329,10 @@ public class IEventMaker
     }
 
     /// <summary>215 字符串变量</summary>
-    public class IString : IEventBase
+    public class IString : IEvent
     {
-        public IString(IEventMaker im)
+        public IString(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>218 自动存读档</summary>
-    public class IAutoSaveLoad : IEventBase
-    {
-        public IAutoSaveLoad(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>219 LifeLine 模式</summary>
-    public class LifeLineMode : IEventBase
-    {
-        public LifeLineMode(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -416,11 +342,10 @@ public class IEventMaker
     }
 
     /// <summary>251 调用子剧情</summary>
-    public class ICallSubStory : IEventBase
+    public class ICallSubStory : IEvent
     {
-        public ICallSubStory(IEventMaker im)
+        public ICallSubStory(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -430,263 +355,10 @@ public class IEventMaker
     }
 
     /// <summary>3001 字符串（扩展）</summary>
-    public class IStringEX : IEventBase
+    public class IStringEX : IEvent
     {
-        public IStringEX(IEventMaker im)
+        public IStringEX(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>301 天气</summary>
-    public class IWeather : IEventBase
-    {
-        public IWeather(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>302 震动</summary>
-    public class IShake : IEventBase
-    {
-        public IShake(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>303 闪屏</summary>
-    public class IFlash : IEventBase
-    {
-        public IFlash(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>307 解锁BGM</summary>
-    public class IBGMAdd : IEventBase
-    {
-        public IBGMAdd(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>308 解锁CG</summary>
-    public class ICGAdd : IEventBase
-    {
-        public ICGAdd(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>400 显示图片</summary>
-    public class IShowPic : IEventBase
-    {
-        public IShowPic(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>401 隐藏图片</summary>
-    public class IDisposePic : IEventBase
-    {
-        public IDisposePic(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>402 移动图片</summary>
-    public class IMovePic : IEventBase
-    {
-        public IMovePic(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>404 旋转图片</summary>
-    public class IRotatePic : IEventBase
-    {
-        public IRotatePic(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>501 播放BGM</summary>
-    public class IStartBGM : IEventBase
-    {
-        public IStartBGM(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>502 播放音效</summary>
-    public class IStartSE : IEventBase
-    {
-        public IStartSE(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>503 播放语音</summary>
-    public class IStartVoice : IEventBase
-    {
-        public IStartVoice(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>504 播放BGS</summary>
-    public class IStartBGS : IEventBase
-    {
-        public IStartBGS(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>505 BGM淡出</summary>
-    public class IFadeBGM : IEventBase
-    {
-        public IFadeBGM(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>506 停止音效</summary>
-    public class IStopSE : IEventBase
-    {
-        public IStopSE(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>507 停止语音</summary>
-    public class IStopVoice : IEventBase
-    {
-        public IStopVoice(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>508 BGS淡出</summary>
-    public class IFadeBGS : IEventBase
-    {
-        public IFadeBGS(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>112 悬浮按钮控制</summary>
-    public class IFloatControl : IEventBase
-    {
-        public IFloatControl(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -696,11 +368,10 @@ public class IEventMaker
     }
 
     /// <summary>216 高级变量</summary>
-    public class ISuperVar : IEventBase
+    public class ISuperVar : IEvent
     {
-        public ISuperVar(IEventMaker im)
+        public ISuperVar(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
@@ -710,53 +381,10 @@ public class IEventMaker
     }
 
     /// <summary>217 高级条件分歧</summary>
-    public class IIFAdvanced : IEventBase
+    public class IIFAdvanced : IEvent
     {
-        public IIFAdvanced(IEventMaker im)
+        public IIFAdvanced(IEventMaker im) : base(im)
         {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>406 显示动态图片</summary>
-    public class IShowDynamicPic : IEventBase
-    {
-        public IShowDynamicPic(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>600 播放视频</summary>
-    public class IStartVideo : IEventBase
-    {
-        public IStartVideo(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
-        }
-
-        public override bool Init()
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
-    /// <summary>601 操作视频</summary>
-    public class IOperateVideo : IEventBase
-    {
-        public IOperateVideo(IEventMaker im)
-        {
-            throw new System.NotImplementedException();
         }
 
         public override bool Init()
