@@ -157,6 +157,10 @@ public class CloudLoadFile{
 			dMusic.BGMFadeTimeMax = Convert.ToInt32(hashtable["BGMFadeTimeMax"]);
 			
 			dMusic.BGSFade = ((hashtable["BGSFade"].ToString() == "1") ? true : false);
+			dMusic.BGSFadeTime = Convert.ToInt32(hashtable["BGSFadeTime"]);
+			dMusic.BGSFadeTimeMax = Convert.ToInt32(hashtable["BGSFadeTimeMax"]);
+			dMusic.SystemBGMV = Convert.ToInt32(hashtable["SystemBGMV"]);
+			dMusic.SystemBGSV = Convert.ToInt32(hashtable["SystemBGSV"]);
 			dMusic.VoiceFadeTime = Convert.ToInt32(hashtable["VoiceFadeTime"]);
 			dMusic.VoiceFadeTimeMax = Convert.ToInt32(hashtable["VoiceFadeTimeMax"]);
 			return dMusic;

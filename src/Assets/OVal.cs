@@ -29,8 +29,8 @@ public static class OVal
     public static int GameWidth;
     /// <summary>游戏高度</summary>
     public static int GameHeight;
-    /// <summary>图片图层数</summary>
-    public static int iGamePicNum;
+    /// <summary>图片图层数（事件 400–406 的图层 0–19）</summary>
+    public static int iGamePicNum = 20;
     /// <summary>没有 Config.xml 时为 true（旧存档格式）</summary>
     public static bool IsOldSaveData;
     /// <summary>按旧安卓格式读取存档</summary>

@@ -304,6 +304,10 @@ public class CMain
             (OVal.scene as SFile).Clear();
 
         }
+        if (OVal.scene is SCUI)
+        {
+            OVal.scene.dispose();
+        }
 
         //震动
         ShakeInit();
@@ -741,7 +745,9 @@ public class CMain
         OVal.system.BgmV = read.ReadInt();
         OAudio.InitVolume();
         OAudio.StartBGM(OVal.system.BgmP, OVal.system.BgmV);
-        OAudio.StartBGS(read.ReadString(), read.ReadInt());
+        OVal.system.BgsP = read.ReadString();
+        OVal.system.BgsV = read.ReadInt();
+        OAudio.StartBGS(OVal.system.BgsP, OVal.system.BgsV);
     }
 
     public void LoadMusic(DMusic dMusic)

@@ -30,6 +30,7 @@ public static class UFont
     private static List<Glyph> glyphList;                   // xfi 的顺序（未读取时为 null）
     private static Dictionary<string, Glyph> glyphs = new Dictionary<string, Glyph>();
     private static int processed;                           // 已生成的字形数
+    private static List<GameObject> replayLines = new List<GameObject>();   // 回顾的各行
 
     /// <summary>读取字形文件（普通包自己取得数据）</summary>
     public static void loadXFIlist()
@@ -147,6 +148,10 @@ public static class UFont
     /// <summary>在 parent 下的 writePoint 画一个字，writePoint.x 前进（没有字形时前进半个字号）</summary>
     public static void SetCharFont(GameObject parent, string ch, OColor color, ref Vector2 writePoint)
     {
+        if (LocalLang.preLang == LangType.TW)
+        {
+            ch = LocalLang.instance.GetFanValue(ch);   // 繁体
+        }
         Glyph g;
         if (!glyphs.TryGetValue(ch, out g) || g.sprite == null)
         {
@@ -165,16 +170,50 @@ public static class UFont
         writePoint.x += g.width;
     }
 
-    /// <summary>在 UCanvas.viewContent 里画一行回顾</summary>
+    /// <summary>
+    /// 在 UCanvas.viewContent 的 writePoint 处画一行回顾，超出视图宽度时换行（writePoint.y 下移一行）；
+    /// 每一行是一个字形的父对象，index 是已画的行数，writePoint.x 返回最后一行的宽度
+    /// </summary>
     public static void SetReplayFont(string line, OColor color, ref int index, ref Vector2 writePoint)
     {
-        throw new System.NotImplementedException();
+        float width = UCanvas.viewContent.GetComponent<RectTransform>().sizeDelta.x;
+        GameObject holder = NewReplayLine(index++, writePoint);
+        Vector2 p = Vector2.zero;
+        for (int i = 0; i < line.Length; i++)
+        {
+            string ch = line.Substring(i, 1);
+            Glyph g;
+            float w = glyphs.TryGetValue(ch, out g) && g.sprite != null ? g.width : BitmapFontSize / 2f;
+            if (p.x > 0 && p.x + w > width)
+            {
+                writePoint.y -= fontHeight;
+                holder = NewReplayLine(index++, writePoint);
+                p = Vector2.zero;
+            }
+            SetCharFont(holder, ch, color, ref p);
+        }
+        writePoint.x += p.x;
     }
 
-    /// <summary>删除回顾的字形</summary>
+    // 回顾的一行（字形的父对象）
+    private static GameObject NewReplayLine(int index, Vector2 writePoint)
+    {
+        GameObject obj = new GameObject();
+        obj.name = "Replay" + index;
+        obj.transform.SetParent(UCanvas.viewContent.transform, false);
+        obj.transform.localPosition = new Vector3(writePoint.x, writePoint.y, 0);
+        replayLines.Add(obj);
+        return obj;
+    }
+
+    /// <summary>删除回顾的字形（b 未使用，SReplay 传 false）</summary>
     public static void ClearReplayFont(bool b)
     {
-        throw new System.NotImplementedException();
+        foreach (GameObject obj in replayLines)
+        {
+            Object.Destroy(obj);
+        }
+        replayLines.Clear();
     }
 
     /// <summary>释放字体数据</summary>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -20,6 +21,24 @@ public class ULayerImage
     public bool isDynamic;
 
     private GameObject layer_obj;
+    private float m_angle;
+
+    // 动画目标和剩余帧数
+    private float m_fadeTarget;
+    private int m_fadeFrames;
+    private bool m_dispose;
+    private float m_moveX;
+    private float m_moveY;
+    private int m_moveFrames;
+    private float m_zoomX;
+    private float m_zoomY;
+    private int m_zoomFrames;
+    private float m_rotateAngle;
+    private int m_rotateFrames;
+
+    // 动态图片和它的部件
+    private AllPartSInfo m_dynamic;
+    private List<URawImage> m_parts = new List<URawImage>();
 
     public ULayerImage(GameObject parent)
     {
@@ -83,6 +102,21 @@ public class ULayerImage
         {
             Color c = rImg.rImg.color;
             rImg.rImg.color = new Color(c.r, c.g, c.b, value / 255f);
+            foreach (URawImage img in m_parts)
+            {
+                img.rImg.color = rImg.rImg.color;
+            }
+        }
+    }
+
+    /// <summary>旋转角度（度，逆时针）</summary>
+    public float Angle
+    {
+        get { return m_angle; }
+        set
+        {
+            m_angle = value;
+            layer_obj.transform.localEulerAngles = new Vector3(0, 0, value);
         }
     }
 
@@ -95,6 +129,18 @@ public class ULayerImage
     /// <summary>设置图片（null 清除）</summary>
     public void SetRImgPic(Texture2D tex)
     {
+        // 换掉动态图片
+        if (m_dynamic != null)
+        {
+            foreach (URawImage img in m_parts)
+            {
+                img.DestroyRImg();
+            }
+            m_parts.Clear();
+            m_dynamic.Dispose();
+            m_dynamic = null;
+            isDynamic = false;
+        }
         rImg.SetRImgPic(tex);
         // 反转时图片宽度变了，重新放到左边
         if (Mirror)
@@ -109,10 +155,66 @@ public class ULayerImage
         layer_obj.transform.localPosition = new Vector3(x, -y, 0);
     }
 
-    /// <summary>开始淡入淡出</summary>
+    /// <summary>开始淡入淡出（0 帧立即完成）</summary>
     public void FadeAnimation(int targetOpacity, int frames)
     {
-        throw new System.NotImplementedException();
+        m_fadeTarget = targetOpacity;
+        m_fadeFrames = System.Math.Max(frames, 1);
+        m_dispose = false;
+        isFade = true;
+        if (frames <= 0)
+        {
+            UpdateFade();
+        }
+    }
+
+    /// <summary>淡出后清除图片</summary>
+    public void FadeDispose(int frames)
+    {
+        FadeAnimation(0, System.Math.Max(frames, 1));
+        m_dispose = true;
+        if (frames <= 0)
+        {
+            UpdateFade();
+        }
+    }
+
+    /// <summary>开始移动到 (x, y)</summary>
+    public void MoveAnimation(int x, int y, int frames)
+    {
+        m_moveX = x;
+        m_moveY = -y;
+        m_moveFrames = System.Math.Max(frames, 1);
+        isMove = true;
+        if (frames <= 0)
+        {
+            UpdateMove();
+        }
+    }
+
+    /// <summary>开始缩放，1 = 100%</summary>
+    public void ZoomAnimation(float zoomX, float zoomY, int frames)
+    {
+        m_zoomX = zoomX;
+        m_zoomY = zoomY;
+        m_zoomFrames = System.Math.Max(frames, 1);
+        isZoom = true;
+        if (frames <= 0)
+        {
+            UpdateZoom();
+        }
+    }
+
+    /// <summary>开始旋转到 angle 度</summary>
+    public void RotateAnimation(float angle, int frames)
+    {
+        m_rotateAngle = angle;
+        m_rotateFrames = System.Math.Max(frames, 1);
+        isRotation = true;
+        if (frames <= 0)
+        {
+            UpdateRotate();
+        }
     }
 
     /// <summary>停止所有动画</summary>
@@ -123,31 +225,92 @@ public class ULayerImage
         isZoom = false;
         isRotation = false;
         isDynamic = false;
+        m_dispose = false;
+    }
+
+    // 线性变化：剩下 left 帧时走一帧
+    private static float Step(float value, float target, int left)
+    {
+        return value + (target - value) / left;
     }
 
     public void UpdateFade()
     {
-        throw new System.NotImplementedException();
+        Opacity = Step(Opacity, m_fadeTarget, m_fadeFrames);
+        if (--m_fadeFrames > 0)
+        {
+            return;
+        }
+        isFade = false;
+        if (m_dispose)
+        {
+            // 淡出结束：隐藏并清除图片
+            StopAnimation();
+            Visible = false;
+            rImg.Visible = false;
+            rImg.path = null;
+            SetRImgPic(null);
+        }
     }
 
     public void UpdateMove()
     {
-        throw new System.NotImplementedException();
+        Vector3 p = layer_obj.transform.localPosition;
+        layer_obj.transform.localPosition = new Vector3(Step(p.x, m_moveX, m_moveFrames), Step(p.y, m_moveY, m_moveFrames), 0);
+        isMove = --m_moveFrames > 0;
     }
 
     public void UpdateZoom()
     {
-        throw new System.NotImplementedException();
+        layer_obj.transform.localScale = new Vector3(Step(ZoomX, m_zoomX, m_zoomFrames), Step(ZoomY, m_zoomY, m_zoomFrames), 1);
+        isZoom = --m_zoomFrames > 0;
     }
 
     public void UpdateRotate()
     {
-        throw new System.NotImplementedException();
+        Angle = Step(Angle, m_rotateAngle, m_rotateFrames);
+        isRotation = --m_rotateFrames > 0;
+    }
+
+    /// <summary>显示动态图片：底图加上各部件的当前帧</summary>
+    public void SetRImgDynamic(Texture2D bg, AllPartSInfo info)
+    {
+        SetRImgPic(bg);
+        if (bg == null)
+        {
+            rImg.SetSize(info.Texs[0].width, info.Texs[0].height);
+        }
+        m_dynamic = info;
+        foreach (DAnimationPart part in info.Parts)
+        {
+            // 部件是图片的子节点（画在图片上面），和图片一起反转
+            URawImage img = new URawImage(rImg.rImg.gameObject);
+            img.Name = part.Name;
+            img.rImg.color = rImg.rImg.color;
+            img.SetRImgPic(part.Count > 0 ? info.Texs[part.Frames[0].Index] : null);
+            m_parts.Add(img);
+        }
+        isDynamic = true;
     }
 
     /// <summary>推进帧动画</summary>
     public void UpdateAnimalis()
     {
-        throw new System.NotImplementedException();
+        for (int i = 0; i < m_dynamic.Parts.Count; i++)
+        {
+            DAnimationPart part = m_dynamic.Parts[i];
+            if (part.Count == 0)
+            {
+                continue;
+            }
+            DFrameInfo frame = part.Frames[part.CurrentIndex];
+            if (++frame.CurentTime < frame.Time)
+            {
+                continue;
+            }
+            frame.CurentTime = 0;
+            part.CurrentIndex = (part.CurrentIndex + 1) % part.Count;
+            m_parts[i].SetRImgPic(m_dynamic.Texs[part.Frames[part.CurrentIndex].Index]);
+        }
     }
 }

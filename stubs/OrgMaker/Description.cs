@@ -5,6 +5,9 @@
 //                            '-' = empty string; of a single-valued key the last line counts.
 //   image <path> <source>    pack <source> (relative to the description) into Resources.oge under its
 //                            Game/Graphics path: "image Background/title.png title.png".
+//   oaf <path> <bg> <part>=<pic>:<frames>,<pic>:<frames>... <part>=...
+//                            a dynamic picture (Dofadata format) packed under its Game/Graphics path: background
+//                            <bg> ('-' none), then each part's frames (picture file, how many updates it shows)
 //   payitem <itemId> <exVarIndex>                      a pay item (iapitem.dll)
 //   story <id> <name>                                  a story; the event lines below are its events
 //   <code> <indent> <arg>|<arg>|...                    an event of the story/custom UI/item/float above;
@@ -18,7 +21,8 @@
 // Keys [default]; booleans 1/0; I X Y = index into the button list, x, y; FILE = name inside the folder
 // that the scripts add (title.image: Background/, button: Button/, msg/menu/setting: UI/).
 //   size W H [960 540]  version [104]  maxpic W H [size]  guid  title [Untitled]  pver [0]  savesize [0]
-//   project [title]  gameid [0]  font SIZE NAME [24 SimHei]  fontcolor TALK UI [255,255,255 0,0,0]
+//   project [title]  gameid [0]  font SIZE NAME [24 SimHei]  fontchars TEXT (extra glyphs, e.g. traditional forms)
+//   fontcolor TALK UI [255,255,255 0,0,0]
 //   fontstyle [0]  skiptitle [0]  start STORYID [1]  icon FILE  showad [0]  authorwords TIMING TEXT
 //   autorun [0]  systemmenu [1]  se.click|se.move|se.cancel|se.error FILE VOLUME [- 100]
 //   button NAME NORMAL HOVER X Y (repeated, indexed from 0)  uiinitsave [0]  menuindex [10001: none]

@@ -34,11 +34,14 @@ public static class OrgMaker
         GameDescription d = GameDescription.Load(descriptionPath);
         GameWriter w = new GameWriter(d);
         byte[] gameBin = w.GameBin();
+        byte[] resources = ResourcesOge(d);
+        foreach (Rune r in d.Get("fontchars", "-")[0].EnumerateRunes())
+            w.Chars.Add(r.Value);
         foreach (string k in d.UnusedKeys())
             Console.Error.WriteLine("OrgMaker: unknown key '" + k + "' ignored");
         string assets = independent ? Path.Combine(outDir, "assets") : outDir;
         OWriteData.writeFile(gameBin, Path.Combine(assets, "Game.bin"));
-        OWriteData.writeFile(ResourcesOge(d), Path.Combine(outDir, "Resources.oge"));
+        OWriteData.writeFile(resources, Path.Combine(outDir, "Resources.oge"));
 
         string[] font = d.Get("font", "24", "SimHei");
         int size = int.Parse(font[0]);
@@ -80,6 +83,11 @@ public static class OrgMaker
             names.Add(name);
             files.Add(File.ReadAllBytes(Path.Combine(d.BaseDir, im.Value)));
         }
+        foreach (string[] f in d.All("oaf", "", "", ""))
+        {
+            names.Add(ResourceName(f[0]));
+            files.Add(Oaf(d.BaseDir, f[0], f[1], f[2]));
+        }
         int indexSize = 0;
         foreach (string n in names)
             indexSize += 4 + Encoding.UTF8.GetByteCount(n) + 8;
@@ -96,6 +104,44 @@ public static class OrgMaker
         }
         foreach (byte[] f in files)
             list.AddRange(f);
+        return list.ToArray();
+    }
+
+    /// <summary>Dynamic picture (Dofadata): magic, no declarations, name, background (length + bytes), parts (name,
+    /// frame count, per frame the frames it shows + picture index), pictures (length + bytes each, in first use order)</summary>
+    public static byte[] Oaf(string baseDir, string path, string bg, string parts)
+    {
+        List<byte> list = new List<byte>();
+        List<string> pics = new List<string>();
+        OWriteData.writeString(list, "OAF");
+        OWriteData.writeInt(list, 0, -1);
+        OWriteData.writeString(list, Path.GetFileNameWithoutExtension(path));
+        byte[] b = bg.Length > 0 ? File.ReadAllBytes(Path.Combine(baseDir, bg)) : new byte[0];
+        OWriteData.writeInt(list, b.Length, -1);
+        list.AddRange(b);
+        string[] ps = parts.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        OWriteData.writeInt(list, ps.Length, -1);
+        foreach (string p in ps)
+        {
+            string[] frames = p.Substring(p.IndexOf('=') + 1).Split(',');
+            OWriteData.writeString(list, p.Substring(0, p.IndexOf('=')));
+            OWriteData.writeInt(list, frames.Length, -1);
+            foreach (string f in frames)
+            {
+                string pic = f.Substring(0, f.LastIndexOf(':'));
+                if (!pics.Contains(pic))
+                    pics.Add(pic);
+                OWriteData.writeInt(list, int.Parse(f.Substring(f.LastIndexOf(':') + 1)), -1);
+                OWriteData.writeInt(list, pics.IndexOf(pic), -1);
+            }
+        }
+        OWriteData.writeInt(list, pics.Count, -1);
+        foreach (string pic in pics)
+        {
+            b = File.ReadAllBytes(Path.Combine(baseDir, pic));
+            OWriteData.writeInt(list, b.Length, -1);
+            list.AddRange(b);
+        }
         return list.ToArray();
     }
 

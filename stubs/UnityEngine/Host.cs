@@ -34,7 +34,7 @@ namespace UnityEngine
             OnQuit = null;
         }
 
-        // One frame in Unity's order: input, Start, Update, click routing, coroutines, end of frame, time.
+        // One frame in Unity's order: input, Start, click routing (EventSystem), Update, coroutines, end of frame, time.
         public static void RunFrame()
         {
             Engine.inFrame = true;
@@ -67,16 +67,17 @@ namespace UnityEngine
                     Engine.Send(m, "Start");
                 }
             }
+            // The EventSystem runs first (execution order -1000): the click reaches its button before the scripts' Update.
+            if (click)
+            {
+                Route(Input.mouse.x, Input.mouse.y);
+            }
             foreach (Behaviour b in Engine.behaviours.ToArray())
             {
                 if (b is MonoBehaviour m && m.started && Engine.Live(m))
                 {
                     Engine.Send(m, "Update");
                 }
-            }
-            if (click)
-            {
-                Route(Input.mouse.x, Input.mouse.y);
             }
             Engine.Resume(false);
             Engine.Resume(true);

@@ -390,6 +390,9 @@ namespace UnityEngine
             set { scale = value; }
         }
 
+        // kept and shown by the player's screen view; positions and rectangles ignore it
+        public Vector3 localEulerAngles { get; set; }
+
         internal Vector3 lossyScale
         {
             get
@@ -712,6 +715,7 @@ namespace UnityEngine
             RectTransform st = (RectTransform)src.transform;
             t.localPosition = st.localPosition;
             t.localScale = st.localScale;
+            t.localEulerAngles = st.localEulerAngles;
             t.sizeDelta = st.sizeDelta;
             t.parentT = parent;
             parent?.children.Add(t);

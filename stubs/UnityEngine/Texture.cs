@@ -1,5 +1,9 @@
 // Part of the plain stand-in for Unity's engine API (not Unity's code): textures with real pixels, sprites.
 using System;
+using System.Buffers.Binary;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
 using StbImageSharp;
 
 namespace UnityEngine
@@ -129,6 +133,57 @@ namespace UnityEngine
 
         public void Compress(bool highQuality)
         {
+        }
+
+        // PNG, 8-bit RGBA, rows unfiltered.
+        public byte[] EncodeToPNG()
+        {
+            MemoryStream rows = new MemoryStream();
+            using (ZLibStream z = new ZLibStream(rows, CompressionLevel.Optimal, true))
+            {
+                for (int y = h - 1; y >= 0; y--)
+                {
+                    z.WriteByte(0);
+                    for (int x = 0; x < w; x++)
+                    {
+                        Color32 c = pixels[y * w + x];
+                        z.Write(new[] { c.r, c.g, c.b, c.a });
+                    }
+                }
+            }
+            byte[] header = new byte[13];
+            BinaryPrimitives.WriteInt32BigEndian(header, w);
+            BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), h);
+            header[8] = 8;
+            header[9] = 6;
+            MemoryStream png = new MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            PngChunk(png, "IHDR", header);
+            PngChunk(png, "IDAT", rows.ToArray());
+            PngChunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static void PngChunk(MemoryStream png, string type, byte[] data)
+        {
+            byte[] body = new byte[4 + data.Length];
+            Encoding.ASCII.GetBytes(type, 0, 4, body, 0);
+            data.CopyTo(body, 4);
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in body)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++)
+                {
+                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+                }
+            }
+            byte[] n = new byte[4];
+            BinaryPrimitives.WriteInt32BigEndian(n, data.Length);
+            png.Write(n);
+            png.Write(body);
+            BinaryPrimitives.WriteUInt32BigEndian(n, ~crc);
+            png.Write(n);
         }
 
         static Color ToColor(Color32 c)

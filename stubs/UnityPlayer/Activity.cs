@@ -1,5 +1,6 @@
 // Stands in for the Android activity (com.unity3d.player.UnityPlayer.currentActivity) that the scripts call
-// through AndroidJavaObject.Call: it reads game files, keeps and prints what plays, prints the other calls.
+// through AndroidJavaObject.Call: it reads game files, keeps and prints what plays, answers billing unpaid,
+// prints the other calls.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -77,6 +78,13 @@ namespace UnityPlayer
         public void UnityToAndRoidShare()
         {
             Say("UnityToAndRoidShare");
+        }
+
+        // Billing (AndroidIndepPlatform.userGoToPayBuyUnity): no purchase goes through, the answer is unpaid.
+        public void userGoToPayBuyUnity(string flowers)
+        {
+            Say("userGoToPayBuyUnity " + flowers);
+            player.Answer("SendPayStatus", "0");
         }
     }
 }

@@ -168,7 +168,9 @@ namespace UnityPlayer
 
         // The text view, one line per active, visible UI element in drawing order:
         //   path x y w h texture alpha       texture: its name, or WxH when it has none
-        //   path x y w h text="..." alpha    a glyph holder: its active glyphs' names, the box around them
+        //   path x y w h text="..." alpha    a glyph holder: its active glyphs' names, the box around them;
+        //                                     or a Text: its text, its own box
+        //   ... rot=N                         appended when the element or a parent is rotated (degrees)
         public List<string> ScreenLines()
         {
             List<string> lines = new List<string>();
@@ -187,11 +189,13 @@ namespace UnityPlayer
                 string text = Glyphs(t, out Rect box, out float a);
                 Image img = g.GetComponent<Image>();
                 RawImage raw = g.GetComponent<RawImage>();
+                Text label = text == null ? g.GetComponent<Text>() : null;
+                text = text ?? label?.text;
                 Texture tex = img != null && img.sprite != null ? img.sprite.texture : raw?.texture;
                 string name = text != null ? "text=\"" + text + "\"" : img != null && img.sprite != null ? TextureName(img) : tex?.name;
-                if (text == null)
+                if (label != null || text == null)
                 {
-                    a = img != null && img.sprite != null ? img.color.a : raw != null ? raw.color.a : 0;
+                    a = label != null ? label.color.a : img != null && img.sprite != null ? img.color.a : raw != null ? raw.color.a : 0;
                     box = Host.ScreenRect(t);
                 }
                 if (name == null || Alpha(a) == 0 || text == "")
@@ -200,11 +204,13 @@ namespace UnityPlayer
                 }
                 name = name.Length > 0 ? name : tex != null ? tex.width + "x" + tex.height : "?";
                 string path = g.name;
+                float rot = t.localEulerAngles.z;
                 for (GameObject p = g; parent.TryGetValue(p, out p);)
                 {
                     path = p.name + "/" + path;
+                    rot += p.transform.localEulerAngles.z;
                 }
-                lines.Add(path + " " + Round(box.x) + " " + Round(box.y) + " " + Round(box.width) + " " + Round(box.height) + " " + name + " " + Alpha(a));
+                lines.Add(path + " " + Round(box.x) + " " + Round(box.y) + " " + Round(box.width) + " " + Round(box.height) + " " + name + " " + Alpha(a) + (rot != 0 ? " rot=" + Round(rot) : ""));
             }
             return lines;
         }

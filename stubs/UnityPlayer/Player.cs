@@ -1,6 +1,7 @@
 // Stands in for the Unity player that hosts the scripts: the scene objects and prefabs that the scripts
 // find by name, OMain on its GameObject, the native side's StartGame call, the log and the end of a run.
 using System;
+using System.Collections;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -105,6 +106,7 @@ namespace UnityPlayer
             }
             p.MainObject = new GameObject { name = "OMain" };
             p.Main = p.MainObject.AddComponent<OMain>();
+            p.MainObject.AddComponent<Pay>();
             Host.RunFrame();
             p.Print("[player] StartGame " + p.GameIndex);
             try
@@ -157,6 +159,50 @@ namespace UnityPlayer
             {
                 Make(n, weather.transform, false);
             }
+            BuildPanels(canvas.transform, w, h);
+        }
+
+        // Under Canvas, hidden, centred: the recharge panels ([0] Chinese, [1] English; Recharge sets their
+        // picture) and the award panels (Award); pictures from src/Resources.
+        static void BuildPanels(Transform canvas, int w, int h)
+        {
+            foreach (string n in new[] { "recharge", "recharge_en" })
+            {
+                GameObject r = Place(Make(n, canvas, false), (w - 600) / 2, (h - 400) / 2, 600, 400);
+                r.AddComponent<Image>();
+                r.AddComponent<Recharge>();
+                GameObject select = Place(Make("select", r.transform), 30, 140, 540, 100);
+                string[] money = { "120", "180", "210", "300" };
+                for (int i = 0; i < money.Length; i++)
+                {
+                    Picture(Place(Make("money+" + money[i], select.transform), i * 140, 0, 120, 100), "recharge_select").AddComponent<Button>();
+                }
+                GameObject submit = Picture(Place(Make("submit", r.transform), 200, 280, 200, 60), "recharge_submit");
+                submit.AddComponent<Button>();
+                Place(Make("Text", submit.transform), 0, 0, 200, 60).AddComponent<Text>();
+                Picture(Place(Make("close", r.transform), 550, 10, 40, 40), "panel_close").AddComponent<Button>();
+            }
+            foreach (string n in new[] { "award", "award_en" })
+            {
+                GameObject a = Picture(Place(Make(n, canvas, false), (w - 600) / 2, (h - 400) / 2, 600, 400), n);
+                a.AddComponent<Award>();
+                Picture(Place(Make("close", a.transform), 550, 10, 40, 40), "panel_close").AddComponent<Button>();
+            }
+        }
+
+        // x, y: the top-left corner from the parent's top-left, y down
+        static GameObject Place(GameObject g, float x, float y, float width, float height)
+        {
+            g.transform.localPosition = new Vector3(x, -y, 0);
+            ((RectTransform)g.transform).sizeDelta = new Vector2(width, height);
+            return g;
+        }
+
+        static GameObject Picture(GameObject g, string texture)
+        {
+            Texture2D t = (Texture2D)Resources.Load(texture);
+            g.AddComponent<Image>().sprite = Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f));
+            return g;
         }
 
         // Prefab/Button, Prefab/ButtonFont, Prefab/ButtonPic with the children that UButton* use.
@@ -218,6 +264,23 @@ namespace UnityPlayer
             {
                 quitPending = true;
             }
+            else if (name == "UnityToiOSCallPay")
+            {
+                // the store stand-in: no purchase goes through
+                Answer("iOSBuyCallBack", "fail");
+            }
+        }
+
+        // The native side's answer (UnitySendMessage to the OMain object) arrives on the next frame.
+        internal void Answer(string method, string arg)
+        {
+            Main.StartCoroutine(Later(method, arg));
+        }
+
+        IEnumerator Later(string method, string arg)
+        {
+            yield return null;
+            Send(method, arg);
         }
 
         void EndIfAsked()

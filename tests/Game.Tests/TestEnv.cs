@@ -33,6 +33,9 @@ namespace Game.Tests
             OVal.canvas = null;
             OVal.logic = null;
             OVal.scene = null;
+            OVal.isFirst = true;      // 每个播放器重新初始化音频
+            LocalLang.curLang = LangType.CN;
+            LocalLang.preLang = LangType.CN;
             NotifySystem.RemoveAllListening();
         }
 

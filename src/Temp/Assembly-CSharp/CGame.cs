@@ -520,7 +520,7 @@ public class CTextChoice : CChoiceBase
 					string[] parts = CMessage.TextToTemp(str, "[", "]", "\\[([0-9| ]+)]");
 					str = parts[1];
 					int varIndex = Convert.ToInt32(parts[0]);
-					result += OVal.system.varsEx.GetVar(varIndex - 1);
+					result += OVal.system.varsEx.GetExVar(varIndex - 1);
 					break;
 				}
 				case '\u00d2':

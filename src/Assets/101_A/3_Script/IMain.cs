@@ -468,7 +468,7 @@ public class IMain
 				}
 				for (int j = 0; j < list.Count; j++)
 				{
-					Story[list[j]] = new DEvent(107, Story[list[j]].Indent, 2, new string[1]);
+					Story[list[j]] = new DEvent(107, Story[list[j]].Indent, 2, new string[] { string.Empty });
 				}
 				flag = true;
 				return;

@@ -244,10 +244,14 @@ public class CloudSaveFile
             Music.Add("BGSV", c.Music.BGSV.ToString());
             Music.Add("SEV", c.Music.SEV.ToString());
             Music.Add("VoiceV", c.Music.VoiceV.ToString());
-            Music.Add("BGMFade", c.Music.BGMFade.ToString());
+            Music.Add("BGMFade", c.Music.BGMFade ? "1" : "0");
             Music.Add("BGMFadeTime", c.Music.BGMFadeTime.ToString());
             Music.Add("BGMFadeTimeMax", c.Music.BGMFadeTimeMax.ToString());
             Music.Add("BGSFade", c.Music.BGSFade ? "1" : "0");
+            Music.Add("BGSFadeTime", c.Music.BGSFadeTime.ToString());
+            Music.Add("BGSFadeTimeMax", c.Music.BGSFadeTimeMax.ToString());
+            Music.Add("SystemBGMV", c.Music.SystemBGMV.ToString());
+            Music.Add("SystemBGSV", c.Music.SystemBGSV.ToString());
             Music.Add("VoiceFadeTime", c.Music.VoiceFadeTime.ToString());
             Music.Add("VoiceFadeTimeMax", c.Music.VoiceFadeTimeMax.ToString());
             string mMusic = FunctionTools.JsonDateCombination(null, Music);

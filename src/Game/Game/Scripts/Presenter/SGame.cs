@@ -34,6 +34,12 @@
       OVal.canvas.message.isShowMessageBox = false;
 
       OVal.canvas.menu.SetDisplay(true);
+      if (!OVal.isNormalGame)
+      {
+          // 分享按钮与语言按钮（语言按钮只在简繁体时显示）
+          OVal.canvas.orgMenu.SetDisplay(true);
+          LocalLang.SetLangButton();
+      }
 
       if(OVal.DataVersion >= 104)
       {

@@ -1,5 +1,11 @@
 /// <summary>
 /// 自定义界面、菜单与悬浮按钮事件
+/// | 代码 | 事件 | 做什么 |
+/// | 112 | IFloatControl | args[0] "1" 显示、"0" 隐藏悬浮按钮（sFloatButton.isVisible 记下，存档保存它） |
+/// | 150 | IUpdateUI | 按现在的变量重画打开中的自定义界面（不在自定义界面时什么也不做） |
+/// | 151 | IBackGame | 关闭打开中的自定义界面，回到游戏画面（剧情从原来的地方继续） |
+/// | 214 | ICallMenu | 和菜单按钮一样（CMain.MenuClick）：MenuIndex 为 10001 时打开菜单画面，否则打开那个自定义界面 |
+/// | 219 | LifeLineMode | 本播放器没有 LifeLine 的显示方式：事件被接受，剧情直接继续 |
 /// </summary>
 public partial class IEventMaker
 {
@@ -12,7 +18,11 @@ public partial class IEventMaker
 
         public override bool Init()
         {
-            throw new System.NotImplementedException();
+            if (OVal.scene is SCUI)
+            {
+                (OVal.scene as SCUI).UpdateUI();
+            }
+            return false;
         }
     }
 
@@ -25,7 +35,11 @@ public partial class IEventMaker
 
         public override bool Init()
         {
-            throw new System.NotImplementedException();
+            if (OVal.scene is SCUI)
+            {
+                (OVal.scene as SCUI).BackGame();
+            }
+            return false;
         }
     }
 
@@ -38,7 +52,9 @@ public partial class IEventMaker
 
         public override bool Init()
         {
-            throw new System.NotImplementedException();
+            // 不停下：IMain.Update 看到打开的界面后停住，并把紧接着的 214 改成注释
+            OVal.canvas.MenuClick(OVal.canvas.menu);
+            return false;
         }
     }
 
@@ -51,7 +67,7 @@ public partial class IEventMaker
 
         public override bool Init()
         {
-            throw new System.NotImplementedException();
+            return false;
         }
     }
 
@@ -64,7 +80,10 @@ public partial class IEventMaker
 
         public override bool Init()
         {
-            throw new System.NotImplementedException();
+            bool show = args[0] == "1";
+            OVal.canvas.sFloatButton.isVisible = show;
+            OVal.canvas.sFloatButton.SetDisplay(show);
+            return false;
         }
     }
 }

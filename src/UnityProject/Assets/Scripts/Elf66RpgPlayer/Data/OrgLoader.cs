@@ -3,31 +3,34 @@
 /// </summary>
 public abstract class OrgLoader : System.IDisposable
 {
+    /// <summary>子类读入的数据</summary>
+    protected OReadData read;
+
     /// <summary>读取文件标识</summary>
     public string ReadMs()
     {
-        throw new System.NotImplementedException();
+        return read.ReadMs();
     }
 
     public int ReadInt()
     {
-        throw new System.NotImplementedException();
+        return read.ReadInt();
     }
 
     public string ReadString()
     {
-        throw new System.NotImplementedException();
+        return read.ReadString();
     }
 
     /// <summary>读取 count 个字节</summary>
     public byte[] ReadByte(int count)
     {
-        throw new System.NotImplementedException();
+        return read.ReadByte(count);
     }
 
     /// <summary>释放文件</summary>
     public virtual void Dispose()
     {
-        throw new System.NotImplementedException();
+        read = null;
     }
 }
