@@ -408,7 +408,7 @@ public partial class IEventMaker
         }
         int[] pos = (int[])OVal.hashResources[name];
         byte[] data = new byte[pos[1]];
-        if (OVal.ResBytes != null)
+        if (!OVal.isNormalGame)
         {
             Array.Copy(OVal.ResBytes, pos[0], data, 0, pos[1]);
         }
