@@ -165,7 +165,7 @@ public static class OVal
     public static int GameFPS;
     public static float FpsRadio;
     /// <summary>文字速度：0 立即，1 每行，2 两字，其他 每字</summary>
-    public static int ReadSpeed;
+    public static int ReadSpeed = 3;
     #endregion
 
     #region 标志
@@ -268,6 +268,7 @@ public static class OVal
     /// <summary>保存事件时间记录</summary>
     public static void SaveEventTimeRecord()
     {
+        // 没有代码把 bStartEventRecord 设为 true，也没有事件时间的记录：走不到这里
         throw new System.NotImplementedException();
     }
 

@@ -60,7 +60,11 @@ namespace Game.Tests
             p.Run("frames 240");
             p.Run("click 480 270");
             p.Run("frames 200");
-            Assert.Equal("Hello! Red words, var 0 = 7.", Next(p, "click 480 366"));   // New Game
+            OVal.ReadSpeed = 3;                                 // 逐字显示，点击显示整句
+            string part = Next(p, "click 480 366");             // New Game
+            Assert.True(part.Length > 0 && part.Length < 20 && "Hello! Red words, var 0 = 7.".StartsWith(part), part);
+            Assert.Equal("Hello! Red words, var 0 = 7.", Next(p));
+            OVal.ReadSpeed = 0;
             Assert.Contains(p.ScreenLines(), l => l.Contains("/NameText ") && l.Contains("text=\"Alice Liddell\""));
             Assert.Contains(p.ScreenLines(), l => l.Contains("/FaceBox/Face 30 10 96 96 "));
             Transform glyphs = GameObject.Find("Canvas/UIRoot/MessageBox_Null/TextViewport").transform;

@@ -34,6 +34,7 @@ namespace Game.Tests
             OVal.logic = null;
             OVal.scene = null;
             OVal.isFirst = true;      // 每个播放器重新初始化音频
+            OVal.ReadSpeed = 0;       // 文字立即显示（逐字显示见 StoryTests）
             LocalLang.curLang = LangType.CN;
             LocalLang.preLang = LangType.CN;
             NotifySystem.RemoveAllListening();
