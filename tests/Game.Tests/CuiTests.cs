@@ -29,13 +29,7 @@ namespace Game.Tests
                 .Select(l => l.StartsWith("image ") ? l.Substring(0, l.LastIndexOf(' ') + 1) + Path.Combine(dir, l.Substring(l.LastIndexOf(' ') + 1)) : l)
                 .Concat(extra));
             OrgMaker.Build(desc, Path.Combine(Dir, "cui"), false);
-            Player p = StartTests.StartSample(Dir, "cui", build: false);
-            p.Run("frames 240");
-            p.Run("click 480 270");
-            p.Run("frames 200");
-            p.Run("click 480 366");
-            p.Run("frames 200");
-            return p;
+            return StartTests.NewGame(StartTests.StartSample(Dir, "cui", build: false));
         }
 
         // 返回键按下两帧（OMain 隔帧更新场景）

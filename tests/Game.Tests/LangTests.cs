@@ -13,13 +13,7 @@ namespace Game.Tests
         {
             OrgMaker.Build(Path.Combine(StartTests.Repo, "stubs/samples/lang/lang.txt"), Path.Combine(Dir, "lang"), true);
             OVal.isFirst = true;
-            Player p = Player.Start(new PlayerOptions { Root = Dir, GIndex = "lang", Independent = true, Tw = 1 });
-            p.Run("frames 240");
-            p.Run("click 480 270");     // 指导画面
-            p.Run("frames 200");
-            p.Run("click 480 366");     // 标题的 NewGame
-            p.Run("frames 120");
-            return p;
+            return StartTests.NewGame(Player.Start(new PlayerOptions { Root = Dir, GIndex = "lang", Independent = true, Tw = 1 }));
         }
 
         static string Text(Player p, string path)

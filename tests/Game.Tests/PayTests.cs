@@ -33,13 +33,7 @@ namespace Game.Tests
             OVal.canvas = null;
             OVal.logic = null;
             OVal.scene = null;
-            Player p = Player.Start(new PlayerOptions { Root = Dir, GIndex = "pay", Independent = true, Flowers = 20 });
-            p.Run("frames 240");
-            p.Run("click 480 270");
-            p.Run("frames 200");
-            p.Run("click 480 366");
-            p.Run("frames 200");
-            return p;
+            return StartTests.NewGame(Player.Start(new PlayerOptions { Root = Dir, GIndex = "pay", Independent = true, Flowers = 20 }));
         }
 
         // 菜单按钮打开自定义界面 0，点它的按钮（Shop 300，Award 480）

@@ -19,6 +19,17 @@ namespace Game.Tests
             return Player.Start(new PlayerOptions { Root = root, GIndex = sample });
         }
 
+        /// <summary>点掉指导画面，在标题按 New Game</summary>
+        internal static Player NewGame(Player p)
+        {
+            p.Run("frames 240");
+            p.Run("click 480 270");
+            p.Run("frames 200");
+            p.Run("click 480 366");
+            p.Run("frames 200");
+            return p;
+        }
+
         internal static string Repo
         {
             get
