@@ -10,9 +10,8 @@ namespace UnityEngine
     {
         static readonly Queue<(bool down, float x, float y)> mouse = new Queue<(bool, float, float)>();
 
-        public static string ResourcesFolder;
+        public static string[] ResourcesFolders = new string[0];
         public static Action<string> LogSink = Console.WriteLine;
-        public static bool QuitRequested;
         public static Action OnQuit;
 
         // Drops every object, behaviour, coroutine, registration, log callback and input state; time and
@@ -29,8 +28,7 @@ namespace UnityEngine
             Time.frames = 0;
             Screen.w = 1280;
             Screen.h = 720;
-            ResourcesFolder = null;
-            QuitRequested = false;
+            ResourcesFolders = new string[0];
             OnQuit = null;
         }
 

@@ -35,11 +35,6 @@ namespace UnityEngine
             Write(Text(message), "", LogType.Log);
         }
 
-        public static void LogWarning(object message)
-        {
-            Write(Text(message), "", LogType.Warning);
-        }
-
         public static void LogError(object message)
         {
             Write(Text(message), "", LogType.Error);
@@ -129,7 +124,6 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            Host.QuitRequested = true;
             Host.OnQuit?.Invoke();
         }
     }

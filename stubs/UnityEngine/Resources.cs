@@ -1,5 +1,5 @@
 // Part of the plain stand-in for Unity's engine API (not Unity's code): Resources.Load from the player's
-// registered prefabs and from the resources folder on disk.
+// registered prefabs and from the resources folders on disk (the first that holds the name).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,29 +26,24 @@ namespace UnityEngine
             {
                 return prefab;
             }
-            string dir = Host.ResourcesFolder;
-            if (string.IsNullOrEmpty(dir) || !Directory.Exists(dir))
-            {
-                return null;
-            }
-            for (int i = 0; i < parts.Length - 1 && dir != null; i++)
-            {
-                string exact = Path.Combine(dir, parts[i]);
-                dir = Directory.Exists(exact) ? exact : Array.Find(Directory.GetDirectories(dir), d => string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase));
-            }
-            if (dir == null)
-            {
-                return null;
-            }
             string file = null;
             int rank = extensions.Length;
-            foreach (string f in Directory.GetFiles(dir))
+            foreach (string folder in Host.ResourcesFolders)
             {
-                int r = Array.IndexOf(extensions, Path.GetExtension(f).ToLowerInvariant());
-                if (r >= 0 && r < rank && string.Equals(Path.GetFileNameWithoutExtension(f), parts[^1], StringComparison.OrdinalIgnoreCase))
+                string dir = Directory.Exists(folder) ? folder : null;
+                for (int i = 0; i < parts.Length - 1 && dir != null; i++)
                 {
-                    file = f;
-                    rank = r;
+                    string exact = Path.Combine(dir, parts[i]);
+                    dir = Directory.Exists(exact) ? exact : Array.Find(Directory.GetDirectories(dir), d => string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase));
+                }
+                foreach (string f in dir == null || file != null ? new string[0] : Directory.GetFiles(dir))
+                {
+                    int r = Array.IndexOf(extensions, Path.GetExtension(f).ToLowerInvariant());
+                    if (r >= 0 && r < rank && string.Equals(Path.GetFileNameWithoutExtension(f), parts[^1], StringComparison.OrdinalIgnoreCase))
+                    {
+                        file = f;
+                        rank = r;
+                    }
                 }
             }
             if (file == null)

@@ -14,6 +14,9 @@ namespace UnityPlayer
     {
         public string Root;             // folder holding <GIndex>/
         public string GIndex;
+        public string Guid;             // default: GIndex
+        public string Version = "1.0";
+        public string Token = "token";
         public string User = "user";
         public bool Free;               // isFreeUser
         public bool Independent;        // isNormalGame = false
@@ -22,7 +25,7 @@ namespace UnityPlayer
         public int Tw;                  // 1 traditional, 0 simplified, other: none
         public bool En;
         public int Flowers;
-        public string ResourcesFolder;  // default: <repo>/src/Resources
+        public string ResourcesFolder;  // read as well as <repo>/src/Resources (a game's own Resources)
         public bool Echo;               // also write printed lines to the console
         public string Commands;         // --commands FILE (console only)
 
@@ -37,6 +40,9 @@ namespace UnityPlayer
                 {
                     case "--root": o.Root = next(); break;
                     case "--gindex": o.GIndex = next(); break;
+                    case "--guid": o.Guid = next(); break;
+                    case "--version": o.Version = next(); break;
+                    case "--token": o.Token = next(); break;
                     case "--user": o.User = next(); break;
                     case "--free": o.Free = true; break;
                     case "--independent": o.Independent = true; break;
@@ -88,13 +94,13 @@ namespace UnityPlayer
             Host.Reset();
             Host.LogSink = p.Log;
             Host.OnQuit = () => p.quitPending = true;
-            Host.ResourcesFolder = o.ResourcesFolder ?? Path.Combine(RepoRoot(), "src", "Resources");
+            Host.ResourcesFolders = o.ResourcesFolder == null ? new[] { Path.Combine(RepoRoot(), "src", "Resources") } : new[] { Path.Combine(RepoRoot(), "src", "Resources"), o.ResourcesFolder };
             Host.SetScreen(o.Width, o.Height);
             Host.SetPlatform(RuntimePlatform.Android);
             string root = Path.GetFullPath(o.Root).TrimEnd('/');
             string game = root + "/" + o.GIndex;
             Host.SetDataPath(o.Independent ? game : root, o.Independent ? game : root);
-            p.GameIndex = string.Join("|", "demo-guid", o.Flowers, "False", o.User, "1.0", "token", o.GIndex, o.Width, o.Height, o.Free ? "True" : "False",
+            p.GameIndex = string.Join("|", o.Guid ?? o.GIndex, o.Flowers, "False", o.User, o.Version, o.Token, o.GIndex, o.Width, o.Height, o.Free ? "True" : "False",
                 o.Independent ? "False" : "True", o.Tw, o.Independent ? game : root + "/", o.En ? 1 : 0, game + "/Resources.oge");
             BuildScene(o.Width, o.Height);
             BuildPrefabs();
@@ -133,7 +139,7 @@ namespace UnityPlayer
                     }
                 }
             }
-            throw new DirectoryNotFoundException("repository root (Game.csproj + src/Resources) not found; give --resources");
+            throw new DirectoryNotFoundException("repository root (Game.csproj + src/Resources) not found");
         }
 
         static GameObject Make(string name, Transform parent, bool active = true)

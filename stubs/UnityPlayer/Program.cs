@@ -17,7 +17,7 @@ namespace UnityPlayer
             catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
             {
                 Console.Error.WriteLine(e.Message);
-                Console.Error.WriteLine("usage: UnityPlayer --root DIR --gindex G [--user U] [--free] [--independent] [--screen WxH] [--tw N] [--en] [--flowers N] [--resources DIR] [--commands FILE]");
+                Console.Error.WriteLine("usage: UnityPlayer --root DIR --gindex G [--guid ID] [--version V] [--token T] [--user U] [--free] [--independent] [--screen WxH] [--tw N] [--en] [--flowers N] [--resources DIR] [--commands FILE]");
                 return 2;
             }
             Player p = Player.Start(o);

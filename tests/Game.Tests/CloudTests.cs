@@ -191,17 +191,6 @@ namespace Game.Tests
             Assert.Equal(3, GameXeTenSion.Instance.GetIndex());
         }
 
-        [Fact]
-        public void FrameJsonRoundTripKeepsMusicFadeAndSystemVolumes()
-        {
-            FrameInfo f = new FrameInfo { Header = new DHeader(), Logic = new DLogic(0, 1, 0, 0, new string[0], null), Thumbnail = new DThumbnail() };
-            f.Music = new DMusic { BGM = "a.ogg", BGMFade = true, BGMFadeTimeMax = 120, BGSFadeTime = 3, BGSFadeTimeMax = 60, SystemBGMV = 40, SystemBGSV = 70 };
-            OperationFrame op = new OperationFrame();
-            Hashtable ht = XUPorterJSON.MiniJsonExtensions.hashtableFromJson(op.ParaseFrameInfo(f, 3))["3"] as Hashtable;
-            DMusic m = op.DeParseFrameInfo(3, ht, true, false).Music;
-            Assert.Equal(new object[] { "a.ogg", true, 120, 3, 60, 40, 70 }, new object[] { m.BGM, m.BGMFade, m.BGMFadeTimeMax, m.BGSFadeTime, m.BGSFadeTimeMax, m.SystemBGMV, m.SystemBGSV });
-        }
-
         public new void Dispose()
         {
             Player.Current?.Quit();

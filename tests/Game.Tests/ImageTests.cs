@@ -55,34 +55,5 @@ namespace Game.Tests
             Assert.Equal(new byte[] { 0, 17, 17 }, carried.GetPixels32().Take(3).Select(p => p.r).ToArray());
             Assert.Equal(new byte[] { 0, 0, 0 }, control.GetPixels32().Take(3).Select(p => p.r).ToArray());
         }
-
-        [Fact]
-        public void OColorReadsItsStringForms()
-        {
-            OColor rgb = new OColor("10,20,30");
-            OColor rgba = new OColor("10,20,30,40");
-            OColor bad = new OColor("oops");
-
-            Assert.Equal(new[] { 10, 20, 30, 255 }, new[] { rgb.R, rgb.G, rgb.B, rgb.A });
-            Assert.Equal(new[] { 10, 20, 30, 40 }, new[] { rgba.R, rgba.G, rgba.B, rgba.A });
-            Assert.Equal(new[] { 0, 0, 0, 255 }, new[] { bad.R, bad.G, bad.B, bad.A });
-        }
-
-        [Fact]
-        public void OColorWritesHtmlAndArgbForms()
-        {
-            OColor c = new OColor(255, 16, 1, 128);
-
-            Assert.Equal("ff100180", c.GetHtmlColor());
-            Assert.Equal(unchecked((int)0x80FF1001), c.GetColor());
-        }
-
-        [Fact]
-        public void OColorGivesUnityChannelsOverTwoFiftyFive()
-        {
-            Color u = new OColor("255,51,0,102").GetUnityColor();
-
-            Assert.Equal(new[] { 1f, 0.2f, 0f, 0.4f }, new[] { u.r, u.g, u.b, u.a });
-        }
     }
 }

@@ -11,7 +11,7 @@ namespace Game.Tests
     /// <summary>图片、画面效果、声音事件（样例的剧情 10，以及只由这些事件组成的剧情）</summary>
     public class MediaTests : TestEnv
     {
-        const string Pic = "Picture/issue5_pic.png";
+        const string Pic = "Picture/pic.png";
         // 让剧情停留：空图层 9 花 200 帧转到 0 度并等待（剧情结束时 CMain.Clear 会清掉画面）
         const string Pause = "404 9|0|200|1";
 
@@ -24,7 +24,7 @@ namespace Game.Tests
             OVal.logic = null;
             OVal.scene = null;
             OVal.isFirst = true;    // 每次启动都初始化声音（AudioSource 和 activity）
-            Player p = Player.Start(new PlayerOptions { Root = Dir, GIndex = "demo", Independent = independent });
+            Player p = Player.Start(new PlayerOptions { Root = Dir, GIndex = "demo", Independent = independent, ResourcesFolder = Path.GetDirectoryName(sample) });
             p.Run("frames 240");
             OVal.scene.dispose();
             if (events.Length == 0)
@@ -78,16 +78,16 @@ namespace Game.Tests
             Assert.Contains("Canvas/UIRoot/ImgLayer/游戏图层[0]/游戏图层[0] 500 30 240 360 160x240 128 rot=90", pic);
             Assert.Contains(pic, l => l != null && l.Contains(" 160x240 ") && int.Parse(l.Split(' ')[6]) < 128);
             Assert.Null(pic.Last());
-            Assert.Superset(new HashSet<string> { "issue5_face#0", "issue5_face#1", "issue5_face#2", "issue5_face#3", "issue5_face#4" }, frames);
+            Assert.Superset(new HashSet<string> { "face#0", "face#1", "face#2", "face#3", "face#4" }, frames);
             Assert.True(rain && shaken);
             Assert.Equal(Vector3.zero, UCanvas.ImgLayer.transform.localPosition);
             string log = p.Output.ToString();
-            Assert.Contains("playAudio bgm issue5_theme.ogg 80", log);
+            Assert.Contains("playAudio bgm theme.ogg 80", log);
             Assert.Contains("setVolume bgm 0.5", log);
-            Assert.Contains("playAudio voice issue5_hello.wav 100", log);
+            Assert.Contains("playAudio voice hello.wav 100", log);
             Assert.True(log.LastIndexOf("stopAudio bgm") > log.LastIndexOf("setVolume bgm"));
             // 找不到的图片记录下来，剧情继续（后面的解锁写了 bgmcg.oge）
-            Assert.Contains("No Such File in Resources.org! </picture/issue5_missing.png>", log);
+            Assert.Contains("No Such File in Resources.org! </picture/missing.png>", log);
             Assert.True(File.Exists(Path.Combine(Dir, "demo/bgmcg.oge")));
         }
 
@@ -127,22 +127,22 @@ namespace Game.Tests
         [Fact]
         public void DynamicPictureAdvancesItsPartsAndAMissingOafIsSkipped()
         {
-            Player p = Play(false, "406 2|Picture/issue5_face.oaf|0|0|255|100|100|0|0|0", "406 3|Picture/none.oaf|0|0|255|100|100|0|0|0", "301 2", Pause);
+            Player p = Play(false, "406 2|Picture/face.oaf|0|0|255|100|100|0|0|0", "406 3|Picture/none.oaf|0|0|255|100|100|0|0|0", "301 2", Pause);
             Updates(p, 1);
-            Assert.True(File.Exists(OVal.dynamicPicPath + "issue5_face.oaf"));
+            Assert.True(File.Exists(OVal.dynamicPicPath + "face.oaf"));
             Assert.Contains("No Such File <Picture/none.oaf>", p.Output.ToString());
             Assert.True(Weather(1).activeSelf);
             // 嘴 10 帧一换；眼 40、4、4、4 帧
             string Frame(string part) => Line(p, "游戏图层[2]/游戏图层[2]/" + part).Split(' ')[5];
-            Assert.Equal("issue5_face", Line(p, "游戏图层[2]/游戏图层[2]").Split(' ')[5]);
+            Assert.Equal("face", Line(p, "游戏图层[2]/游戏图层[2]").Split(' ')[5]);
             Updates(p, 8);
-            Assert.Equal("issue5_face#3", Frame("mouth"));
+            Assert.Equal("face#3", Frame("mouth"));
             Updates(p, 1);
-            Assert.Equal("issue5_face#4", Frame("mouth"));
+            Assert.Equal("face#4", Frame("mouth"));
             Updates(p, 30);
-            Assert.Equal(new[] { "issue5_face#1", "issue5_face#3" }, new[] { Frame("eyes"), Frame("mouth") });
+            Assert.Equal(new[] { "face#1", "face#3" }, new[] { Frame("eyes"), Frame("mouth") });
             Updates(p, 4);
-            Assert.Equal("issue5_face#2", Frame("eyes"));
+            Assert.Equal("face#2", Frame("eyes"));
             Assert.Contains(OVal.canvas.GgamePicParent[2], OVal.UpdatePicList);
             // 在同一图层显示普通图片：部件没有了，动画停止
             OVal.logic.JumpStory(new[] { Ev("400 2|" + Pic + "|0|0|255|100|100|0|0|0"), Ev(Pause) });
@@ -169,7 +169,7 @@ namespace Game.Tests
 
         static readonly string[] Sounds =
         {
-            "501 issue5_theme.ogg|80", "504 issue5_rain.ogg|60", "502 issue5_bell.wav|90", "503 issue5_hello.wav|100",
+            "501 theme.ogg|80", "504 rain.ogg|60", "502 bell.wav|90", "503 hello.wav|100",
             "400 0|" + Pic + "|0|0|255|100|100|0|5|1", "505 1", "508 1", "506", "507", Pause
         };
 
@@ -178,9 +178,9 @@ namespace Game.Tests
         {
             Player p = Play(false, Sounds);
             Updates(p, 1);
-            Assert.Equal(new[] { "issue5_theme.ogg 80", "issue5_rain.ogg 60", "issue5_bell.wav 90", "issue5_hello.wav 100" },
+            Assert.Equal(new[] { "theme.ogg 80", "rain.ogg 60", "bell.wav 90", "hello.wav 100" },
                 new[] { "bgm", "bgs", "se", "voice" }.Select(k => p.Activity.Playing[k].Name + " " + p.Activity.Playing[k].Volume));
-            Assert.Equal(("issue5_theme.ogg", 80, "issue5_rain.ogg", 60), (OVal.system.BgmP, OVal.system.BgmV, OVal.system.BgsP, OVal.system.BgsV));
+            Assert.Equal(("theme.ogg", 80, "rain.ogg", 60), (OVal.system.BgmP, OVal.system.BgmV, OVal.system.BgsP, OVal.system.BgsV));
             Updates(p, 6);
             Assert.Equal(new[] { "bgm", "bgs" }, p.Activity.Playing.Keys.OrderBy(k => k));
             Assert.InRange(p.Activity.Playing["bgm"].Level.Value, 0.5f, 0.99f);
@@ -188,11 +188,11 @@ namespace Game.Tests
             Updates(p, 60);
             Assert.Empty(p.Activity.Playing);
 
-            // 独立包：Resources 里的声音，AudioSource 依次是 BGM、SE、语音、BGS
+            // 独立包：游戏自己的 Resources（样例目录）里的声音，AudioSource 依次是 BGM、SE、语音、BGS
             p = Play(true, Sounds);
             AudioSource[] a = Camera.main.gameObject.GetComponentsInChildren<AudioSource>();
             Updates(p, 1);
-            Assert.Equal(new[] { "issue5_theme", "issue5_bell", "issue5_hello", "issue5_rain" }, a.Select(s => s.clip.name));
+            Assert.Equal(new[] { "theme", "bell", "hello", "rain" }, a.Select(s => s.clip.name));
             Assert.All(a, s => Assert.True(s.isPlaying));
             Assert.Equal(0.6f, a[3].volume);
             Updates(p, 6);

@@ -41,7 +41,8 @@ namespace Game.Tests
                     Logic(1, 8, 4, Logic(2, 9, 1, null), "0:1|3|9|"),
                     "0:0|12|", "1:2|3|2|5|7|20|"),
                 Canvas = new DCanvas { FloatStatus = 1, WeatherType = 2, CuiIndex = 4, Layers = new[] { "/background/a.png|0|0|255|1|100|100", "|0|0|0|0|100|100" } },
-                Music = new DMusic { BGM = "bgm/a.ogg", BGS = "rain.ogg", SE = "se.wav", Voice = "v1.ogg", BGMV = 80, BGSV = 60, SEV = 50, VoiceV = 40, BGMFadeTime = 30, BGMFadeTimeMax = 90, BGSFade = true, VoiceFadeTime = 2, VoiceFadeTimeMax = 8 },
+                Music = new DMusic { BGM = "bgm/a.ogg", BGS = "rain.ogg", SE = "se.wav", Voice = "v1.ogg", BGMV = 80, BGSV = 60, SEV = 50, VoiceV = 40, BGMFade = true, BGMFadeTime = 30, BGMFadeTimeMax = 90, BGSFade = true, BGSFadeTime = 3, BGSFadeTimeMax = 60,
+                    VoiceFadeTime = 2, VoiceFadeTimeMax = 8, SystemBGMV = 40, SystemBGSV = 70 },
                 SystemDefine = define,
                 RePlay = new DGameReplay { ReplayMessage = new[] { "旁白", "今天天气很好。", "", "第三行" } },
             };
@@ -72,8 +73,10 @@ namespace Game.Tests
 
             DMusic m = load.getMusic();
             DMusic s = f.Music;
-            Assert.Equal(new object[] { s.BGM, s.BGS, s.SE, s.Voice, s.BGMV, s.BGSV, s.SEV, s.VoiceV, s.BGMFade, s.BGMFadeTime, s.BGMFadeTimeMax, s.BGSFade, s.VoiceFadeTime, s.VoiceFadeTimeMax },
-                new object[] { m.BGM, m.BGS, m.SE, m.Voice, m.BGMV, m.BGSV, m.SEV, m.VoiceV, m.BGMFade, m.BGMFadeTime, m.BGMFadeTimeMax, m.BGSFade, m.VoiceFadeTime, m.VoiceFadeTimeMax });
+            Assert.Equal(new object[] { s.BGM, s.BGS, s.SE, s.Voice, s.BGMV, s.BGSV, s.SEV, s.VoiceV, s.BGMFade, s.BGMFadeTime, s.BGMFadeTimeMax, s.BGSFade, s.BGSFadeTime, s.BGSFadeTimeMax,
+                    s.VoiceFadeTime, s.VoiceFadeTimeMax, s.SystemBGMV, s.SystemBGSV },
+                new object[] { m.BGM, m.BGS, m.SE, m.Voice, m.BGMV, m.BGSV, m.SEV, m.VoiceV, m.BGMFade, m.BGMFadeTime, m.BGMFadeTimeMax, m.BGSFade, m.BGSFadeTime, m.BGSFadeTimeMax,
+                    m.VoiceFadeTime, m.VoiceFadeTimeMax, m.SystemBGMV, m.SystemBGSV });
 
             DSystemDefine d = load.getSystemDefine();
             Assert.Equal(Fields(define.Vars), Fields(d.Vars));

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>存档读档、自动存读档、回顾、鉴赏、设置、结束与重新开始（issue 6）</summary>
+    /// <summary>存档读档、自动存读档、回顾、鉴赏、设置、结束与重新开始</summary>
     public class SaveLoadTests : TestEnv
     {
         // demo.txt 的按钮（屏幕坐标，左下为原点）：标题 NewGame LoadGame CG BGM Setting，x=400 y=150 起每 60；
@@ -70,9 +70,9 @@ namespace Game.Tests
             Run(p, Title(0), Next);
             Assert.Equal("This line is event 101.", Text(p));
             int pos = OVal.logic.Pos;
-            SetPicture("Graphics/Picture/issue5_pic.png", 100);
-            OVal.system.BgmP = "issue6_theme.ogg";
-            OVal.system.BgsP = "issue6_rain.ogg";
+            SetPicture("Graphics/Picture/pic.png", 100);
+            OVal.system.BgmP = "theme.ogg";
+            OVal.system.BgsP = "rain.ogg";
             OVal.system.BgsV = 60;
             Run(p, Menu, MenuButton(0), Slot(1));
             Assert.Equal("Prologue", Texts(p, "ButtonPic(Clone)/NameText ").Single());
@@ -90,10 +90,10 @@ namespace Game.Tests
 
             Assert.IsType<SGame>(OVal.scene);
             Assert.Equal(new[] { 1, 7, 0 }, new[] { OVal.logic.StoryId, OVal.system.vars.GetVar(0), OVal.system.vars.GetVar(1) });
-            Assert.Equal("Graphics/Picture/issue5_pic.png", OVal.canvas.GamePictrue[0].path);
+            Assert.Equal("Graphics/Picture/pic.png", OVal.canvas.GamePictrue[0].path);
             Assert.Equal(100f, OVal.canvas.GgamePicParent[0].X);
-            Assert.Equal("issue6_theme.ogg", p.Activity.Playing["bgm"].Name);
-            Assert.Equal(new object[] { "issue6_rain.ogg", 60 }, new object[] { OVal.system.BgsP, OVal.system.BgsV });
+            Assert.Equal("theme.ogg", p.Activity.Playing["bgm"].Name);
+            Assert.Equal(new object[] { "rain.ogg", 60 }, new object[] { OVal.system.BgsP, OVal.system.BgsV });
             // SaveLogic 存的是文本的前一个事件：读档后先重放它，点一下回到存档时的那一句
             Run(p, Next);
             Assert.Equal(pos, OVal.logic.Pos);
@@ -165,7 +165,7 @@ namespace Game.Tests
             Run(p, "click 590 450");
             Assert.Equal("title.ogg", p.Activity.Playing["bgm"].Name);
             Run(p, "click 350 450");
-            Assert.Equal("issue6_theme.ogg", p.Activity.Playing["bgm"].Name);
+            Assert.Equal("theme.ogg", p.Activity.Playing["bgm"].Name);
         }
 
         [Fact]

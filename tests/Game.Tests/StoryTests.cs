@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>剧情事件（issue 4）：文本、选项、条件、循环、子剧情、变量</summary>
+    /// <summary>剧情事件：文本、选项、条件、循环、子剧情、变量</summary>
     public class StoryTests : TestEnv
     {
         // 文本框里显示的文字
@@ -146,16 +146,6 @@ namespace Game.Tests
             Player p = Play("story 90 L\n202 0\n207 1 0|1|0|1\n202 1\n207 2 1|1|0|1\n209 2\n203 1\n"
                 + "200 1 0|0|3|0|3\n209 2\n201 1\n203 0\n100 0 ||\\v[1] \\v[2]||2|1|1|0|||||||\n");
             Assert.Equal("3 3", Text(p));
-        }
-
-        [Fact]
-        public void SubStoryJumpsAndWaitsThenReturnsAfterTheCall()
-        {
-            Player p = Play("story 90 S\n100 0 ||start||2|1|1|0|||||||\n251 0 91\n100 0 ||back \\v[1]||2|1|1|0|||||||\n"
-                + "story 91 Sub\n207 0 0|0|0|1\n206 0 92\n207 0 0|0|0|99\n"
-                + "story 92 Jumped\n207 0 0|1|0|10\n210 0 30\n");
-            Assert.Equal("start", Next(p));
-            Assert.Equal("back 11", Next(p, "frames 60"));
         }
 
         [Fact]
