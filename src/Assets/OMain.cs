@@ -1418,6 +1418,7 @@ public class OMain : MonoBehaviour
          else
          {
              Debug.LogError("Load GameBin Errror:" + www.error);
+             yield break;
          }
          string tags = read.ReadMs();
          if (tags != "ORGDAT") yield break;
@@ -1438,6 +1439,7 @@ public class OMain : MonoBehaviour
          else
          {
              Debug.LogError("Load Resources.org Errror:" + www.error);
+             yield break;
          }
 
          stageProgress = 20;

@@ -45,13 +45,14 @@ public static class UCanvas
 
         // 按描绘顺序
         tempBG = GetLayer(UIRoot, "tempBG", true).GetComponent<RawImage>();
-        senceBG = GetLayer(UIRoot, "senceBG", true).GetComponent<RawImage>();
         ImgLayer = GetLayer(UIRoot, "ImgLayer", false);
         Flickers = GetLayer(UIRoot, "Flickers", false);
-        viewport = GetLayer(UIRoot, "viewport", false);
-        viewContent = GetLayer(viewport, "viewContent", false);
         ChoiceManage = GetLayer(UIRoot, "ChoiceManage", false);
         Sliders = GetLayer(UIRoot, "Sliders", false);
+        // 界面的背景和滚动视图盖住游戏画面（文本框插在 senceBG 前面）
+        senceBG = GetLayer(UIRoot, "senceBG", true).GetComponent<RawImage>();
+        viewport = GetLayer(UIRoot, "viewport", false);
+        viewContent = GetLayer(viewport, "viewContent", false);
 
         UIInit();
     }

@@ -2,6 +2,7 @@
 // Input, Camera, audio and text assets.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -226,9 +227,12 @@ namespace UnityEngine
 
         public bool isPlaying => playing && clip != null;
 
+        // Prints (as the player's activity prints playAudio) the object, which of its sources, the clip and volume.
         public void Play()
         {
             playing = clip != null;
+            int n = gameObject.components.FindAll(c => c is AudioSource).IndexOf(this);
+            Host.LogSink?.Invoke("[audio] play " + name + " #" + n + " " + (clip != null ? clip.name : "(no clip)") + " " + volume.ToString(CultureInfo.InvariantCulture));
         }
 
         public void Stop()

@@ -431,6 +431,18 @@ namespace UnityEngine
             return children[index];
         }
 
+        // Among the parent's children (the scripts order only children).
+        public int GetSiblingIndex()
+        {
+            return parentT.children.IndexOf(this);
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            parentT.children.Remove(this);
+            parentT.children.Insert(Math.Clamp(index, 0, parentT.children.Count), this);
+        }
+
         public Transform Find(string n)
         {
             Transform t = this;

@@ -168,6 +168,7 @@ namespace UnityPlayer
 
         // The text view, one line per active, visible UI element in drawing order:
         //   path x y w h texture alpha       texture: its name, or WxH when it has none
+        //   path x y w h color=R,G,B alpha   a RawImage without texture: Unity fills it with its colour
         //   path x y w h text="..." alpha    a glyph holder: its active glyphs' names, the box around them;
         //                                     or a Text: its text, its own box
         //   ... rot=N                         appended when the element or a parent is rotated (degrees)
@@ -192,7 +193,7 @@ namespace UnityPlayer
                 Text label = text == null ? g.GetComponent<Text>() : null;
                 text = text ?? label?.text;
                 Texture tex = img != null && img.sprite != null ? img.sprite.texture : raw?.texture;
-                string name = text != null ? "text=\"" + text + "\"" : img != null && img.sprite != null ? TextureName(img) : tex?.name;
+                string name = text != null ? "text=\"" + text + "\"" : img != null && img.sprite != null ? TextureName(img) : raw != null && tex == null ? Colour(raw.color) : tex?.name;
                 if (label != null || text == null)
                 {
                     a = label != null ? label.color.a : img != null && img.sprite != null ? img.color.a : raw != null ? raw.color.a : 0;
@@ -249,6 +250,11 @@ namespace UnityPlayer
             }
             box = sb.Length > 0 ? new Rect(x0, y0, x1 - x0, y1 - y0) : default;
             return t.childCount > 0 ? sb.ToString() : null;
+        }
+
+        static string Colour(Color c)
+        {
+            return "color=" + Alpha(c.r) + "," + Alpha(c.g) + "," + Alpha(c.b);
         }
 
         static int Round(float v)

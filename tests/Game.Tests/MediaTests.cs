@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityPlayer;
 using Xunit;
 
@@ -156,15 +155,13 @@ namespace Game.Tests
         public void WeatherShakeAndFlash()
         {
             Player p = Play(false, "301 2", "302 5|5|10", "303 255,0,0|4", Pause);
-            RawImage flicker = UCanvas.Flickers.transform.Find("Flicker").GetComponent<RawImage>();
             Updates(p, 1);
             Assert.Equal(new[] { false, true, false }, new[] { Weather(0).activeSelf, Weather(1).activeSelf, Weather(2).activeSelf });
             Assert.NotEqual(Vector3.zero, UCanvas.ImgLayer.transform.localPosition);
-            Assert.True(flicker.gameObject.activeSelf);
-            Assert.Equal(new Color(1, 0, 0, 191 / 255f), flicker.color);
+            Assert.Contains("Canvas/UIRoot/Flickers/Flicker 0 0 960 540 color=255,0,0 191", p.ScreenLines());
             Updates(p, 14);
             Assert.Equal(Vector3.zero, UCanvas.ImgLayer.transform.localPosition);
-            Assert.False(flicker.gameObject.activeSelf);
+            Assert.DoesNotContain(p.ScreenLines(), l => l.Contains("/Flicker "));
         }
 
         static readonly string[] Sounds =
@@ -193,6 +190,7 @@ namespace Game.Tests
             AudioSource[] a = Camera.main.gameObject.GetComponentsInChildren<AudioSource>();
             Updates(p, 1);
             Assert.Equal(new[] { "theme", "bell", "hello", "rain" }, a.Select(s => s.clip.name));
+            Assert.Contains("[audio] play Main Camera #0 theme 1\n[audio] play Main Camera #3 rain 0.6\n[audio] play Main Camera #1 bell 1", p.Output.ToString());
             Assert.All(a, s => Assert.True(s.isPlaying));
             Assert.Equal(0.6f, a[3].volume);
             Updates(p, 6);

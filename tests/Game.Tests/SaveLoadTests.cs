@@ -147,6 +147,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ScreensFromTheMenuButtonCoverTheStoryPictureAndMessageBox()
+        {
+            Player p = Start("story 90 Cover\n400 0 0|Background/cg.png|0|0|255|100|100|0|0|0\n100 0 ||Over the picture.||2|1|1|0|||||||\n");
+            Run(p, Title(0));
+            string[] game = p.ScreenLines().ToArray();
+            string[] story = game.Where(l => l.Contains("/ImgLayer/") || l.Contains("/MessageBox_")).ToArray();
+            Assert.StartsWith("Canvas/UIRoot/ImgLayer/游戏图层[0]/游戏图层[0] 0 0 960 540 ", story[0]);
+            Assert.EndsWith("text=\"Over the picture.\" 255", story.Last());
+            // 菜单、存档、回顾、设置：界面画在图片和文本框后面；关闭后回到原来的画面
+            foreach ((string open, string close) in new[] { ("frames 1", Close), (MenuButton(0), Close), (MenuButton(2), "click 870 36"), (MenuButton(4), "click 870 36") })
+            {
+                Run(p, Menu, open);
+                Assert.Equal(story, p.ScreenLines().Take(story.Length));
+                Assert.True(p.ScreenLines().Count > story.Length + 1);
+                Run(p, close);
+                Assert.Equal(game, p.ScreenLines());
+            }
+        }
+
+        [Fact]
         public void GalleriesShowAndOpenOnlyUnlockedItems()
         {
             Player p = Start();

@@ -77,5 +77,17 @@ namespace Game.Tests
             Assert.DoesNotContain("DSystem", p.Output.ToString());
             Assert.Contains(p.ScreenLines(), l => l.Contains("back_pro_back"));
         }
+
+        [Fact]
+        public void IndependentGameWithoutGameBinStaysLoadingWithItsError()
+        {
+            OrgMaker.Build(Path.Combine(Repo, "stubs/samples/demo/demo.txt"), Path.Combine(Dir, "demo"), true);
+            File.Delete(Path.Combine(Dir, "demo/assets/Game.bin"));
+            Player p = Player.Start(new PlayerOptions { Root = Dir, GIndex = "demo", Independent = true });
+            p.Run("frames 60");
+            Assert.Contains("Error: Load GameBin Errror:", p.Output.ToString());
+            Assert.DoesNotContain("Exception", p.Output.ToString());
+            Assert.Contains(p.ScreenLines(), l => l.Contains("back_pro_back"));
+        }
     }
 }

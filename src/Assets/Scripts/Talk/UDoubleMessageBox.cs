@@ -31,6 +31,7 @@ public class UDoubleMessageBox
     public UDoubleMessageBox(DoubleMessageboxtype type)
     {
         messageBox = NewChild(UCanvas.UIRoot, "MessageBox_" + type);
+        messageBox.transform.SetSiblingIndex(UCanvas.senceBG.transform.GetSiblingIndex()); // 在界面的背景下面
         boxBG = NewChild(messageBox, "MessageBoxBG").AddComponent<RawImage>();
         faceBox = NewChild(messageBox, "FaceBox");
         faceBorder = NewChild(faceBox, "FaceBorder").AddComponent<RawImage>();
