@@ -50,8 +50,8 @@ public static class OVal
     public static FileStream fileResources;
     /// <summary>内存中的整个资源文件</summary>
     public static byte[] ResBytes;
-    /// <summary>Other 目录的图片也从 Resources.oge 读取</summary>
-    public static bool bOtherFilesLoadByBit;
+    /// <summary>Other 目录的图片也从 Resources.oge 读取（编辑器把游戏的 Other 图片也打包在里面）</summary>
+    public static bool bOtherFilesLoadByBit = true;
     /// <summary>未使用的图片数</summary>
     public static int unusedTexNum;
     /// <summary>图片变化（淡入淡出、移动、缩放、旋转、动画）中的图层</summary>

@@ -154,16 +154,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FloatButtonShowsAfter112AndRunsItsEventsOnAClick()
+        public void FloatButtonWithTheGamesPictureShowsAfter112AndRunsItsEventsOnAClick()
         {
+            // 悬浮按钮的图片在游戏的 Resources.oge 里；另加一个图片不存在的元素
             Player p = StartGame(
+                "float.element 0 100 0 missing.png 0 0 0 0 255,255,255",
                 "story 3 Float",
                 "112 0 1",
                 "100 0 ||One.||2|1|1|0|||||||",
                 "112 0 0",
                 "100 0 ||Two.||2|1|1|0|||||||",
                 "start 3");
-            Assert.Single(Lines(p, "Canvas/UIRoot/FloatController0/ButtonFont(Clone) 20 456 64 64 cui_float"));
+            Assert.Single(Lines(p, "Canvas/UIRoot/FloatController0/ButtonFont(Clone) 20 456 64 64 64x64 255"));
             // 悬浮按钮：变量 1 加 10，再打开菜单（214）
             p.Run("click 52 488");
             p.Run("frames 2");
@@ -179,6 +181,7 @@ namespace Game.Tests
             p.Run("frames 30");
             Assert.True(Says(p, "Two."));
             Assert.Empty(Lines(p, "Canvas/UIRoot/FloatController0/"));
+            Assert.DoesNotContain("Exception", p.Output.ToString());
         }
 
         [Fact]
