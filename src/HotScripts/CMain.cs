@@ -854,6 +854,12 @@ public class CMain
 
     public void MenuClick(UButton ubtn)
     {
+        OpenMenu(OVal.data.system.MenuIndex);
+    }
+
+    /// <summary>打开菜单：index 为 10001 时菜单画面，否则那个自定义界面（菜单按钮、事件 214）</summary>
+    public void OpenMenu(int index)
+    {
         OInput.SendValidClickToIOS();
         if (OVal.DataVersion >= 104)
         {
@@ -866,12 +872,12 @@ public class CMain
             if (OVal.canvas.TextChoice.listUBtn[i] != null)
                 OVal.canvas.TextChoice.listUBtn[i].SetDisplay(false);
         }
-        if (OVal.data.system.MenuIndex != 10001)
+        if (index != 10001)
         {
             if (OVal.scene is SCUI)
             {
                 OVal.scene.dispose();
-                OVal.scene.build(OVal.data.system.MenuIndex);
+                OVal.scene.build(index);
                 OVal.scene.Init();
 
             }
@@ -879,11 +885,11 @@ public class CMain
             {
                 if (!OVal.inSCui)
                 {
-                    OVal.scene = new SCUI(OVal.data.system.MenuIndex);
+                    OVal.scene = new SCUI(index);
                 }
                 else
                 {
-                    OVal.CUIFromIndex = OVal.data.system.MenuIndex;
+                    OVal.CUIFromIndex = index;
                     OVal.inSCuiOpenScui = true;
 
                 }

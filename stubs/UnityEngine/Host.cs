@@ -8,7 +8,8 @@ namespace UnityEngine
 {
     public static class Host
     {
-        static readonly Queue<(bool down, float x, float y)> mouse = new Queue<(bool, float, float)>();
+        static readonly Queue<(bool down, float x, float y, int button)> mouse = new Queue<(bool, float, float, int)>();
+        static KeyCode? key;
 
         public static string ResourcesFolder;
         public static Action<string> LogSink = Console.WriteLine;
@@ -26,6 +27,7 @@ namespace UnityEngine
             mouse.Clear();
             Input.mouse = Vector3.zero;
             Input.held = Input.down = Input.up = false;
+            Input.keyDown = key = null;
             Time.frames = 0;
             Screen.w = 1280;
             Screen.h = 720;
@@ -51,13 +53,17 @@ namespace UnityEngine
         static void Frame()
         {
             Input.down = Input.up = false;
+            Input.keyDown = key;
+            key = null;
             bool click = false;
             if (mouse.Count > 0)
             {
-                (bool down, float x, float y) e = mouse.Dequeue();
+                (bool down, float x, float y, int button) e = mouse.Dequeue();
                 Input.mouse = new Vector3(e.x, e.y, 0);
+                Input.button = e.button;
                 Input.held = Input.down = e.down;
-                Input.up = click = !e.down;
+                Input.up = !e.down;
+                click = Input.up && e.button == 0;    // buttons take left clicks only
             }
             foreach (Behaviour b in Engine.behaviours.ToArray())
             {
@@ -85,21 +91,30 @@ namespace UnityEngine
             Engine.behaviours.RemoveAll(b => b.destroyed);
         }
 
-        public static void MouseDown(float x, float y)
+        // button: 0 left, 1 right (as Input.GetMouseButton*)
+        public static void MouseDown(float x, float y, int button = 0)
         {
-            mouse.Enqueue((true, x, y));
+            mouse.Enqueue((true, x, y, button));
         }
 
-        public static void MouseUp(float x, float y)
+        public static void MouseUp(float x, float y, int button = 0)
         {
-            mouse.Enqueue((false, x, y));
+            mouse.Enqueue((false, x, y, button));
         }
 
-        public static void Click(float x, float y)
+        public static void Click(float x, float y, int button = 0)
         {
-            MouseDown(x, y);
+            MouseDown(x, y, button);
             RunFrame();
-            MouseUp(x, y);
+            MouseUp(x, y, button);
+            RunFrame();
+        }
+
+        // A key goes down in one frame and up in the next (the phone's back key is KeyCode.Escape).
+        public static void KeyPress(KeyCode k)
+        {
+            key = k;
+            RunFrame();
             RunFrame();
         }
 

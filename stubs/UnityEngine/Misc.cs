@@ -14,6 +14,11 @@ namespace UnityEngine
         Exception
     }
 
+    public enum KeyCode
+    {
+        Escape = 27
+    }
+
     public enum RuntimePlatform
     {
         IPhonePlayer,
@@ -166,6 +171,8 @@ namespace UnityEngine
         internal static bool held;
         internal static bool down;
         internal static bool up;
+        internal static int button;
+        internal static KeyCode? keyDown;
 
         public static Vector3 mousePosition => mouse;
 
@@ -178,17 +185,22 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button)
         {
-            return button == 0 && down;
+            return button == Input.button && down;
         }
 
         public static bool GetMouseButtonUp(int button)
         {
-            return button == 0 && up;
+            return button == Input.button && up;
         }
 
         public static bool GetMouseButton(int button)
         {
-            return button == 0 && held;
+            return button == Input.button && held;
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return key == keyDown;
         }
     }
 

@@ -1,4 +1,4 @@
-// Stands in for the person at the phone: typed commands (frames, click, press, send, screen, quit) and a
+// Stands in for the person at the phone: typed commands (frames, click, rclick, back, press, send, screen, quit) and a
 // text view of what the screen shows.
 using System;
 using System.Collections;
@@ -62,6 +62,12 @@ namespace UnityPlayer
                     break;
                 case "click":
                     Host.Click(float.Parse(a[0], Inv), float.Parse(a[1], Inv));
+                    break;
+                case "rclick":
+                    Host.Click(float.Parse(a[0], Inv), float.Parse(a[1], Inv), 1);
+                    break;
+                case "back":
+                    Host.KeyPress(KeyCode.Escape);
                     break;
                 case "press":
                     Press(rest);

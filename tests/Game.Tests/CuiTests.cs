@@ -32,15 +32,6 @@ namespace Game.Tests
             return StartTests.NewGame(StartTests.StartSample(Dir, "cui", build: false));
         }
 
-        // 返回键按下两帧（OMain 隔帧更新场景）
-        static void Back(Player p)
-        {
-            OInput.BackButton = true;
-            p.Run("frames 2");
-            OInput.BackButton = false;
-            p.Run("frames 2");
-        }
-
         static string[] Lines(Player p, string prefix)
         {
             return p.ScreenLines().Where(l => l.StartsWith(prefix)).ToArray();
@@ -107,47 +98,46 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ScreenEventsRunAroundTheDrawingAndExitsKeepTheLine()
+        public void Event214OpensTheScreenItNamesAndItsExitsGoOnWithTheStory()
         {
-            // 自定义界面 1：读入前设字符串 0，读入后设变量 2；不用返回键退出；返回游戏、返回标题两个按钮
+            // 自定义界面 1：读入前设字符串 0，读入后设变量 2；右键退出，不用返回键退出；打开界面 0、返回标题两个按钮
             Player p = StartGame(
-                "cui 0 0 0",
+                "cui 0 1 0",
                 "215 0 0|Pre",
                 "cui.after",
                 "207 0 2|0|0|5",
                 "cui.item 2 1 - - 0 0 220 60 0 0 0 255,255,255",
                 "cui.item 3 0 - - 0 0 320 60 0 2 0 255,255,255",
                 "cui.item 1 0 Graphics/UI/cui_exit.png - 0 0 580 120 0 0 0 255,255,255",
-                "151 0",
+                "214 0 0",
                 "cui.item 1 0 Graphics/UI/cui_exit.png - 0 0 580 220 0 0 0 255,255,255",
-                "208 0");
-            // 菜单（自定义界面 0）用返回键退出：回到同一句
-            OVal.canvas.MenuClick(OVal.canvas.menu);
-            p.Run("frames 2");
-            Assert.IsType<SCUI>(OVal.scene);
-            Back(p);
-            Assert.IsType<SGame>(OVal.scene);
-            Assert.False(OVal.logic.isCui);
-
-            // 像子界面关闭时那样打开自定义界面 1：项目在读入前事件之后、读入后事件之前画出
-            OVal.scene = new SCUI(1);
-            p.Run("frames 2");
+                "208 0",
+                "story 3 Call",
+                "214 0 1",
+                "100 0 ||One.||2|1|1|0|||||||",
+                "214 0 1",
+                "100 0 ||Two.||2|1|1|0|||||||",
+                "214 0 1",
+                "start 3");
+            // 剧情的 214 0 1 打开界面 1：项目在读入前事件之后、读入后事件之前画出
             Assert.Equal(1, OVal.CUIFromIndex);
             Assert.Equal(new[] { "text=\"Pre\"", "text=\"0\"" }, Lines(p, "Canvas/UIRoot/SCUI1/Text").Select(l => l.Split(' ')[5]));
             Assert.Equal(5, OVal.system.vars.GetVar(2));
-            Back(p);
+            // 返回键不关它，右键关掉，剧情接着走
+            p.Run("back");
             Assert.IsType<SCUI>(OVal.scene);
+            SaveLoadTests.Run(p, "rclick 480 300");
+            Assert.True(Says(p, "One."));
 
-            // 退出按钮的点击不再给文本
-            p.Run("click 660 396");
-            p.Run("frames 30");
-            Assert.IsType<SGame>(OVal.scene);
-            Assert.True(Says(p, "Line one: press the menu button."));
+            // 再次打开界面 1，它的按钮（214 0 0）打开界面 0，界面 0 用返回键关掉
+            SaveLoadTests.Run(p, "click 480 100", "click 660 396");
+            Assert.Empty(Lines(p, "Canvas/UIRoot/SCUI1"));
+            Assert.Contains(Menu + "/Text 220 456 60 24 text=\"Score\" 255", Lines(p, Menu));
+            SaveLoadTests.Run(p, "back");
+            Assert.True(Says(p, "Two."));
 
             // 界面的按钮返回标题（208）：界面也关掉
-            OVal.scene = new SCUI(1);
-            p.Run("click 660 296");
-            p.Run("frames 60");
+            SaveLoadTests.Run(p, "click 480 100", "click 660 296");
             Assert.IsType<STitle>(OVal.scene);
             Assert.Empty(Lines(p, "Canvas/UIRoot/SCUI1"));
             Assert.False(OVal.inSCui);
@@ -174,7 +164,7 @@ namespace Game.Tests
             Assert.Empty(Lines(p, "Canvas/UIRoot/FloatController0/"));
             Assert.Contains(Menu + "/Text 320 456 24 24 text=\"10\" 255", Lines(p, Menu));
             // 回到游戏还是同一句；点一下剧情走到 112 0：隐藏
-            Back(p);
+            p.Run("back");
             p.Run("frames 30");
             Assert.True(Says(p, "One."));
             p.Run("click 480 100");
@@ -194,7 +184,7 @@ namespace Game.Tests
                 "100 0 ||After the menu.||2|1|1|0|||||||",
                 "start 4");
             Assert.IsType<SCUI>(OVal.scene);
-            Back(p);
+            p.Run("back");
             p.Run("frames 30");
             Assert.IsType<SGame>(OVal.scene);
             Assert.True(Says(p, "After the menu."));

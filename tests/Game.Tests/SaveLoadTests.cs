@@ -29,7 +29,7 @@ namespace Game.Tests
             return p.ScreenLines().Where(l => l.Contains(path)).Select(l => Regex.Match(l, "text=\"(.*)\"").Groups[1].Value).ToArray();
         }
 
-        static void Run(Player p, params string[] commands)
+        internal static void Run(Player p, params string[] commands)
         {
             foreach (string c in commands)
             {
@@ -116,6 +116,20 @@ namespace Game.Tests
             Run(p, Slot(2));
             Assert.IsType<SGame>(OVal.scene);
             Assert.Equal(1, OVal.system.vars.GetVar(0));
+        }
+
+        [Fact]
+        public void BackKeyClosesTheSaveScreenAndTheSettingsOpenedFromTheGameMenu()
+        {
+            Player p = Start();
+            Run(p, Title(0), Menu, MenuButton(0));
+            Assert.IsType<SFile>(OVal.scene);
+            Run(p, "back");
+            Assert.IsType<SGame>(OVal.scene);
+            Run(p, Menu, MenuButton(4));
+            Assert.IsType<SSystem>(OVal.scene);
+            Run(p, "back");
+            Assert.IsType<SGame>(OVal.scene);
         }
 
         [Fact]

@@ -68,6 +68,10 @@ public class OInput
 		TouchX = TouchTemX;
 		TouchY = TouchTemY;
 		OnTouchUp = false;
+		// 安卓的返回键（Unity 报作 Escape）；返回键和右键（SCUI 的退出）的这一帧要更新场景，场景才看得到
+		BackButton = Input.GetKeyDown(KeyCode.Escape);
+		if (BackButton || Input.GetMouseButtonUp(1))
+			isSkipFrame = false;
 		if (Input.GetMouseButtonDown(0)){
 			isSkipFrame = false;
 			OnTouchUp = false;
