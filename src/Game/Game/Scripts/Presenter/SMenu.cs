@@ -48,6 +48,7 @@
       {
         OInput.TouchLDX = 0;
         FadeScene(255, 0, true);
+        isBackToGame = true;
       }
     }
 
