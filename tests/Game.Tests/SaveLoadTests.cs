@@ -38,16 +38,22 @@ namespace Game.Tests
             }
         }
 
-        // 样例（可加剧情，从剧情 90 开始），点掉指导画面到标题
-        Player Start(string stories = null)
+        /// <summary>dir/src 下的样例描述（可加剧情，从剧情 90 开始）</summary>
+        internal static string Demo(string dir, string stories)
         {
-            string src = Path.Combine(Dir, "src");
+            string src = Path.Combine(dir, "src");
             Directory.CreateDirectory(src);
             foreach (string f in Directory.GetFiles(Path.Combine(StartTests.Repo, "stubs/samples/demo")))
                 File.Copy(f, Path.Combine(src, Path.GetFileName(f)));
             if (stories != null)
                 File.AppendAllText(Path.Combine(src, "demo.txt"), "\nstart 90\n" + stories);
-            OrgMaker.Build(Path.Combine(src, "demo.txt"), Path.Combine(Dir, "demo"), false);
+            return Path.Combine(src, "demo.txt");
+        }
+
+        // 样例（可加剧情），点掉指导画面到标题
+        Player Start(string stories = null)
+        {
+            OrgMaker.Build(Demo(Dir, stories), Path.Combine(Dir, "demo"), false);
             OVal.isFirst = true;    // 声音交给这次启动的 activity
             Player p = StartTests.StartSample(Dir, build: false);
             Run(p, "frames 180", "click 480 270", "frames 140");
@@ -94,10 +100,26 @@ namespace Game.Tests
             Assert.Equal(100f, OVal.canvas.GgamePicParent[0].X);
             Assert.Equal("issue6_theme.ogg", p.Activity.Playing["bgm"].Name);
             Assert.Equal(new object[] { "issue6_rain.ogg", 60 }, new object[] { OVal.system.BgsP, OVal.system.BgsV });
-            // SaveLogic 存的是文本的前一个事件：读档后先重放它，点一下回到存档时的那一句
-            Run(p, Next);
             Assert.Equal(pos, OVal.logic.Pos);
             Assert.Equal("This line is event 101.", Text(p));
+        }
+
+        [Fact]
+        public void LoadShowsTheSavedLineAtOnceAndTheReplayHasItOnce()
+        {
+            // 存档那一句的前一个事件：2 号位是变量操作，3 号位是文本
+            Player p = Start("story 90 Evening\n100 0 Kai||Morning comes.||2|1|1|0|||||||\n207 0 0|0|0|30\n"
+                + "100 0 Kai||Evening falls, counter \\v[1].||2|1|1|0|||||||\n100 0 Kai||Night comes.||2|1|1|0|||||||\n");
+            Run(p, Title(0), Next, Menu, MenuButton(0), Slot(1), Close, Next, Menu, MenuButton(0), Slot(2));
+            string[] replay = { "【Kai】", "Morning comes.", "Evening falls, counter 30.", "Night comes." };
+
+            p = StartTests.StartSample(Dir, build: false);
+            Run(p, "frames 60", Title(1), Slot(2));
+            Assert.Equal("Night comes.", Text(p));
+            Assert.Equal(replay, OVal.system.replay.replay);
+            Run(p, Menu, MenuButton(1), Slot(1));
+            Assert.Equal("Evening falls, counter 30.", Text(p));
+            Assert.Equal(replay.Take(3), OVal.system.replay.replay);
         }
 
         [Fact]

@@ -289,6 +289,15 @@ public class IMain
 		{
 			num++;
 		}
+		// 文本处存的是前一个事件（Pos-1），读档从它重放到存档的那一句：那一句已在回顾里，不再追加；前一个也是文本时
+		// 重放它不等点击（OVal.bLoadPre，IText 结束时清除）。剧情开头、否则（211）和自动存档（218）之后存的是事件自己
+		bool pre = num > 0 && num + 1 < Story.Length && (IsText(Story[num + 1].Code) || Story[num + 1].Code == 204)
+			&& Story[num].Code != 211 && Story[num - 1].Code != 211 && Story[num - 1].Code != 218;
+		if (pre && IsText(Story[num + 1].Code))
+		{
+			OVal.canvas.message.SetShownText(Story[num + 1].Argv);
+		}
+		OVal.bLoadPre = pre && IsText(Story[num].Code);
 		JumpToIndex(num);
 		int num2 = read.ReadInt();
 		if (num2 != 0)
@@ -384,6 +393,12 @@ public class IMain
 				}
 			}
 		}
+	}
+
+	// 显示文本的事件
+	private static bool IsText(int code)
+	{
+		return code == 100 || code == 101 || code == 1010 || code == 1011;
 	}
 
 	public void JumpStory(int id)

@@ -356,7 +356,7 @@ public class CMessage{
                     Dmessageboxlis[o].ClearNameText();
                     string name = MadeString(args[(int)DMessageText.name], 0, 210);
                     currentName = name;
-                    if(nameText != args[(int)DMessageText.name])
+                    if(nameText != args[(int)DMessageText.name] && !OVal.bLoadPre)
                     {
                         OVal.system.replay.Add(name, true);
                         nameText = args[(int)DMessageText.name];
@@ -432,7 +432,7 @@ public class CMessage{
 
                 //文本设置
                 MessageText = args[(int)DMessageText.msg];
-                if (msgText != MessageText)
+                if (msgText != MessageText && !OVal.bLoadPre)     // 读档重放的前一句已在回顾里
                 {
                     OVal.system.replay.Add(MadeString(args[(int)DMessageText.msg], 0, 0), false);
                     msgText = MessageText;
@@ -458,6 +458,14 @@ public class CMessage{
         {
             cachMessage[i] = list[i];
         }
+    }
+    /// <summary>
+    /// 读档：存档时显示的文本已在回顾里，读档重放到它时不再追加
+    /// </summary>
+    public void SetShownText(string[] args)
+    {
+        nameText = args[(int)DMessageText.name];
+        msgText = args[(int)DMessageText.msg];
     }
     public void ReFresh()
     {

@@ -155,7 +155,12 @@ public partial class IEventMaker
 
         public override bool Finish()
         {
-            return !OVal.canvas.message.IsShowing();
+            if (OVal.canvas.message.IsShowing())
+            {
+                return false;
+            }
+            OVal.bLoadPre = false;      // 读档重放的前一句到此为止，存档的那一句等点击
+            return true;
         }
     }
 
