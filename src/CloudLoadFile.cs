@@ -124,7 +124,7 @@ public class CloudLoadFile{
 			Hashtable hashtable = (Hashtable)jsonObject["Canvas"];
 			dCanvas.FloatStatus = Convert.ToInt32(hashtable["FloatStatus"]);
 			dCanvas.WeatherType = Convert.ToInt32(hashtable["WeatherType"]);
-			string[] array = hashtable["Layers"].ToString().Split("\\|".ToCharArray());
+			string[] array = hashtable["Layers"].ToString().Split('|');
 			dCanvas.Layers = array;
 			dCanvas.CuiIndex = Convert.ToInt32(hashtable["CuiIndex"]);
 			return dCanvas;
@@ -177,9 +177,9 @@ public class CloudLoadFile{
 		try
 		{
 			Hashtable hashtable = (Hashtable)jsonObject["SystemDefine"];
-			string[] array = hashtable["Vars"].ToString().Split("\\|".ToCharArray());
+			string[] array = hashtable["Vars"].ToString().Split('|');
 			dSystemDefine.Vars = array;
-			string[] array2 = hashtable["String"].ToString().Split("\\|".ToCharArray());
+			string[] array2 = hashtable["String"].ToString().Split('|');
 			dSystemDefine.String = array2;
 			return dSystemDefine;
 		}

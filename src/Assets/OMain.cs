@@ -1150,7 +1150,6 @@ public class OMain : MonoBehaviour
         string s_strGameIndex = OVal.guid;
         s_strGameIndex = OVal.gindex;
 
-        SetAllPath(s_strGameIndex, OVal.userId);
         //分支直接集中在内部
         if (gameIndexStr.Length >= 10)
         {
@@ -1160,6 +1159,7 @@ public class OMain : MonoBehaviour
         {
             OVal.isFreeUser = false;
         }
+        SetAllPath(s_strGameIndex, OVal.userId);
 
         if (!OVal.isFreeUser)
         {

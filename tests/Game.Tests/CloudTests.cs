@@ -107,6 +107,62 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void QuotesInALineAndBackslashesInAStringSurviveACloudSaveAndLoad()
+        {
+            Serve();
+            string demo = SaveLoadTests.Demo(Dir, "story 90 Dock\n215 0 0|C:\\game\\x\n100 0 Kai||Dock \"two\"||2|1|1|0|||||||\n");
+            OrgMaker.Build(demo, Path.Combine(Dir, "a/demo"), false);
+            OrgMaker.Build(demo, Path.Combine(Dir, "b/demo"), false);
+            Player p = StartSigned(Path.Combine(Dir, "a"));
+            Run(p, "click 480 270", "frames 80", Title(0), Menu, SaveButton, Slot(0));
+            Assert.Contains(portal.Log, l => l.StartsWith("POST cloud_save uid=u1") && l.EndsWith("saved 1"));
+            p.Run("send EndGame");
+
+            Player q = StartSigned(Path.Combine(Dir, "b"));
+            Run(q, "click 480 270", "frames 80", Title(1), Slot(0));
+            Assert.Equal("Dock \"two\"", Texts(q, "/TextViewport ").Last());
+            Assert.Equal(@"C:\game\x", OVal.system.strGame.GetString(0));
+        }
+
+        [Fact]
+        public void ALaterSaveFromAnotherPlayerInTheSameSlotIsListedAndLoaded()
+        {
+            Serve();
+            portal.State.Covers["demo"] = File.ReadAllBytes(Path.Combine(StartTests.Repo, "stubs/samples/demo/title.png"));
+            Player p = StartSigned(Path.Combine(Dir, "a"));
+            PlayToSecondLine(p);
+            Run(p, Menu, SaveButton, Slot(0));
+            p.Run("send EndGame");
+            Player q = StartSigned(Path.Combine(Dir, "b"));
+            PlayToSecondLine(q);
+            OVal.system.vars.SetVar(2, 9);
+            Run(q, "frames 600", Menu, SaveButton, Slot(0));     // 比 a 的存档晚
+            q.Run("send EndGame");
+
+            // a 列出并读取 b 的存档：封面（cloud_down_tex），不是本机的缩略图
+            Player r = StartSigned(Path.Combine(Dir, "a"));
+            Run(r, Title(1));
+            Assert.Contains(r.ScreenLines(), l => l.Contains("ButtonPic(Clone)/Pic 323 493 48 27 960x540 "));
+            Run(r, Slot(0));
+            Assert.Equal(9, OVal.system.vars.GetVar(2));
+        }
+
+        [Fact]
+        public void TwoUsersOnOneGameFolderSeeOnlyTheirOwnSaves()
+        {
+            OVal.isFreeUser = false;        // 新启动的进程
+            Player p = StartSigned(Path.Combine(Dir, "a"));
+            PlayToSecondLine(p);
+            Run(p, Menu, SaveButton, Slot(0));
+            p.Run("send EndGame");
+            Assert.True(File.Exists(Path.Combine(Dir, "a/demo/u1/save1.oge")));
+
+            Player q = StartSigned(Path.Combine(Dir, "a"), "u2");
+            Run(q, Title(1));
+            Assert.Empty(Texts(q, "ButtonPic(Clone)/NameText "));
+        }
+
+        [Fact]
         public void ExVariablesComeBackOnAnotherDeviceThroughCloudLoadEx()
         {
             Serve();

@@ -105,7 +105,7 @@ public class SFile : SBase
         string date;
         Texture2D pic;
         UButtonPic btn = btns[index];
-        if (!DSaveFile.LoadHeader(index + 1, out name, out date, out pic))
+        if (IsCloudNewer(index) || !DSaveFile.LoadHeader(index + 1, out name, out date, out pic))
         {
             btn.SetBaseButton();
             return;
@@ -133,10 +133,33 @@ public class SFile : SBase
                 CloudSave(index);
             }
         }
-        else if (!DSaveFile.LoadData(index + 1) && !OVal.CloseCloud)
+        else
         {
-            CloudLoad(index);
+            FreeLimitLoad(index);
+            if ((IsCloudNewer(index) || !DSaveFile.LoadData(index + 1)) && !OVal.CloseCloud)
+            {
+                CloudLoad(index);
+            }
         }
+    }
+
+    // 云存档：解锁后读本机在限免期间存的存档，改为普通存档，OMain 的下一次自动上传重新上传它
+    private void FreeLimitLoad(int index)
+    {
+        OperationCloud cloud = OperationCloud.GetInstance();
+        FrameInfo f = OVal.CloseCloud ? null : cloud.LocalClouds[index] as FrameInfo;
+        if (f != null && f == cloud.GameClouds[index] && f.Header.IsFreeLimit && cloud.isOpenLock)
+        {
+            f.Header.IsFreeLimit = false;
+            cloud.FreeLoadSaveIndex = index;
+        }
+    }
+
+    // 云存档：OperationCloud 留下的是云端较新的帧（别的设备存的），不是本机存档文件的那一帧
+    private bool IsCloudNewer(int index)
+    {
+        OperationCloud cloud = OperationCloud.GetInstance();
+        return !OVal.CloseCloud && cloud.GameClouds[index] != null && cloud.GameClouds[index] != cloud.LocalClouds[index];
     }
 
     // 云存档：各存档位的云端状态（OperationCloud）：限免图标；只在云端的存档显示封面、剧情名和存档时间
@@ -150,7 +173,7 @@ public class SFile : SBase
             btns[i].SetTimeLimitFreeIcon();
             btns[i].IsShowTimeLimitIcon(cloud.LocalFreeLimitArray[i] == "1");
             FrameInfo f = (cloud.GameClouds[i] ?? cloud.LocalClouds[i]) as FrameInfo;
-            if (f == null || System.IO.File.Exists(DSaveFile.SavePath(i + 1)))
+            if (f == null || !IsCloudNewer(i) && System.IO.File.Exists(DSaveFile.SavePath(i + 1)))
                 continue;
             if (cloud.GetCloudTexture() != null)
                 btns[i].SetPicBack(cloud.GetCloudTexture());

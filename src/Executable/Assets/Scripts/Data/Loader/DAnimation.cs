@@ -758,7 +758,7 @@ public class DGameString
             }
         }
         s = num + s + "|";
-        dSystemDefine.String = s.Split("\\|".ToCharArray());
+        dSystemDefine.String = s.Split('|');
     }
 
     public void LoadData(OReadData read, bool isold = false)
@@ -1005,7 +1005,7 @@ public class DGameVariables
             }
         }
         s = num + s + "|";
-        dSystemDefine.Vars = s.Split("\\|".ToCharArray());
+        dSystemDefine.Vars = s.Split('|');
     }
 
     public void LoadData(OReadData read, bool isold = false)

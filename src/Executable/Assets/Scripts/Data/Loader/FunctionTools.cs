@@ -106,7 +106,7 @@ public class FunctionTools
                         {
                             if (item.Key != s_SpecialString[1])
                             {
-                                concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + item.Value + '"';
+                                concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + item.Value?.Replace("\\", "\\\\").Replace("\"", "\\\"") + '"';
                             }
                             else
                             {
@@ -115,7 +115,7 @@ public class FunctionTools
                         }
                         else
                         {
-                            concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + item.Value + '"';
+                            concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + item.Value?.Replace("\\", "\\\\").Replace("\"", "\\\"") + '"';
                         }
                     }
                     else
@@ -125,7 +125,7 @@ public class FunctionTools
                 }
                 else
                 {
-                    concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + item.Value + '"';
+                    concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + item.Value?.Replace("\\", "\\\\").Replace("\"", "\\\"") + '"';
                 }
 
                 if (iTagIndex < (array_Fields.Count - 1))
