@@ -131,6 +131,12 @@ namespace UnityEngine
         {
         }
 
+        // Unity copies the source rectangle of the screen into the texture at destX, destY. The stand-in has no
+        // renderer, so there is no screen to read: the texture's pixels stay as they are (blank when it is new).
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+        }
+
         public void Compress(bool highQuality)
         {
         }

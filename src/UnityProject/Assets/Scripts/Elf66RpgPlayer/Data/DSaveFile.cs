@@ -33,10 +33,21 @@ public static class DSaveFile
         screenShotTex = Convert.ToBase64String(Thumbnail(area).EncodeToPNG());
     }
 
-    // 画面的 1/4 大小的缩略图；没有渲染器可以读取像素，所以是空白图片
+    // 画面的 1/4 大小的缩略图：读取屏幕（本帧画完后），每 4 个像素取一个
     private static Texture2D Thumbnail(Rect area)
     {
-        return new Texture2D((int)(area.width / 4f + 0.5f), (int)(area.height / 4f + 0.5f), TextureFormat.RGB24, false);
+        Texture2D screen = new Texture2D((int)area.width, (int)area.height, TextureFormat.RGB24, false);
+        screen.ReadPixels(area, 0, 0);
+        screen.Apply();
+        Texture2D tex = new Texture2D((int)(area.width / 4f + 0.5f), (int)(area.height / 4f + 0.5f), TextureFormat.RGB24, false);
+        Color[] pixels = new Color[tex.width * tex.height];
+        for (int i = 0; i < pixels.Length; i++)
+        {
+            pixels[i] = screen.GetPixel(i % tex.width * 4, i / tex.width * 4);
+        }
+        tex.SetPixels(pixels);
+        tex.Apply();
+        return tex;
     }
 
     /// <summary>存档文件（存档位从 1 开始）</summary>
