@@ -36,7 +36,11 @@ namespace UnityEngine
                     string exact = Path.Combine(dir, parts[i]);
                     dir = Directory.Exists(exact) ? exact : Array.Find(Directory.GetDirectories(dir), d => string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase));
                 }
-                foreach (string f in dir == null || file != null ? new string[0] : Directory.GetFiles(dir))
+                if (dir == null || file != null)
+                {
+                    continue;
+                }
+                foreach (string f in Directory.GetFiles(dir))
                 {
                     int r = Array.IndexOf(extensions, Path.GetExtension(f).ToLowerInvariant());
                     if (r >= 0 && r < rank && string.Equals(Path.GetFileNameWithoutExtension(f), parts[^1], StringComparison.OrdinalIgnoreCase))

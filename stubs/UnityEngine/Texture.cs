@@ -132,9 +132,16 @@ namespace UnityEngine
         }
 
         // Unity copies the source rectangle of the screen into the texture at destX, destY. The stand-in has no
-        // renderer, so there is no screen to read: the texture's pixels stay as they are (blank when it is new).
+        // renderer, so the screen it reads is never drawn on: the rectangle comes back opaque black.
         public void ReadPixels(Rect source, int destX, int destY)
         {
+            for (int y = Math.Max(0, destY); y < Math.Min(h, destY + (int)source.height); y++)
+            {
+                for (int x = Math.Max(0, destX); x < Math.Min(w, destX + (int)source.width); x++)
+                {
+                    pixels[y * w + x] = new Color32 { a = 255 };
+                }
+            }
         }
 
         public void Compress(bool highQuality)

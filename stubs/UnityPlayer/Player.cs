@@ -94,7 +94,8 @@ namespace UnityPlayer
             Host.Reset();
             Host.LogSink = p.Log;
             Host.OnQuit = () => p.quitPending = true;
-            Host.ResourcesFolders = o.ResourcesFolder == null ? new[] { Path.Combine(RepoRoot(), "src", "Resources") } : new[] { Path.Combine(RepoRoot(), "src", "Resources"), o.ResourcesFolder };
+            string resources = Path.Combine(RepoRoot(), "src", "Resources");
+            Host.ResourcesFolders = o.ResourcesFolder == null ? new[] { resources } : new[] { resources, o.ResourcesFolder };
             Host.SetScreen(o.Width, o.Height);
             Host.SetPlatform(RuntimePlatform.Android);
             string root = Path.GetFullPath(o.Root).TrimEnd('/');

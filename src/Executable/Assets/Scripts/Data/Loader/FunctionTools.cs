@@ -63,6 +63,12 @@ public class FunctionTools
         return outStr;
     }
 
+    // Json 字符串值里的 \ 和 " 要转义
+    private static string JsonEscape(string value)
+    {
+        return value?.Replace("\\", "\\\\").Replace("\"", "\\\"");
+    }
+
     /// <summary>
     /// 组合 Json格式数据
     /// </summary>
@@ -106,7 +112,7 @@ public class FunctionTools
                         {
                             if (item.Key != s_SpecialString[1])
                             {
-                                concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + item.Value?.Replace("\\", "\\\\").Replace("\"", "\\\"") + '"';
+                                concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + JsonEscape(item.Value) + '"';
                             }
                             else
                             {
@@ -115,7 +121,7 @@ public class FunctionTools
                         }
                         else
                         {
-                            concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + item.Value?.Replace("\\", "\\\\").Replace("\"", "\\\"") + '"';
+                            concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + JsonEscape(item.Value) + '"';
                         }
                     }
                     else
@@ -125,7 +131,7 @@ public class FunctionTools
                 }
                 else
                 {
-                    concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + item.Value?.Replace("\\", "\\\\").Replace("\"", "\\\"") + '"';
+                    concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + JsonEscape(item.Value) + '"';
                 }
 
                 if (iTagIndex < (array_Fields.Count - 1))
