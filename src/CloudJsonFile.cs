@@ -6,7 +6,7 @@ public class CloudJsonFile{
 	{
 		System.IO.FileInfo fileInfo = new System.IO.FileInfo(OVal.cloudJsonPath);
 		if(!fileInfo.Exists){
-			fileInfo.CreateText();
+			fileInfo.CreateText().Close();
 			return string.Empty;
 		}
 		string text = string.Empty;
@@ -24,7 +24,7 @@ public class CloudJsonFile{
 	{
 		System.IO.FileInfo fileInfo = new System.IO.FileInfo(OVal.localSaveJsonPath);
 		if(!fileInfo.Exists){
-			fileInfo.CreateText();
+			fileInfo.CreateText().Close();
 			return string.Empty;
 		}
 		string text = string.Empty;
@@ -64,7 +64,7 @@ public class CloudJsonFile{
 	{
 		System.IO.FileInfo fileInfo = new System.IO.FileInfo(OVal.cloudNormalEXJsonPath);
 		if(!fileInfo.Exists){
-			fileInfo.CreateText();
+			fileInfo.CreateText().Close();
 			return string.Empty;
 		}
 		string text = string.Empty;
@@ -82,7 +82,7 @@ public class CloudJsonFile{
 	{
 		System.IO.FileInfo fileInfo = new System.IO.FileInfo(OVal.cloudFreeEXJsonPath);
 		if(!fileInfo.Exists){
-			fileInfo.CreateText();
+			fileInfo.CreateText().Close();
 			return string.Empty;
 		}
 		string text = string.Empty;

@@ -64,7 +64,8 @@ public class CloudLoadFile{
 
 	public DLogic getLogic()
 	{
-		Hashtable json = (Hashtable)jsonObject["Logic"];
+		// 存档文本解析失败时 jsonObject 为 null：同其它部分一样返回默认值
+		Hashtable json = jsonObject == null ? null : jsonObject["Logic"] as Hashtable;
 		allDepth = -1;
 		DLogic logic = getLogic(json);
 		DLogic dLogic = new DLogic();
@@ -89,17 +90,18 @@ public class CloudLoadFile{
 			int storyId = Convert.ToInt32(json["StoryId"]);
 			int pos = Convert.ToInt32(json["Pos"]);
 			int haveSub = Convert.ToInt32(json["IsHaveSub"]);
+			string[] array = new string[0];
 			if (json["IndentStack"].ToString() != string.Empty)
 			{
 				Hashtable hashtable = (Hashtable)json["IndentStack"];
 				int length = Convert.ToInt32(hashtable["length"]);
-				string[] array = new string[length];
+				array = new string[length];
 				for (int i = 0; i < length; i++)
 				{
 					array[i] = hashtable[i + string.Empty].ToString();
 				}
-				dLogic = new DLogic(depth, storyId, pos, haveSub, array, null);
 			}
+			dLogic = new DLogic(depth, storyId, pos, haveSub, array, null);
 			if (json["SubStory"].ToString() != string.Empty)
 			{
 				Hashtable subJson = (Hashtable)json["SubStory"];

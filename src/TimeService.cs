@@ -64,7 +64,7 @@ public class TimeService {
 				deltaTime = 0;
 			}
 			elapsedTime += realDeltaTime;
-			if(elapsedTime >= VERIFYTIME)
+			if(enableVerify && elapsedTime >= VERIFYTIME)
 			{
 				elapsedTime = 0;
 				OMain.GetInstance().GetServertime();

@@ -660,21 +660,22 @@ public class OMain : MonoBehaviour
         //认证值
         string Mark_Auth = s_MDFiveArray[0];
        string ss= s_MDFiveArray[0];
-       string jsonAuth = ss.Substring(1,3);
+       //md5 未及时返回时为空：照常发出，由服务器拒绝，走失败的处理
+       string jsonAuth = ss.Length > 3 ? ss.Substring(1,3) : ss;
         Debug.Log("Auth-------------"+jsonAuth);
        Dictionary<string,string> jsonObject = new Dictionary<string, string>();
        jsonObject.Add("r",jsonAuth);
        jsonAuth = XUPorterJSON.MiniJSON.jsonEncode(jsonObject);
        
         Debug.Log("Auth-------------"+jsonAuth);
+       //表单的值由 ShowFPS 统一转义
        Mark_Auth = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(jsonAuth));
-       Mark_Auth = WWW.EscapeURL(Mark_Auth);
         //签名
         //* 签名字串: 将前前字句 api.domain 中, 不含 query、fragment 的全部字符, 及剩余参数 query 中的所有参数(auth 除外, sign 除外), 根据参数名的 ASCII 码表的顺序排序后做 md5 
         //签名内容中包含本平台未定义的其它参数不会导致认证失败
         //签名算法: md5
 
-        Mark_Sign = "sign=" +s_MDFiveArray[1];
+        Mark_Sign = "sign=" + (s_MDFiveArray.Length > 1 ? s_MDFiveArray[1] : string.Empty);
         Mark_Url = Mark_Url + Mark_GetList + "&" + Mark_Sign;
         Dictionary<string, string> dic_PostList = this.GetPost(post_Type, Mark_Auth, i_PointIndex);
           Debug.Log("Auth-------------"+Mark_Auth);

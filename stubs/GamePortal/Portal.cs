@@ -39,9 +39,6 @@ namespace GamePortal
     {
         public const string DefaultSecret = "YOUR_APP_SECRET";
 
-        // the form fields the scripts post (ShowFPS joins them unescaped, so a value may hold "&" or "=")
-        static readonly string[] FormFields = { "auth", "uid", "guid", "gindex", "content", "varsEx", "varsType", "limitfree", "token" };
-
         public readonly PortalState State;
         public readonly string Secret;
         public readonly string DataFolder;
@@ -167,13 +164,13 @@ namespace GamePortal
             string raw = c.Request.RawUrl ?? "/";
             int q = raw.IndexOf('?');
             string path = q < 0 ? raw : raw.Substring(0, q);
-            List<KeyValuePair<string, string>> query = Pieces(q < 0 ? "" : raw.Substring(q + 1), null);
+            List<KeyValuePair<string, string>> query = Pieces(q < 0 ? "" : raw.Substring(q + 1), false);
             string body;
             using (StreamReader r = new StreamReader(c.Request.InputStream, Encoding.UTF8))
             {
                 body = r.ReadToEnd();
             }
-            Dictionary<string, string> form = ToMap(Pieces(body, FormFields));
+            Dictionary<string, string> form = ToMap(Pieces(body, true));
             Dictionary<string, string> args = ToMap(query);
             string name = path.StartsWith("/api/cloud/") ? path.Substring(11) : path == "/api/newClient" && args.ContainsKey("action") ? args["action"] : path;
             Answer a;
@@ -193,23 +190,24 @@ namespace GamePortal
             }
         }
 
-        // "a=1&b=2" as sent (no unescaping: the sign is over the raw text). With known fields, a piece that does not
-        // start with one of them belongs to the value before it.
-        static List<KeyValuePair<string, string>> Pieces(string s, string[] known)
+        // "a=1&b=2": a query as sent (no unescaping: the sign is over the raw text); a form body decoded the standard
+        // way ("+" a space, %XX a UTF-8 byte), as the scripts escape each value.
+        static List<KeyValuePair<string, string>> Pieces(string s, bool form)
         {
             List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
             foreach (string piece in s.Split('&'))
             {
                 int eq = piece.IndexOf('=');
                 string key = eq < 0 ? piece : piece.Substring(0, eq);
-                if (list.Count > 0 && (eq < 0 || (known != null && Array.IndexOf(known, key) < 0)))
+                if (list.Count > 0 && eq < 0 && !form)
                 {
                     KeyValuePair<string, string> last = list[list.Count - 1];
                     list[list.Count - 1] = new KeyValuePair<string, string>(last.Key, last.Value + "&" + piece);
                 }
                 else if (piece.Length > 0)
                 {
-                    list.Add(new KeyValuePair<string, string>(key, eq < 0 ? "" : piece.Substring(eq + 1)));
+                    string value = eq < 0 ? "" : piece.Substring(eq + 1);
+                    list.Add(form ? new KeyValuePair<string, string>(WebUtility.UrlDecode(key), WebUtility.UrlDecode(value)) : new KeyValuePair<string, string>(key, value));
                 }
             }
             return list;

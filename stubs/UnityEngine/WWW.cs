@@ -50,6 +50,11 @@ namespace UnityEngine
 
         public bool isDone => true;
 
+        // Unity frees the native request here; the stand-in holds nothing native
+        public void Dispose()
+        {
+        }
+
         void Fetch(string url, byte[] postData)
         {
             if (url.StartsWith("jar:file://", StringComparison.OrdinalIgnoreCase))

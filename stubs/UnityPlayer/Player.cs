@@ -78,6 +78,8 @@ namespace UnityPlayer
         public GameObject MainObject { get; private set; }
         public OMain Main { get; private set; }
         public bool Ended { get; private set; }
+        /// <summary>The native side leaves U3DToiOSMD5String unanswered (a device without it)</summary>
+        public bool NoMd5Answer;
         StringBuilder command;
         bool quitPending;
 
@@ -263,7 +265,7 @@ namespace UnityPlayer
         internal void Native(string name, string args)
         {
             Print(args.Length > 0 ? "[ios] " + name + " " + args : "[ios] " + name);
-            if (name == "U3DToiOSMD5String" && Main != null)
+            if (name == "U3DToiOSMD5String" && Main != null && !NoMd5Answer)
             {
                 Main.md5Success(EncryptFile.MDFiveEncryptNormal(args));
             }

@@ -30,14 +30,14 @@ namespace Game.Tests
         }
 
         /// <summary>登录用户启动样例游戏；root 是空的本地目录时先做出游戏</summary>
-        Player StartSigned(string root, string user = "u1")
+        Player StartSigned(string root, string user = "u1", string token = "token")
         {
             if (!File.Exists(Path.Combine(root, "demo/Game.bin")))
                 OrgMaker.Build(Path.Combine(StartTests.Repo, "stubs/samples/demo/demo.txt"), Path.Combine(root, "demo"), false);
             OVal.canvas = null;
             OVal.logic = null;
             OVal.scene = null;
-            Player p = Player.Start(new PlayerOptions { Root = root, GIndex = "demo", User = user, Free = true });
+            Player p = Player.Start(new PlayerOptions { Root = root, GIndex = "demo", User = user, Free = true, Token = token });
             p.Run("frames 180");
             return p;
         }
@@ -107,10 +107,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void QuotesInALineAndBackslashesInAStringSurviveACloudSaveAndLoad()
+        public void QuotesBackslashesAndFormCharactersSurviveACloudSaveAndLoad()
         {
             Serve();
-            string demo = SaveLoadTests.Demo(Dir, "story 90 Dock\n215 0 0|C:\\game\\x\n100 0 Kai||Dock \"two\"||2|1|1|0|||||||\n");
+            string demo = SaveLoadTests.Demo(Dir, "story 90 Dock\n215 0 0|C:\\game\\x\n100 0 Kai||Dock \"two\" & 1+1=2, 50% off||2|1|1|0|||||||\n");
             OrgMaker.Build(demo, Path.Combine(Dir, "a/demo"), false);
             OrgMaker.Build(demo, Path.Combine(Dir, "b/demo"), false);
             Player p = StartSigned(Path.Combine(Dir, "a"));
@@ -120,7 +120,7 @@ namespace Game.Tests
 
             Player q = StartSigned(Path.Combine(Dir, "b"));
             Run(q, "click 480 270", "frames 80", Title(1), Slot(0));
-            Assert.Equal("Dock \"two\"", Texts(q, "/TextViewport ").Last());
+            Assert.Equal("Dock \"two\" & 1+1=2, 50% off", Texts(q, "/TextViewport ").Last());
             Assert.Equal(@"C:\game\x", OVal.system.strGame.GetString(0));
         }
 
@@ -235,6 +235,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACloudSaveWithoutTheNativeMd5AnswerFailsAndTheNextOneGoesThrough()
+        {
+            Serve();
+            Player p = StartSigned(Path.Combine(Dir, "a"));
+            PlayToSecondLine(p);
+            p.NoMd5Answer = true;
+            Run(p, Menu, SaveButton, Slot(0));
+            Assert.Contains(portal.Log, l => l.StartsWith("POST cloud_save uid=u1") && l.EndsWith("refused: sign error"));
+            p.NoMd5Answer = false;
+            Run(p, Menu, SaveButton, Slot(1));
+            Assert.Contains(portal.Log, l => l.StartsWith("POST cloud_save uid=u1") && l.EndsWith("saved 2"));
+        }
+
+        [Fact]
         public void ServerTimeFlowersAndExtensionStateComeFromTheServer()
         {
             Serve();
@@ -244,6 +258,15 @@ namespace Game.Tests
             Assert.Contains(portal.Log, l => l.StartsWith("GET get_server_time"));
             Assert.InRange(TimeService.Instance.GetTimeStamp(), DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 10, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             Assert.Equal(9, OVal.uflowerNum);
+            Assert.Equal(3, GameXeTenSion.Instance.GetIndex());
+        }
+
+        [Fact]
+        public void AnExtensionTokenWithFormCharactersReachesTheServerUnchanged()
+        {
+            Serve();
+            portal.State.CodeStates["t+k=/demo"] = 3;
+            StartSigned(Path.Combine(Dir, "a"), token: "t+k=");
             Assert.Equal(3, GameXeTenSion.Instance.GetIndex());
         }
 

@@ -166,5 +166,32 @@ namespace Game.Tests
 
             Assert.Equal("loop 1,8 branch 2,3->10 if 7", Describe(back));
         }
+
+        [Fact]
+        public void CloudSnapshotOfASubStoryNotYetStartedSavesItsStartAndLeavesItToRun()
+        {
+            SetStories();
+            IMain im = Interpreter(5, 3);
+            im.SubStory = Interpreter(6, -1);       // 刚调用的子剧情，下一帧才执行第一个事件
+            DLogic logic = im.SubStoryCount(new DLogic());
+            Assert.Equal(new[] { 3, 6, 0 }, new[] { logic.Pos, logic.SubStory.StoryId, logic.SubStory.Pos });
+            Assert.Equal(-1, im.SubStory.Pos);
+        }
+
+        [Fact]
+        public void CloudLogicKeepsItsPlaceWithAnEmptyIndentStackAndABrokenSaveTextGivesTheDefault()
+        {
+            Hashtable frame = MiniJsonExtensions.hashtableFromJson("{\"Logic\":{\"Depth\":0,\"StoryId\":3,\"Pos\":17,\"IsHaveSub\":0,\"SubStory\":\"\",\"IndentStack\":\"\"}}");
+            DLogic logic = new CloudLoadFile(frame, true).getLogic();
+            Assert.Equal(new[] { 3, 17, 0 }, new[] { logic.StoryId, logic.Pos, logic.IndentStacks.Length });
+
+            List<byte> list = new List<byte>();
+            OWriteData.writeString(list, "{\"Logic\":{\"StoryId\":", -1);
+            string path = System.IO.Path.Combine(Dir, "broken.json");
+            OWriteData.writeFile(OWriteData.listToByte(list), path);
+            CloudLoadFile broken = new CloudLoadFile(path);
+            Assert.Equal(0, broken.getLogic().StoryId);
+            Assert.Null(broken.getHeader().SaveTime);
+        }
     }
 }

@@ -183,7 +183,7 @@ public class IMain
 		{
 			dLogic.Pos = 0;
 		}
-		if (logic_Main.Pos < logic_Main.Story.Length && (logic_Main.Story[logic_Main.Pos].Code == 100 || logic_Main.Story[logic_Main.Pos].Code == 101 || logic_Main.Story[logic_Main.Pos].Code == 1010 || logic_Main.Story[logic_Main.Pos].Code == 1011 || logic_Main.Story[logic_Main.Pos].Code == 204))
+		else if (logic_Main.Pos < logic_Main.Story.Length && (logic_Main.Story[logic_Main.Pos].Code == 100 || logic_Main.Story[logic_Main.Pos].Code == 101 || logic_Main.Story[logic_Main.Pos].Code == 1010 || logic_Main.Story[logic_Main.Pos].Code == 1011 || logic_Main.Story[logic_Main.Pos].Code == 204))
 		{
 			if (logic_Main.Pos - 1 >= 0)
 			{

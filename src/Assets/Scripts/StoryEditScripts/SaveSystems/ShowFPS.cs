@@ -68,6 +68,7 @@ public class ShowFPS : MonoBehaviour
             NotifySystem.Send(notifyFlag, messageDate);
         }
 
+        getData.Dispose();
         DetroyItem();
     }
     IEnumerator GetTextureToSever(string s_Url)
@@ -90,6 +91,7 @@ public class ShowFPS : MonoBehaviour
             NotifySystem.Send(CloudStatic.C2C_DOWN_SCREENSHOT, messageDate);
         }
 
+        getData.Dispose();
         DetroyItem();
     }
 
@@ -99,7 +101,7 @@ public class ShowFPS : MonoBehaviour
         int i_Step = 0;
         foreach (KeyValuePair<string, string> trans in post_Fields)
         {
-            str_params = str_params + trans.Key + "=" + trans.Value;
+            str_params = str_params + trans.Key + "=" + WWW.EscapeURL(trans.Value);
             if ((i_Step) < (post_Fields.Count - 1))
             {
                 str_params += "&";
@@ -130,6 +132,7 @@ public class ShowFPS : MonoBehaviour
             NotifySystem.Send(notifyFlag, messageDate);
         }
 
+        getData.Dispose();
         DetroyItem();
     }
 
@@ -139,7 +142,7 @@ public class ShowFPS : MonoBehaviour
         int i_Step = 0;
         foreach (KeyValuePair<string, string> trans in post_Fields)
         {
-            str_params = str_params + trans.Key + "=" + trans.Value;
+            str_params = str_params + trans.Key + "=" + WWW.EscapeURL(trans.Value);
             if ((i_Step) < (post_Fields.Count - 1))
             {
                 str_params += "&";
@@ -158,6 +161,7 @@ public class ShowFPS : MonoBehaviour
             NotifySystem.Send(notifyFlag, messageDate);
         }
 
+        getData.Dispose();
         DetroyItem();
     }
     #endregion

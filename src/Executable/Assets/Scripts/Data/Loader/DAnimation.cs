@@ -903,6 +903,7 @@ public class DGameVariables
     {
         try
         {
+            data = new int[9999];
             isEx = ex;
             if (ex)
             {
@@ -948,7 +949,6 @@ public class DGameVariables
                     }
                 }
             }
-            data = new int[9999];
         }
         catch (Exception exception)
         {
@@ -969,7 +969,7 @@ public class DGameVariables
 
     public void SetVar(int id, int var)
     {
-        if (id > 9998)
+        if (id > 9998 || id < 0)
         {
             id = 9998;
         }

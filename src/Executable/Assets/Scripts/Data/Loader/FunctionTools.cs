@@ -186,7 +186,7 @@ public class FunctionTools
             {
                 if (item.Key != s_SpecialString[0])
                 {
-                    concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + item.Value + '"';
+                    concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + JsonEscape(item.Value) + '"';
                 }
                 else
                 {
@@ -195,7 +195,7 @@ public class FunctionTools
             }
             else
             {
-                concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + item.Value + '"';
+                concentrationStr = concentrationStr + '"' + item.Key + '"' + ':' + '"' + JsonEscape(item.Value) + '"';
             }
 
             if (iTagIndex < (array_Fields.Count - 1))

@@ -23,6 +23,7 @@ public static class DSaveFile
     public static IEnumerator CaptureScreenshot(Rect area)
     {
         yield return new WaitForEndOfFrame();
+        UnityEngine.Object.Destroy(screenShot);
         screenShot = Thumbnail(area);
     }
 
@@ -30,7 +31,9 @@ public static class DSaveFile
     public static IEnumerator CaptureCloudScreenShot(Rect area)
     {
         yield return new WaitForEndOfFrame();
-        screenShotTex = Convert.ToBase64String(Thumbnail(area).EncodeToPNG());
+        Texture2D tex = Thumbnail(area);
+        screenShotTex = Convert.ToBase64String(tex.EncodeToPNG());
+        UnityEngine.Object.Destroy(tex);
     }
 
     // 画面的 1/4 大小的缩略图：读取屏幕（本帧画完后），每 4 个像素取一个
@@ -47,6 +50,7 @@ public static class DSaveFile
         }
         tex.SetPixels(pixels);
         tex.Apply();
+        UnityEngine.Object.Destroy(screen);
         return tex;
     }
 

@@ -79,7 +79,7 @@ public class Dofadata
                 int height = this.Bg.height;
                 if (pixels.Length > 2560000)
                 {
-                    return;
+                    continue;
                 }
                 for (int j = 0; j < height; j++)
                 {
