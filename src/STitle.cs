@@ -70,7 +70,7 @@ public class STitle:SBase
 		bool showShort=false;
 		DButton[] bs=OVal.data.system.Buttons;
 		if(bs!=null){
-			for(int i=0; i<bs.Length-1; i++){
+			for(int i=0; i<bs.Length; i++){
 				Texture2D[] bmps0 = new Texture2D[]{
 					OBitmap.LoadBitmap("Game/Graphics/Button/"+bs[i].dfnBtnNormal.strName),
 					OBitmap.LoadBitmap("Game/Graphics/Button/"+bs[i].dfnBtnHover.strName)
@@ -214,7 +214,7 @@ public class STitle:SBase
 	{
 		//当有动画并且还没有结束的时候并且还没有让动画结束
 		//启动过渡，让动画结束
-		if(data.showLogo&&!logEnd&&!toTitle){
+		if(data.showLogo&&data.logoImage.strName.Length>0&&!logEnd&&!toTitle){
 			FadeScene(255,0,fadeFrames);
 			waitFrames=fadeFrames;
 			toTitle=true;

@@ -162,6 +162,7 @@ public class SCG : SBase
             if (!UCanvas.isFade)
             {
                 dispose();
+                return;
             }
         }
 

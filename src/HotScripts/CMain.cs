@@ -335,7 +335,7 @@ public class CMain
         }
         else
         {
-            if (LocalLang.preLang != LangType.CN && LocalLang.preLang != LangType.EN)
+            if (langButton != null && LocalLang.preLang != LangType.CN && LocalLang.preLang != LangType.EN)
             {
                 langButton.SetDisplay(false);
             }
@@ -909,7 +909,7 @@ public class CMain
             }
             else
             {
-                if (LocalLang.preLang != LangType.CN && LocalLang.preLang != LangType.EN)
+                if (OVal.canvas.langButton != null && LocalLang.preLang != LangType.CN && LocalLang.preLang != LangType.EN)
                 {
                     OVal.canvas.langButton.SetDisplay(false);
                 }
@@ -985,7 +985,7 @@ public class CMain
                     {
                         _btn.btn.Select();
                         OInput.SendValidClickToIOS();
-                        TextChoice.iChoiceIndex = i;
+                        TextChoice.iChoiceIndex = _btn.iIndex;
                         TextChoice.CloseChoice();
                         break;
                     }

@@ -175,6 +175,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ClickOnAFloatPicturesClearPartRunsTheGroupOfTheButtonBelow()
+        {
+            // 组 0 的第二个按钮上盖着组 1 的图片（只有眼睛不透明）；点在透明处
+            Player p = StartGame(
+                "float.element 0 0 100 cui_float.png 0 0 0 0 255,255,255",
+                "image Other/eye0.png " + Path.Combine(StartTests.Repo, "stubs/samples/demo/eye0.png"),
+                "float 20 120 Eye",
+                "207 0 2|0|0|5",
+                "float.element 0 0 0 eye0.png 0 0 0 0 255,255,255",
+                "story 3 Float",
+                "112 0 1",
+                "100 0 ||One.||2|1|1|0|||||||",
+                "start 3");
+            p.Run("click 30 410");
+            p.Run("frames 2");
+            Assert.Equal(new[] { 10, 0 }, new[] { OVal.system.vars.GetVar(1), OVal.system.vars.GetVar(2) });
+            Assert.IsType<SCUI>(OVal.scene);
+        }
+
+        [Fact]
         public void RepeatedCallMenuBecomesACommentThatRunsQuietly()
         {
             Player p = StartGame(

@@ -128,6 +128,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LineMarkStartsTheNextLineBelowAsALineFeedDoes()
+        {
+            Player p = Play("story 90 M\n100 0 ||One\\mTwo\\nSix||2|1|1|0|||||||\n");
+            Transform glyphs = GameObject.Find("Canvas/UIRoot/MessageBox_Null/TextViewport").transform;
+            Vector3 At(string ch) => Enumerable.Range(0, glyphs.childCount).Select(glyphs.GetChild).First(t => t.name == ch).localPosition;
+            Assert.Equal(new[] { At("O").x, At("T").y - At("S").y }, new[] { At("T").x, At("O").y - At("T").y });
+        }
+
+        [Fact]
         public void IfElseAndAdvancedIfTakeTheirBranches()
         {
             Player p = Play("story 90 I\n207 0 0|0|0|5\n215 0 0|abc\n"

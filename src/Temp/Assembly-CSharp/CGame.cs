@@ -80,6 +80,7 @@ public class CTextChoice : CChoiceBase
 					btn.SetText(str, OVal.data.system.FontUiColor);
 					btn.SetTextCenter();
 					int choiceIndex = row;
+					btn.iIndex = choiceIndex;
 					btn.btn.onClick.AddListener(delegate
 					{
 						ChoiceClick(btn, choiceIndex);
@@ -185,12 +186,7 @@ public class CTextChoice : CChoiceBase
 			uButtonFont.SetText(text, OVal.data.system.FontUiColor);
 			uButtonFont.SetTextCenter();
 			int choiceIndex = row;
-			uButtonFont.btn.onClick.AddListener(delegate
-			{
-				ChoiceClick(uButtonFont, choiceIndex);
-			});
 			uButtonFont.SetDisplay(true);
-			listUBtn.Add(uButtonFont);
 			row++;
 		}
 		m_bWaiting = true;
@@ -219,12 +215,7 @@ public class CTextChoice : CChoiceBase
 			uButtonFont.SetText(text, OVal.data.system.FontUiColor);
 			uButtonFont.SetTextCenter();
 			int choiceKey = (int)item.Key;
-			uButtonFont.btn.onClick.AddListener(delegate
-			{
-				ChoiceClick(uButtonFont, choiceKey);
-			});
 			uButtonFont.SetDisplay(true);
-			listUBtn.Add(uButtonFont);
 			row++;
 		}
 		m_bWaiting = true;
@@ -254,6 +245,7 @@ public class CTextChoice : CChoiceBase
 			uButtonFont.SetText(text, OVal.data.system.FontUiColor);
 			uButtonFont.SetTextCenter();
 			int key = (int)item.Key;
+			uButtonFont.iIndex = key;
 			uButtonFont.btn.onClick.AddListener(delegate
 			{
 				ChoiceClick(uButtonFont, key);
@@ -306,6 +298,7 @@ public class CTextChoice : CChoiceBase
 						btn.SetText(text, OVal.data.system.FontUiColor);
 						btn.SetTextCenter();
 						int key = listIndex[i];
+						btn.iIndex = key;
 						btn.btn.onClick.AddListener(delegate
 						{
 							ChoiceClick(btn, key);
@@ -359,6 +352,7 @@ public class CTextChoice : CChoiceBase
 			btn.SetTextCenter();
 		}
 		int key = listIndex[i];
+		btn.iIndex = key;
 		btn.btn.onClick.AddListener(delegate
 		{
 			ChoiceClick(btn, key);
@@ -439,12 +433,12 @@ public class CTextChoice : CChoiceBase
 		else
 		{
 			int btnPos = listUBtn.FindIndex((UButtonFont i) => i == btn);
-			for (int k = btnPos - 1; k > 0; k--)
+			for (int k = btnPos - 1; k >= 0; k--)
 			{
 				if (listUBtn[k].isInRange() && listUBtn[k].IsClickEffective())
 				{
 					OInput.SendValidClickToIOS();
-					iChoiceIndex = index;
+					iChoiceIndex = listUBtn[k].iIndex;
 					CloseChoice();
 					break;
 				}

@@ -62,6 +62,10 @@ public class LocalLang
 		foreach (string text in array)
 		{
 			string[] array2 = text.Split('_');
+			if (array2.Length < 2 || array2[0].Length == 0 || array2[1].Length == 0)
+			{
+				continue;
+			}
 			fanLut[array2[0][0]] = array2[1][0];
 		}
 		Debug.Log("[SwithPlat.InitFanLut] lut count: " + fanLut.Count);

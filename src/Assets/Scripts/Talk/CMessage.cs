@@ -77,6 +77,7 @@ public class CMessage{
     
 
     public CMessage(){
+        LineSpace = (int)(UFont.fontHeight * 1.5f);         // \m 的行距，与换行相同
         UMessageBox.Awake();
         SetDoubleMess();
     }

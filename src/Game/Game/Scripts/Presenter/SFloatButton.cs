@@ -232,8 +232,11 @@
                 {
                     OInput.SendValidClickToIOS();
                     buttonInter = new IMain();
-                    buttonInter.JumpStory(OVal.data.flaotButtonDatas[p].eventList);
+                    // btnsTex 只有图片按钮，事件取按钮所在的组
+                    int g = Array.FindIndex(controlFathers, f => f.btns.Contains(btnsTex[p]));
+                    buttonInter.JumpStory(OVal.data.flaotButtonDatas[g].eventList);
                     buttonInter.Update();
+                    break;
                 }
             }
             OVal.canvas.SfbtUneffectClick();
