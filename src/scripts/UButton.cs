@@ -86,7 +86,7 @@ public class UButton {
         if (sps[0] != null) {
             int picSize_w = sps[0].texture.width;
             int picSize_h = sps[0].texture.height;
-            if (picSize_w <= 2 && picSize_h <= 2) clickEffective = false;
+            if (picSize_w <= 2 && picSize_h <= 2) return clickEffective = false;
 
             float scrPos_x  = Input.mousePosition.x;
             float scrPos_y  = Input.mousePosition.y;

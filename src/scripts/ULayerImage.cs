@@ -279,6 +279,7 @@ public class ULayerImage
         if (bg == null)
         {
             rImg.SetSize(info.Texs[0].width, info.Texs[0].height);
+            Mirror = Mirror;    // 反转时按新的宽度重新放到左边
         }
         m_dynamic = info;
         foreach (DAnimationPart part in info.Parts)

@@ -17,7 +17,7 @@ public class USlider
     {
         slider_obj = new GameObject();
         slider_obj.name = "Slider";
-        slider_rt = slider_obj.GetComponent<RectTransform>();
+        slider_rt = slider_obj.AddComponent<RectTransform>();
         slider_obj.transform.SetParent(parent.transform, false);
         slider_rt.localPosition = Vector3.zero;
         slider_rt.localScale = new Vector3(1, 1, 1);
@@ -34,6 +34,7 @@ public class USlider
         GameObject obj = new GameObject();
         obj.name = name;
         RawImage img = obj.AddComponent<RawImage>();
+        obj.GetComponent<RectTransform>().pivot = new Vector2(0, 1);
         obj.transform.SetParent(slider_obj.transform, false);
         obj.transform.localPosition = Vector3.zero;
         obj.transform.localScale = new Vector3(1, 1, 1);
@@ -78,6 +79,7 @@ public class USlider
         float range = slider.maxValue - slider.minValue;
         float rate = range == 0 ? 0 : (slider.value - slider.minValue) / range;
         fill.GetComponent<RectTransform>().sizeDelta = new Vector2(tex.width * rate, tex.height);
+        fill.uvRect = new Rect(0, 0, rate, 1);
     }
 
     /// <summary>可否操作</summary>

@@ -302,6 +302,11 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component
         {
+            // Unity turns the Transform into a RectTransform; here every object has one from the start
+            if (typeof(T) == typeof(RectTransform))
+            {
+                return (T)(Component)rt;
+            }
             T c = (T)Activator.CreateInstance(typeof(T), true);
             c.go = this;
             components.Add(c);
@@ -532,6 +537,9 @@ namespace UnityEngine
         }
 
         public Vector2 sizeDelta { get; set; }
+
+        // kept only: the screen view puts every element's top-left corner at its position
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
     }
 
     // The scene and the scheduler behind the classes above; Host drives it.

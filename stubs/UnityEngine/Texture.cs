@@ -47,6 +47,7 @@ namespace UnityEngine
     public sealed class Texture2D : Texture
     {
         internal Color32[] pixels;
+        bool compressed;
 
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
@@ -124,6 +125,11 @@ namespace UnityEngine
 
         public void SetPixels32(Color32[] colors)
         {
+            if (compressed)
+            {
+                Debug.LogError("Unsupported texture format - needs to be ARGB32, RGBA32, RGB24 or Alpha8");
+                return;
+            }
             Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
         }
 
@@ -144,8 +150,10 @@ namespace UnityEngine
             }
         }
 
+        // Unity turns the texture into a compressed format; SetPixels32 on it then fails with an error
         public void Compress(bool highQuality)
         {
+            compressed = true;
         }
 
         // PNG, 8-bit RGBA, rows unfiltered.

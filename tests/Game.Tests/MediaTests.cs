@@ -152,6 +152,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LargeDynamicBackgroundStillGetsItsEdgeColours()
+        {
+            Player p = Play(false, "406 2|Picture/big.oaf|0|0|255|100|100|0|0|0", Pause);
+            // 1501x1501 一张图：大到要压缩，又在补边的范围内；左下一点红，其余透明
+            Texture2D big = new Texture2D(1501, 1501, TextureFormat.ARGB32, false);
+            Color32[] pixels = new Color32[1501 * 1501];
+            pixels[0] = new Color32 { r = 255, a = 255 };
+            big.SetPixels32(pixels);
+            File.WriteAllBytes(Path.Combine(Dir, "big.png"), big.EncodeToPNG());
+            OWriteData.writeFile(OrgMaker.Oaf(Dir, "Picture/big.oaf", "big.png", ""), OVal.dynamicPicPath + "big.oaf");    // 动态图片的缓存
+            Updates(p, 1);
+            // 红点右边的透明点拿到红色
+            Color32 right = ((Texture2D)OVal.canvas.GgamePicParent[2].rImg.rImg.texture).GetPixels32()[1];
+            Assert.Equal(new[] { 255, 0 }, new[] { (int)right.r, (int)right.a });
+        }
+
+        [Fact]
         public void WeatherShakeAndFlash()
         {
             Player p = Play(false, "301 2", "302 5|5|10", "303 255,0,0|4", Pause);

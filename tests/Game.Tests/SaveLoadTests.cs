@@ -232,6 +232,11 @@ namespace Game.Tests
             Assert.Equal(0.5f, p.Activity.Playing["bgm"].Level);
             Assert.Equal(new[] { 50, 20 }, new[] { OVal.system.BgmV, OVal.system.SeV });
             Assert.Contains(p.ScreenLines(), l => l.StartsWith("Canvas/UIRoot/Slider/Fill 100 280 150 20 "));
+            // 填充图片只显示左边一半，和背景一样左上对齐
+            UnityEngine.GameObject fill = UnityEngine.GameObject.Find("Canvas/UIRoot/Slider/Fill");
+            UnityEngine.Rect uv = fill.GetComponent<UnityEngine.UI.RawImage>().uvRect;
+            UnityEngine.Vector2 pivot = fill.GetComponent<UnityEngine.RectTransform>().pivot;
+            Assert.Equal(new[] { 0, 0, 0.5f, 1, 0, 1 }, new[] { uv.x, uv.y, uv.width, uv.height, pivot.x, pivot.y });
             Run(p, "click 180 376");
             Assert.True(OVal.system.autoRun);
             Run(p, "click 380 376");

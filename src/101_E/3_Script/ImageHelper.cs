@@ -10,8 +10,8 @@ internal static class ImageHelper
 			return null;
 		}
 		texture2D.LoadImage(image);
-		CompressLargeImage(texture2D);
 		EraseBlackEdge(texture2D);
+		CompressLargeImage(texture2D);
 		texture2D.wrapMode = TextureWrapMode.Clamp;
 		texture2D.filterMode = FilterMode.Bilinear;
 		return texture2D;

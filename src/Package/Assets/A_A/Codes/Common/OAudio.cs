@@ -274,6 +274,7 @@ public class OAudio
 		{
 			return;
 		}
+		PlayBGS = fileName;
 		if(OVal.isNormalGame)
 		{
 			androidObj.Call("stopAudio", "bgs");

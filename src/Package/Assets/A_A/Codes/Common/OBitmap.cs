@@ -281,6 +281,7 @@ public class OBitmap
 					}
 				}
 				FileStream tempOFileResources = new FileStream (OVal.ResourcesPath, FileMode.Open, FileAccess.Read, FileShare.Read);	// 用于保存临时保存文件资源的来源
+				tempOFileResources.Close();
 			}
 		}
 		else
