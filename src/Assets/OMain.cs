@@ -25,7 +25,7 @@ public class OMain : MonoBehaviour
     /// SStart 是否执行过
     /// </summary>
     bool isStart = false;
-    NewWELVOLOR welvolor;
+    SLoading loading;
 
     //设置SFL界面是否执行
     bool isCanUpdate = false;
@@ -230,19 +230,19 @@ public class OMain : MonoBehaviour
     void SceneUpdate()
     {
         //开始游戏
-        if (welvolor != null && !welvolor.Finish())
+        if (loading != null && !loading.Finish())
         {
             if (!UFont.BitmapFontReady && !isInit)
                 UFont.ProcessNextFonts(35);
-            welvolor.update();
+            loading.update();
         }
         else //创建那几个大类
         {
             if (!is_despose_loading)
             {
                 is_despose_loading = true;
-                welvolor.dispose();
-                welvolor = null;
+                loading.dispose();
+                loading = null;
                 OVal.scene = new SStart();
                 UnityToAndroidLoadSuccessTip();
             }
@@ -280,7 +280,7 @@ public class OMain : MonoBehaviour
                             OVal.UpdatePicList[i].UpdateZoom();
 
                         if (OVal.UpdatePicList[i].isDynamic)
-                            OVal.UpdatePicList[i].UpdateAnimalis();
+                            OVal.UpdatePicList[i].UpdateDynamic();
 
                         if (OVal.UpdatePicList[i].isRotation)
                             OVal.UpdatePicList[i].UpdateRotate();
@@ -668,7 +668,7 @@ public class OMain : MonoBehaviour
        jsonAuth = XUPorterJSON.MiniJSON.jsonEncode(jsonObject);
        
         Debug.Log("Auth-------------"+jsonAuth);
-       //表单的值由 ShowFPS 统一转义
+       //表单的值由 MessageItem 统一转义
        Mark_Auth = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(jsonAuth));
         //签名
         //* 签名字串: 将前前字句 api.domain 中, 不含 query、fragment 的全部字符, 及剩余参数 query 中的所有参数(auth 除外, sign 除外), 根据参数名的 ASCII 码表的顺序排序后做 md5 
@@ -679,32 +679,32 @@ public class OMain : MonoBehaviour
         Mark_Url = Mark_Url + Mark_GetList + "&" + Mark_Sign;
         Dictionary<string, string> dic_PostList = this.GetPost(post_Type, Mark_Auth, i_PointIndex);
           Debug.Log("Auth-------------"+Mark_Auth);
-        int messageType = 10; 
+        int messageType = CloudStatic.S2C_CLOUD_FLAG; 
         switch (post_Type)
         {
             //下载贴图信息
             case "cloud_down_tex":
-                messageType = 15;
+                messageType = CloudStatic.S2C_DOWN_SCREENSHOT;
                 break;
             //获取可存档的记录标志
             case "cloud_flag":
-                messageType = 10;
+                messageType = CloudStatic.S2C_CLOUD_FLAG;
                 break;
             //下载档的记录
             case "cloud_load":
-                messageType = 12;
+                messageType = CloudStatic.S2C_LOAD_CLOUD;
                 break;
             //发送档的记录
             case "cloud_save":
-                messageType = 11;
+                messageType = CloudStatic.S2C_SAVE_CLOUD;
                 break;
             //二周目Ex值下载
             case "cloud_load_ex":
-                messageType = 14;
+                messageType = CloudStatic.S2C_LOAD_VAREX_CLOUD;
                 break;
             //二周目Ex值上传量
             case "cloud_save_ex":
-                messageType = 13;
+                messageType = CloudStatic.S2C_SAVE_VAREX_CLOUD;
                 break;
         }
         SendCloudMessage.SendToServer(messageType, Mark_Url, dic_PostList);
@@ -1188,7 +1188,7 @@ public class OMain : MonoBehaviour
         
 
         UCanvas.UIAwake();
-        welvolor = new NewWELVOLOR();
+        loading = new SLoading();
 
         if (OVal.isNormalGame)
         {
@@ -1203,9 +1203,9 @@ public class OMain : MonoBehaviour
 
     IEnumerator RotatePic() 
     {
-        while (welvolor != null && !welvolor.Finish())
+        while (loading != null && !loading.Finish())
         {
-            welvolor.RotatePic();
+            loading.RotatePic();
 
             if (curProgress < stageProgress) 
             {
@@ -1395,7 +1395,7 @@ public class OMain : MonoBehaviour
         DSaveFile.LoadVarsEx();
         LogUtils.GetInstance().WriteLog("&&&&&&&&&&读取本地二周目成功");
         OVal.isFirstLoadData = false;
-        GameXeTenSion.Instance.GetGameExtension();
+        GameExtension.Instance.GetGameExtension();
         this.isCanUpdate = true;
     }
 
@@ -1631,7 +1631,7 @@ public class OMain : MonoBehaviour
          DSaveFile.LoadVarsEx();
         LogUtils.GetInstance().WriteLog("&&&&&&&&&&读取本地二周目成功");
         OVal.isFirstLoadData = false;
-        GameXeTenSion.Instance.GetGameExtension();
+        GameExtension.Instance.GetGameExtension();
         this.isCanUpdate = true;
     }
     /// <summary>
@@ -1651,8 +1651,8 @@ public class OMain : MonoBehaviour
         OperationCloud.GetInstance().LoadLocalEX();
         OperationCloud.GetInstance().GetFlowers();
         OperationCloud.GetInstance().CheckCloudState();
-        NotifySystem.RemoveListening(10,GetCloud);
-        NotifySystem.Listening(10,GetCloud);
+        NotifySystem.RemoveListening(CloudStatic.S2C_CLOUD_FLAG,GetCloud);
+        NotifySystem.Listening(CloudStatic.S2C_CLOUD_FLAG,GetCloud);
     }
 
     private void GetCloud(object notify) 

@@ -20,7 +20,7 @@ public class UButtonPic {
     private RectTransform pic_rt;
 
     private RectTransform nameText_rt;
-    private RectTransform dataText_rt;
+    private RectTransform dateText_rt;
     private RectTransform timeLimitFreeIcon_rt;
     private float nameWriteX;
     private float dateWriteX;
@@ -56,7 +56,7 @@ public class UButtonPic {
         nameText_rt = nameText.GetComponent<RectTransform>();
 
         dateText    = btn_obj.transform.GetChild(2).gameObject;
-        dataText_rt = dateText.GetComponent<RectTransform>();
+        dateText_rt = dateText.GetComponent<RectTransform>();
 
         btn.onClick.AddListener(() => { OVal.data.system.SEClick.Play(); });
 
@@ -75,7 +75,7 @@ public class UButtonPic {
         pUButtonPic.nameText    = pUButtonPic.btn_obj.transform.GetChild(1).gameObject;
         pUButtonPic.nameText_rt = pUButtonPic.nameText.GetComponent<RectTransform>();
         pUButtonPic.dateText    = pUButtonPic.btn_obj.transform.GetChild(2).gameObject;
-        pUButtonPic.dataText_rt = pUButtonPic.dateText.GetComponent<RectTransform>();
+        pUButtonPic.dateText_rt = pUButtonPic.dateText.GetComponent<RectTransform>();
 
         pUButtonPic.btn.onClick.AddListener(() => { OVal.data.system.SEClick.Play(); });
 
@@ -168,7 +168,7 @@ public class UButtonPic {
         timeLimitFreeIcon.transform.localPosition = pic_obj.transform.localPosition;
     }
     //是否现实免费图标
-    public void IsShowTimeLimitIcon(bool b_IsShow) {
+    public void ShowTimeLimitIcon(bool b_IsShow) {
         timeLimitFreeIcon.gameObject.SetActive(b_IsShow);
         if (b_IsShow) {
             timeLimitFreeIcon.transform.localPosition = pic_obj.transform.localPosition;
@@ -187,7 +187,7 @@ public class UButtonPic {
     }
 
     public void SetDateText(string date, int txt_offsetX, int txt_offsetY, OColor color = null) {
-        dataText_rt.localPosition = new Vector3(txt_offsetX, -txt_offsetY, 0);
+        dateText_rt.localPosition = new Vector3(txt_offsetX, -txt_offsetY, 0);
         if (color != null) {
 
         UFont.SetButtonFont(dateText,date, color, preDateFontNum, ref dateWriteX,ref dateWriteY);

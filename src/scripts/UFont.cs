@@ -104,7 +104,7 @@ public static class UFont
     }
 
     /// <summary>已生成字形的比例 0..1</summary>
-    public static float GetReadProcessCount()
+    public static float GetReadProgress()
     {
         if (glyphList == null)
         {

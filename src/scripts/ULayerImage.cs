@@ -295,7 +295,7 @@ public class ULayerImage
     }
 
     /// <summary>推进帧动画</summary>
-    public void UpdateAnimalis()
+    public void UpdateDynamic()
     {
         for (int i = 0; i < m_dynamic.Parts.Count; i++)
         {

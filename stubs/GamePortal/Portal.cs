@@ -25,7 +25,7 @@ namespace GamePortal
         public Dictionary<string, string> ExVars { get; set; } = new Dictionary<string, string>();
         /// <summary>uid → flowers</summary>
         public Dictionary<string, int> Flowers { get; set; } = new Dictionary<string, int>();
-        /// <summary>"token/gindex" → the user's code state (the extension, GameXeTenSion)</summary>
+        /// <summary>"token/gindex" → the user's code state (the extension, GameExtension)</summary>
         public Dictionary<string, int> CodeStates { get; set; } = new Dictionary<string, int>();
         /// <summary>gindex of games in a time-limited free period</summary>
         public HashSet<string> LimitFreeGames { get; set; } = new HashSet<string>();

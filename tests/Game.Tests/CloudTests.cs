@@ -258,7 +258,7 @@ namespace Game.Tests
             Assert.Contains(portal.Log, l => l.StartsWith("GET get_server_time"));
             Assert.InRange(TimeService.Instance.GetTimeStamp(), DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 10, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             Assert.Equal(9, OVal.uflowerNum);
-            Assert.Equal(3, GameXeTenSion.Instance.GetIndex());
+            Assert.Equal(3, GameExtension.Instance.GetCodeState());
         }
 
         [Fact]
@@ -267,7 +267,7 @@ namespace Game.Tests
             Serve();
             portal.State.CodeStates["t+k=/demo"] = 3;
             StartSigned(Path.Combine(Dir, "a"), token: "t+k=");
-            Assert.Equal(3, GameXeTenSion.Instance.GetIndex());
+            Assert.Equal(3, GameExtension.Instance.GetCodeState());
         }
 
         public new void Dispose()

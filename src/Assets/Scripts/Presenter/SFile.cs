@@ -171,7 +171,7 @@ public class SFile : SBase
         for (int i = 0; i < btns.Length; i++)
         {
             btns[i].SetTimeLimitFreeIcon();
-            btns[i].IsShowTimeLimitIcon(cloud.LocalFreeLimitArray[i] == "1");
+            btns[i].ShowTimeLimitIcon(cloud.LocalFreeLimitArray[i] == "1");
             FrameInfo f = (cloud.GameClouds[i] ?? cloud.LocalClouds[i]) as FrameInfo;
             if (f == null || !IsCloudNewer(i) && System.IO.File.Exists(DSaveFile.SavePath(i + 1)))
                 continue;

@@ -385,7 +385,7 @@ public class CMessage{
                 {
                     Dmessageboxlis[o].SetFace(OBitmap.LoadBitmap("Game/Graphics/Face/" + args[(int)DMessageText.faceImg]));
 
-                    if (args[(int)DMessageText.canSave].Equals("0"))
+                    if (args[(int)DMessageText.faceSide].Equals("0"))
                     {
                         switch (data.FaceStyle)
                         {
@@ -698,7 +698,7 @@ public class CMessage{
 
                 #region 换行
                 // 换行
-                if (x == 200)
+                if (x == (Int32)DMessageCtrlKeyCode.n)
                 {
                     Dmessageboxlis[currentMessage].writePoint.y -= UFont.fontHeight*1.5f;
                     Dmessageboxlis[currentMessage].writePoint.x = 0;
@@ -711,7 +711,7 @@ public class CMessage{
                 #endregion
                 #region 描绘等待
                 // 描绘等待
-                else if (x == 201)
+                else if (x == (Int32)DMessageCtrlKeyCode.w)
                 {
                     // 等待下一次描绘
                     DrawWait += Convert.ToInt32(TextToTemp("[", "]", @"\[([0-9| ]+)]"));
@@ -720,7 +720,7 @@ public class CMessage{
                 #endregion
                 #region 颜色
                 // 颜色
-                else if (x == 202)
+                else if (x == (Int32)DMessageCtrlKeyCode.c)
                 {
                     // 改变文字颜色
                     color = new OColor(TextToTemp("[", "]", @"\[([0-9| ]+[，,][0-9| ]+[，,][0-9| ]+)]"));
@@ -729,7 +729,7 @@ public class CMessage{
                 #endregion
                 #region 描绘速度
                 // 描绘速度
-                else if (x == 203)
+                else if (x == (Int32)DMessageCtrlKeyCode.s)
                 {
                     // 设定描绘速度
                     if (TempSpeed != 5)
@@ -743,7 +743,7 @@ public class CMessage{
                 }
                 #endregion
                 #region 合并等待
-                else if (x == 204)
+                else if (x == (Int32)DMessageCtrlKeyCode.mergeWait)
                 {
                     // 描绘等待
                     DrawWait += 10;
@@ -751,7 +751,7 @@ public class CMessage{
                 }
                 #endregion
                 #region 极短等待
-                else if (x == 205)
+                else if (x == (Int32)DMessageCtrlKeyCode.dotMini)
                 {
                     // 极短描绘等待
                     DrawWait += 5;
@@ -759,7 +759,7 @@ public class CMessage{
                 }
                 #endregion
                 #region 合并显示
-                else if (x == 206)
+                else if (x == (Int32)DMessageCtrlKeyCode.dotAll)
                 {
                     // 合并显示
                     TerminateMessage();
@@ -767,7 +767,7 @@ public class CMessage{
                 }
                 #endregion
                 #region 直到点击等待
-                else if (x == 207)
+                else if (x == (Int32)DMessageCtrlKeyCode.WaitPress)
                 {
                     //直到点击等待
                     if (!f2)
@@ -778,7 +778,7 @@ public class CMessage{
                 }
                 #endregion
                 #region 变量显示
-                else if (x == 208)
+                else if (x == (Int32)DMessageCtrlKeyCode.v)
                 {
                     // 插入一个int变量
                     int i = Convert.ToInt32(TextToTemp("[", "]", @"\[([0-9| ]+)]")) - 1;
@@ -786,7 +786,7 @@ public class CMessage{
                 }
                 #endregion
                 #region 额外变量显示
-                else if (x == 209)
+                else if (x == (Int32)DMessageCtrlKeyCode.x)
                 {
                     // 插入一个string变量
                     int i = Convert.ToInt32(TextToTemp("[", "]", @"\[([0-9| ]+)]")) - 1;
@@ -794,7 +794,7 @@ public class CMessage{
                 }
                 #endregion
                 #region 字符串显示
-                else if (x == 210)
+                else if (x == (Int32)DMessageCtrlKeyCode.t)
                 {
                     // 插入常量字符串
                     int i = Convert.ToInt32(TextToTemp("[", "]", @"\[([0-9| ]+)]")) - 1;
@@ -802,7 +802,7 @@ public class CMessage{
                 }
                 #endregion
                 #region 等待后隐藏下一换行符
-                else if (x == 211)
+                else if (x == (Int32)DMessageCtrlKeyCode.l)
                 {
                     //l
                     //等待后隐藏下一换行符
@@ -811,7 +811,7 @@ public class CMessage{
                 }
                 #endregion
                 #region
-                else if (x == 212)
+                else if (x == (Int32)DMessageCtrlKeyCode.m)
                 {
                     //m
                     Dmessageboxlis[currentMessage].writePoint.y -= LineSpace;
@@ -947,7 +947,7 @@ public class CMessage{
         //\c[n,n,n]
         shile = Regex.Replace(shile, @"\\[Cc]([[0-9]+,[0-9]+,[0-9]+])", CharToAScII((int)DMessageCtrlKeyCode.c) + "$1");
         //\|
-        shile = Regex.Replace(shile, @"\\\|", CharToAScII((int)DMessageCtrlKeyCode.temp));
+        shile = Regex.Replace(shile, @"\\\|", CharToAScII((int)DMessageCtrlKeyCode.mergeWait));
         //\.
         shile = Regex.Replace(shile, @"\\\.", CharToAScII((int)DMessageCtrlKeyCode.dotMini));
         //\w

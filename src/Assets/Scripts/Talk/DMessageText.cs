@@ -9,7 +9,7 @@ public enum DMessageText
     faceImg = 3,    // 表情图片
     pos = 4,        // 0 上 1 中 2 下
     bDraw = 5,      // "1" 显示文本框背景与名字框
-    canSave = 6     // "0" 表情在左，否则在右
+    faceSide = 6    // "0" 表情在左，否则在右
 }
 
 /// <summary>
@@ -21,7 +21,7 @@ public enum DMessageCtrlKeyCode
     w = 201,        // 等待 \w[n]
     c = 202,        // 颜色 \c[r,g,b]
     s = 203,        // 速度 \s[n]
-    temp = 204,     // 合并等待 \|
+    mergeWait = 204,// 合并等待 \|
     dotMini = 205,  // 极短等待 \.
     dotAll = 206,   // 合并显示 \>
     WaitPress = 207,// 直到点击等待 \=

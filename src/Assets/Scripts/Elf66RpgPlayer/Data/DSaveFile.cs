@@ -14,7 +14,7 @@ public static class DSaveFile
     public const string SaveFilePattern = "save*.oge";
 
     /// <summary>云存档的截图（PNG 的 base64）</summary>
-    public static string screenShotTex;
+    public static string screenShotBase64;
 
     /// <summary>存档缩略图（下一次存档写进存档文件）</summary>
     public static Texture2D screenShot;
@@ -32,7 +32,7 @@ public static class DSaveFile
     {
         yield return new WaitForEndOfFrame();
         Texture2D tex = Thumbnail(area);
-        screenShotTex = Convert.ToBase64String(tex.EncodeToPNG());
+        screenShotBase64 = Convert.ToBase64String(tex.EncodeToPNG());
         UnityEngine.Object.Destroy(tex);
     }
 
@@ -167,7 +167,7 @@ public static class DSaveFile
         f.Canvas.FloatStatus = OVal.DataVersion >= 104 && OVal.canvas.sFloatButton.isVisible ? 1 : 0;
         f.Canvas.CuiIndex = OVal.CUIFromIndex;
         f.Thumbnail = new DThumbnail();
-        f.Thumbnail.screenShot = screenShotTex;
+        f.Thumbnail.screenShot = screenShotBase64;
         f.SystemDefine = new DSystemDefine();
         OVal.system.vars.SaveData(f.SystemDefine);
         OVal.system.strGame.SaveData(f.SystemDefine);

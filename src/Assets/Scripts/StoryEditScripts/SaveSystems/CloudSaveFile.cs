@@ -323,7 +323,7 @@ public class CloudSaveFile
         try
         {
             Thumbnail.Add("base64", "https://pic.covers.example/title/" + OVal.guid + "_" + OperationCloud.GetInstance().GameVersion + ".jpg!470x270");
-            Thumbnail.Add("screenShot", DSaveFile.screenShotTex + string.Empty);
+            Thumbnail.Add("screenShot", DSaveFile.screenShotBase64 + string.Empty);
 
             string mThumbnail = FunctionTools.JsonDateCombination(null, Thumbnail);
             jsFrame.Add("Thumbnail", mThumbnail);

@@ -13,10 +13,10 @@ public class SendCloudMessage
     public static void SendToServer(int notify, string s_Url, Dictionary<string, string> fields)
     {
         GameObject go = new GameObject();
-        ShowFPS showFPS = go.AddComponent<ShowFPS>();
+        MessageItem messageItem = go.AddComponent<MessageItem>();
         Debug.Log("new message item :" + s_Url);
-        showFPS.OwebPostToServer(notify, s_Url, fields);
-        showFPS.gameObject.name = "MessageItem：" + notify;
+        messageItem.OwebPostToServer(notify, s_Url, fields);
+        messageItem.gameObject.name = "MessageItem：" + notify;
     }
     #endregion
 

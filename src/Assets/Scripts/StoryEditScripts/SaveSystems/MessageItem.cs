@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using Assets.A.Module.Cloud;
 
-public class ShowFPS : MonoBehaviour
+public class MessageItem : MonoBehaviour
 {
     private object messageDate;
     private int notifyFlag;

@@ -147,12 +147,12 @@ public class CTextChoice : CChoiceBase
 	{
 		if (cachList != null)
 		{
-			InitChoiceButton2(cachList);
+			RefreshChoiceButton(cachList);
 			cachExList = null;
 		}
 		if (cachHash != null)
 		{
-			SetuptChoiceEX22(cachHash, 0, 0);
+			RefreshChoiceEX(cachHash, 0, 0);
 			cachExList = null;
 		}
 		if (cachExList != null && listUBtn != null && listUBtn.Count > 0)
@@ -164,7 +164,7 @@ public class CTextChoice : CChoiceBase
 		}
 	}
 
-	public void InitChoiceButton2(string[] list)
+	public void RefreshChoiceButton(string[] list)
 	{
 		if (list == null)
 		{
@@ -192,7 +192,7 @@ public class CTextChoice : CChoiceBase
 		m_bWaiting = true;
 	}
 
-	public void SetuptChoiceEX22(Hashtable list, int x, int y)
+	public void RefreshChoiceEX(Hashtable list, int x, int y)
 	{
 		if (list == null)
 		{
@@ -491,17 +491,17 @@ public class CTextChoice : CChoiceBase
 				str = str.Substring(1);
 				switch (ch.ToCharArray()[0])
 				{
-				case '\u00c8':
+				case (char)DMessageCtrlKeyCode.n:
 					result += "|n";
 					break;
-				case '\u00ca':
+				case (char)DMessageCtrlKeyCode.c:
 				{
 					string[] parts = CMessage.TextToTemp(str, "[", "]", "\\[([0-9| ]+[，,][0-9| ]+[，,][0-9| ]+)]");
 					str = parts[1];
 					result += parts[0];
 					break;
 				}
-				case '\u00d0':
+				case (char)DMessageCtrlKeyCode.v:
 				{
 					string[] parts = CMessage.TextToTemp(str, "[", "]", "\\[([0-9| ]+)]");
 					str = parts[1];
@@ -509,7 +509,7 @@ public class CTextChoice : CChoiceBase
 					result += OVal.system.vars.GetVar(varIndex - 1);
 					break;
 				}
-				case '\u00d1':
+				case (char)DMessageCtrlKeyCode.x:
 				{
 					string[] parts = CMessage.TextToTemp(str, "[", "]", "\\[([0-9| ]+)]");
 					str = parts[1];
@@ -517,7 +517,7 @@ public class CTextChoice : CChoiceBase
 					result += OVal.system.varsEx.GetExVar(varIndex - 1);
 					break;
 				}
-				case '\u00d2':
+				case (char)DMessageCtrlKeyCode.t:
 				{
 					string[] parts = CMessage.TextToTemp(str, "[", "]", "\\[([0-9| ]+)]");
 					str = parts[1];

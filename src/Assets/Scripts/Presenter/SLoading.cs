@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-class NewWELVOLOR : SBase
+class SLoading : SBase
 {
     private URawImage loadingTx;//loading动画
     private URawImage loadingBack;//进度条背景
@@ -112,7 +112,7 @@ class NewWELVOLOR : SBase
             result = ips * 0.01f;
         }
         else {
-            result = 0.59999996f + UFont.GetReadProcessCount() * 0.4f;
+            result = 0.59999996f + UFont.GetReadProgress() * 0.4f;
         }
         
         if (result > 0 && result < 1)

@@ -1,22 +1,22 @@
 using XUPorterJSON;
 using System.Collections;
 using System.Collections.Generic;
-public class GameXeTenSion
+public class GameExtension
 {
-    private int mIndex = 0;
+    private int mCodeState = 0;
 
-    private static GameXeTenSion mInstance;
+    private static GameExtension mInstance;
 
-    public GameXeTenSion() { }
+    public GameExtension() { }
 
-    public static GameXeTenSion Instance
+    public static GameExtension Instance
     {
         get
         {
 
             if (mInstance == null)
             {
-                mInstance = new GameXeTenSion();
+                mInstance = new GameExtension();
             }
             return mInstance;
         }
@@ -27,7 +27,7 @@ public class GameXeTenSion
         Dictionary<string, string> data = new Dictionary<string, string>();
         data.Add("token", OVal.token);
         data.Add("gindex", OVal.gindex);
-        int notifyInt = 18;
+        int notifyInt = CloudStatic.S2C_GAME_EXTENSION;
         SendCloudMessage.SendToServer(notifyInt, url, data);
         NotifySystem.RemoveListening(notifyInt, GetGameExtensionBack);
         NotifySystem.Listening(notifyInt, GetGameExtensionBack);
@@ -39,7 +39,7 @@ public class GameXeTenSion
         {
             Hashtable ht = MiniJsonExtensions.hashtableFromJson(json);
             string status = ht["status"].ToString();
-            mIndex = System.Convert.ToInt32(status);
+            mCodeState = System.Convert.ToInt32(status);
         }
         catch (System.Exception e)
         {
@@ -50,9 +50,9 @@ public class GameXeTenSion
         
     }
 
-    public int GetIndex()
+    public int GetCodeState()
     {
-        return mIndex;
+        return mCodeState;
     }
 
 }
