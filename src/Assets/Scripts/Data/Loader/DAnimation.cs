@@ -286,8 +286,7 @@ public class DCG
         cgX = read.ReadInt();
         cgY = read.ReadInt();
         noPic = new DFileName(read);
-        int num = read.ReadInt();
-        cgList = new DCGItem[num];
+        cgList = new DCGItem[read.ReadInt()];
         for (int i = 0; i < cgList.Length; ++i)
         {
             cgList[i] = new DCGItem(read);
@@ -529,22 +528,20 @@ public class DFloatButtonData
     {
         try
         {
-            int num = read.ReadInt();
-            eventList = new DEvent[num];
-            for (int i = 0; i < num; i++)
+            int eventCount = read.ReadInt();
+            eventList = new DEvent[eventCount];
+            for (int i = 0; i < eventCount; i++)
             {
                 read.ReadInt();
-                DEvent dEvent = new DEvent(read);
-                eventList[i] = dEvent;
+                eventList[i] = new DEvent(read);
             }
             x = read.ReadInt();
             y = read.ReadInt();
             name = read.ReadString();
-            num = read.ReadInt();
-            for (int i = 0; i < num; i++)
+            int elementCount = read.ReadInt();
+            for (int i = 0; i < elementCount; i++)
             {
-                DFloatButtonElementData item = new DFloatButtonElementData(read);
-                elementList.Add(item);
+                elementList.Add(new DFloatButtonElementData(read));
             }
         }
         catch (Exception exception)
@@ -625,8 +622,7 @@ public class DFlower
         }
         else
         {
-            OReadData oReadData = new OReadData(OVal.flowerPath);
-            OVal.curentOwnFlowerNum = oReadData.ReadInt();
+            OVal.curentOwnFlowerNum = new OReadData(OVal.flowerPath).ReadInt();
             OVal.startOwnFlowerNum = OVal.curentOwnFlowerNum;
         }
     }
@@ -659,8 +655,7 @@ public class DGameMenu
         {
             read.ReadInt();
             backImage = new DFileName(read);
-            int num = read.ReadInt();
-            buttons = new DButtonIndex[num];
+            buttons = new DButtonIndex[read.ReadInt()];
             for (int i = 0; i < buttons.Length; ++i)
             {
                 buttons[i] = new DButtonIndex(read);
@@ -747,17 +742,17 @@ public class DGameString
     public void SaveData(Assets.A.Module.Cloud.DSystemDefine dSystemDefine)
     {
         string s = string.Empty;
-        var num = 0;
+        var count = 0;
         for (var i = 0; i < data.Length; i++)
         {
-            var @string = GetString(i);
-            if (@string != null && !@string.Equals(string.Empty))
+            var value = GetString(i);
+            if (value != null && !value.Equals(string.Empty))
             {
-                s = s + "|" + i + "|" + @string;
-                num++;
+                s = s + "|" + i + "|" + value;
+                count++;
             }
         }
-        s = num + s + "|";
+        s = count + s + "|";
         dSystemDefine.String = s.Split('|');
     }
 
@@ -772,23 +767,23 @@ public class DGameString
         }
         else
         {
-            var num = 0;
+            var count = 0;
             if (OVal.isCompatibleOldAndroid)
             {
-                var num2 = read.ReadInt();
-                num = num2 == 2013122016 ? data.Length : 999;
-                if (num2 != 2013122016)
+                var formatMark = read.ReadInt();
+                count = formatMark == 2013122016 ? data.Length : 999;
+                if (formatMark != 2013122016)
                 {
                     read.Seek(-4);
                 }
             }
             else
             {
-                num = data.Length;
+                count = data.Length;
             }
-            for (int j = 0; j < num; ++j)
+            for (int i = 0; i < count; ++i)
             {
-                data[j] = read.ReadString();
+                data[i] = read.ReadString();
             }
         }
     }
@@ -812,8 +807,8 @@ public class DGameString
         {
             return;
         }
-        var num = Convert.ToInt32(str[0]);
-        for (var i = 0; i < num && 2 * i + 2 < str.Length; i++)
+        var pairCount = Convert.ToInt32(str[0]);
+        for (var i = 0; i < pairCount && 2 * i + 2 < str.Length; i++)
         {
             var index = Convert.ToInt32(str[2 * i + 1]);
             if (index >= 0 && index < data.Length)
@@ -915,15 +910,14 @@ public class DGameVariables
                         var exString = Assets.A.Module.Cloud.OperationCloud.GetInstance().ExString;
 						if(exString != string.Empty)
 						{
-							string [] array2 = Assets.A.Module.Cloud.OperationCloud.GetInstance().EXDataClip(exString);
-							LoadExData(array2);
+							LoadExData(Assets.A.Module.Cloud.OperationCloud.GetInstance().EXDataClip(exString));
 						}
                     }
                     else
                     {
                         exdata = new int[9999];
                         var list = new List<byte>();
-                        for (var k = 0; k < exdata.Length; k++)
+                        for (var i = 0; i < exdata.Length; i++)
                         {
                             OWRFile.writeInt(0, list);
                         }
@@ -934,18 +928,18 @@ public class DGameVariables
                 {
                     exdata = new int[OVal.IsOldSaveData ? 999 : 9999];
                     var oReadData = new OReadData(OVal.ExVarPath);
-                    for (var j = 0; j < exdata.Length; j++)
+                    for (var i = 0; i < exdata.Length; i++)
                     {
-                        exdata[j] = oReadData.ReadInt();
+                        exdata[i] = oReadData.ReadInt();
                     }
                     if (OVal.IsOldSaveData)
                     {
-                        var array3 = new int[9999];
-                        for (var l = 0; l < array3.Length; l++)
+                        var resized = new int[9999];
+                        for (var i = 0; i < resized.Length; i++)
                         {
-                            array3[l] = l < 999 ? exdata[l] : 0;
+                            resized[i] = i < 999 ? exdata[i] : 0;
                         }
-                        exdata = array3;
+                        exdata = resized;
                     }
                 }
             }
@@ -995,16 +989,16 @@ public class DGameVariables
     public void SaveData(Assets.A.Module.Cloud.DSystemDefine dSystemDefine)
     {
         string s = string.Empty;
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < data.Length; ++i)
         {
             if (data[i] != 0)
             {
                 s = s + "|" + i + "|" + data[i];
-                num++;
+                count++;
             }
         }
-        s = num + s + "|";
+        s = count + s + "|";
         dSystemDefine.Vars = s.Split('|');
     }
 
@@ -1019,23 +1013,23 @@ public class DGameVariables
         }
         else
         {
-            var num = 0;
+            var count = 0;
             if (OVal.isCompatibleOldAndroid)
             {
-                int num2 = read.ReadInt();
-                num = num2 == 2013122016 ? data.Length : 999;
-                if (num2 != 2013122016)
+                int formatMark = read.ReadInt();
+                count = formatMark == 2013122016 ? data.Length : 999;
+                if (formatMark != 2013122016)
                 {
                     read.Seek(-4);
                 }
             }
             else
             {
-                num = data.Length;
+                count = data.Length;
             }
-            for (int j = 0; j < num; ++j)
+            for (int i = 0; i < count; ++i)
             {
-                data[j] = read.ReadInt();
+                data[i] = read.ReadInt();
             }
         }
     }
@@ -1059,8 +1053,8 @@ public class DGameVariables
         {
             return;
         }
-        int num = Convert.ToInt32(Vars[0]);
-        for (int i = 0; i < num && 2 * i + 2 < Vars.Length; ++i)
+        int pairCount = Convert.ToInt32(Vars[0]);
+        for (int i = 0; i < pairCount && 2 * i + 2 < Vars.Length; ++i)
         {
             int index = Convert.ToInt32(Vars[2 * i + 1]);
             if (index >= 0 && index < data.Length)
@@ -1084,22 +1078,22 @@ public class DGameVariables
             }
             else
             {
-                for (int j = 0; j < exdata.Length; ++j)
+                for (int i = 0; i < exdata.Length; ++i)
                 {
-                    exdata[j] = read.ReadInt();
+                    exdata[i] = read.ReadInt();
                 }
             }
         }
         else if (isold)
         {
-            for (var k = 0; k < 999; k++)
+            for (var i = 0; i < 999; i++)
             {
                 read.ReadInt();
             }
         }
         else
         {
-            for (var l = 0; l < exdata.Length; l++)
+            for (var i = 0; i < exdata.Length; i++)
             {
                 read.ReadInt();
             }
@@ -1125,8 +1119,8 @@ public class DGameVariables
         {
             return;
         }
-        int num = Convert.ToInt32(Vars[0]);
-        for (int i = 0; i < num && 2 * i + 2 < Vars.Length; ++i)
+        int pairCount = Convert.ToInt32(Vars[0]);
+        for (int i = 0; i < pairCount && 2 * i + 2 < Vars.Length; ++i)
         {
             int index = Convert.ToInt32(Vars[2 * i + 1]);
             if (index >= 0 && index < exdata.Length)
@@ -1198,18 +1192,17 @@ public class DGameVariables
     public string SaveCloudExdata()
     {
         var text = string.Empty;
-        var array = OVal.system.varsEx.exdata;
-        var num = 0;
-        for (var i = 0; i < array.Length; i++)
+        var exValues = OVal.system.varsEx.exdata;
+        var count = 0;
+        for (var i = 0; i < exValues.Length; i++)
         {
-            if (array[i] != 0)
+            if (exValues[i] != 0)
             {
-                text = text + i + "|" + array[i] + "|";
-                num++;
+                text = text + i + "|" + exValues[i] + "|";
+                count++;
             }
         }
-        text = num + "|" + text;
-        return text;
+        return count + "|" + text;
     }
 }
 

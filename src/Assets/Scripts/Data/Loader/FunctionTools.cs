@@ -18,25 +18,25 @@ public class FunctionTools
     /// <returns></returns>
     public static long DateTimeToUnixTime(DateTime dateTime)
     {
-        DateTime newDateTime = new DateTime(1970, 1, 1, 8, 0, 0, dateTime.Kind);
-        return Convert.ToInt64((dateTime - newDateTime).TotalMilliseconds);
+        DateTime epoch = new DateTime(1970, 1, 1, 8, 0, 0, dateTime.Kind);
+        return Convert.ToInt64((dateTime - epoch).TotalMilliseconds);
     }
 
     public static long DateTimeToUnixTimeTen(DateTime dateTime)
     {
-        DateTime newDateTime = new DateTime(1970, 1, 1, 8, 0, 0, dateTime.Kind);
-        return Convert.ToInt64((dateTime - newDateTime).TotalSeconds);
+        DateTime epoch = new DateTime(1970, 1, 1, 8, 0, 0, dateTime.Kind);
+        return Convert.ToInt64((dateTime - epoch).TotalSeconds);
     }
 
     /// <summary>
     ///  Unix时间戳转日期
     /// </summary>
-    /// <param name="dateTime"></param>
+    /// <param name="unixTime"></param>
     /// <returns></returns>
-    public static DateTime UnixTimeToDateTime(string dateTime)
+    public static DateTime UnixTimeToDateTime(string unixTime)
     {
         DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0));
-        long lTime = long.Parse(dateTime + "0000");
+        long lTime = long.Parse(unixTime + "0000");
         TimeSpan toNow = new TimeSpan(lTime);
         return dateTimeStart.Add(toNow);
     }
@@ -150,7 +150,6 @@ public class FunctionTools
 
     public static string JsonDateCombination(Dictionary<string, string> array_Fields)
     {
-        string jsonStr = string.Empty;
         string concentrationStr = string.Empty;
 
         int iTagIndex = 0;
@@ -167,15 +166,12 @@ public class FunctionTools
             iTagIndex++;
         }
 
-        jsonStr = '{' + concentrationStr + '}';
-        
-        return jsonStr;
+        return '{' + concentrationStr + '}';
     }
 
     public static string SpecialJsonCombination(Dictionary<string, string> array_Fields, params string[] s_SpecialString)
     {
         if (s_SpecialString != null && s_SpecialString.Length == 0) s_SpecialString = null;   // params 无参数时为空数组
-        string jsonStr = string.Empty;
         string concentrationStr = string.Empty;
 
         int iTagIndex = 0;
@@ -206,9 +202,7 @@ public class FunctionTools
             iTagIndex++;
         }
 
-        jsonStr = '{' + concentrationStr + '}';
-
-        return jsonStr;
+        return '{' + concentrationStr + '}';
     }
 
     /// <summary>
@@ -219,8 +213,6 @@ public class FunctionTools
     /// <returns>分割出的字符串数组</returns>
     public static string[] ClipString(string s_ClipPoint, string s_String)
     {
-        string[] tItems = Regex.Split(s_String, s_ClipPoint, RegexOptions.IgnoreCase);
-
-        return tItems;
+        return Regex.Split(s_String, s_ClipPoint, RegexOptions.IgnoreCase);
     }
 }

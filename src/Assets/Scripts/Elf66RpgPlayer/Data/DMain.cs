@@ -52,10 +52,10 @@ public class DMain
         {
             string path = dir + "/UpdateResources" + "+" + n + ".oge";
             OReadData head = new OReadData(path, 0, 8);
-            int num = head.ReadInt();
+            int fileCount = head.ReadInt();
             int indexSize = head.ReadInt();
             OReadData read = new OReadData(path, 8, indexSize);
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < fileCount; i++)
             {
                 string name = read.ReadString().ToLower();
                 int[] index = new int[3];

@@ -45,9 +45,9 @@ public class DMessageBox
             this.FaceBorderImage = new DFileName(read);
             this.FaceBorderX = read.ReadInt();
             this.FaceBorderY = read.ReadInt();
-            int num = read.ReadInt();
-            this.buttons = new DButtonIndex[num];
-            for (int i = 0; i < num; i++)
+            int buttonCount = read.ReadInt();
+            this.buttons = new DButtonIndex[buttonCount];
+            for (int i = 0; i < buttonCount; i++)
             {
                 this.buttons[i] = new DButtonIndex(read);
             }

@@ -75,9 +75,9 @@ public class DSystem
             this.MessageBox = new DMessageBox(read);
             this.Replay = new DReplay(read);
             this.Setting = new DSetting(read);
-            int num2 = read.ReadInt();
-            this.Buttons = new DButton[num2];
-            for (int i = 0; i < num2; i++)
+            int buttonCount = read.ReadInt();
+            this.Buttons = new DButton[buttonCount];
+            for (int i = 0; i < buttonCount; i++)
             {
                 this.Buttons[i] = new DButton(read);
             }
@@ -85,8 +85,7 @@ public class DSystem
             if (OVal.DataVersion >= 103)
             {
                 OVal.print(">>> DSystem : 数据版本 = " + OVal.DataVersion + ", 大于或等于103了！(用途未知，不影响运行)");
-                int num3 = read.ReadInt();
-                this.Cuis = new DCustomUIData[num3];
+                this.Cuis = new DCustomUIData[read.ReadInt()];
                 for (int j = 0; j < this.Cuis.Length; j++)
                 {
                     this.Cuis[j] = new DCustomUIData(read);

@@ -14,9 +14,9 @@ public class DTitle
         this.titleImage = new DFileName(read);
         this.drawTite = read.ReadBool();
         this.bgm = new DMusicItem(read);
-        int num = read.ReadInt();
-        this.buttons = new DButtonIndex[num];
-        for (int i = 0; i < num; i++)
+        int buttonCount = read.ReadInt();
+        this.buttons = new DButtonIndex[buttonCount];
+        for (int i = 0; i < buttonCount; i++)
         {
             this.buttons[i] = new DButtonIndex(read);
         }

@@ -13,9 +13,8 @@ public class DUserID
         }
         else
         {
-            OReadData oReadData = new OReadData(OVal.userIDPath);
-            string text = oReadData.ReadString();
-            if (!text.Equals(OVal.userId))
+            string savedUserId = new OReadData(OVal.userIDPath).ReadString();
+            if (!savedUserId.Equals(OVal.userId))
             {
                 if (File.Exists(OVal.ExVarPath))
                 {

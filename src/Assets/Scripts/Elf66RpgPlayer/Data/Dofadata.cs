@@ -34,7 +34,7 @@ public class Dofadata
         {
             this.DecName.Add(loader.ReadString());
         }
-        for (int j = 0; j < DecCount; j++)
+        for (int i = 0; i < DecCount; i++)
         {
             this.DecValue.Add(loader.ReadString());
         }
@@ -45,28 +45,25 @@ public class Dofadata
             this.Bg = ImageHelper.CreateTextureFromBuffer(loader.ReadByte(this.BGLength));
         }
         this.PartsCount = loader.ReadInt();
-        for (int k = 0; k < PartsCount; k++)
+        for (int i = 0; i < PartsCount; i++)
         {
-            List<int> list = new List<int>();
-            List<int> list2 = new List<int>();
-            string item = loader.ReadString();
-            this.PartName.Add(item);
-            int num = loader.ReadInt();
-            this.PartFrameCount.Add(num);
-            for (int l = 0; l < num; l++)
+            List<int> frameIndexes = new List<int>();
+            List<int> frameTimes = new List<int>();
+            this.PartName.Add(loader.ReadString());
+            int frameCount = loader.ReadInt();
+            this.PartFrameCount.Add(frameCount);
+            for (int l = 0; l < frameCount; l++)
             {
-                list2.Add(loader.ReadInt());
-                list.Add(loader.ReadInt());
+                frameTimes.Add(loader.ReadInt());
+                frameIndexes.Add(loader.ReadInt());
             }
-            this.FrameDataIndex.Add(k, list);
-            this.FrameTime.Add(k, list2);
+            this.FrameDataIndex.Add(i, frameIndexes);
+            this.FrameTime.Add(i, frameTimes);
         }
         this.PartsImageCount = loader.ReadInt();
-        for (int m = 0; m < this.PartsImageCount; m++)
+        for (int i = 0; i < this.PartsImageCount; i++)
         {
-            int length = loader.ReadInt();
-            byte[] buffer = loader.ReadByte(length);
-            Texture2D texture2D = ImageHelper.CreateTextureFromBuffer(buffer);
+            Texture2D texture2D = ImageHelper.CreateTextureFromBuffer(loader.ReadByte(loader.ReadInt()));
             if (null == texture2D)
             {
                 continue;
@@ -74,7 +71,7 @@ public class Dofadata
             if (this.name.IndexOf("时尚少女_540") > -1)
             {
                 Color32[] pixels = texture2D.GetPixels32();
-                Color32[] pixels2 = this.Bg.GetPixels32();
+                Color32[] bgPixels = this.Bg.GetPixels32();
                 int width = this.Bg.width;
                 int height = this.Bg.height;
                 if (pixels.Length > 2560000)
@@ -85,18 +82,18 @@ public class Dofadata
                 {
                     for (int n = 0; n < width; n++)
                     {
-                        int num2 = j * width + n;
-                        Color32 color = pixels[num2];
-                        Color32 color2 = pixels2[num2];
+                        int pixelIndex = j * width + n;
+                        Color32 color = pixels[pixelIndex];
+                        Color32 bgColor = bgPixels[pixelIndex];
                         if (color.a == 0)
                         {
-                            if (color2.a != 0)
+                            if (bgColor.a != 0)
                             {
-                                color.r = color2.r;
-                                color.g = color2.g;
-                                color.b = color2.b;
+                                color.r = bgColor.r;
+                                color.g = bgColor.g;
+                                color.b = bgColor.b;
                             }
-                            pixels[num2] = color2;
+                            pixels[pixelIndex] = bgColor;
                         }
                     }
                 }
