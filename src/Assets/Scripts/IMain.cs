@@ -72,10 +72,10 @@ public class IMain
 	public void SaveLogic(List<byte> list)
 	{
 		OWRFile.writeInt(StoryId, list);
-		List<LogicInfo> list2 = new List<LogicInfo>();
+		List<LogicInfo> indents = new List<LogicInfo>();
 		for (int i = 0; i < IndentStack.Count; i++)
 		{
-			list2.Add(IndentStack[i]);
+			indents.Add(IndentStack[i]);
 		}
 		if (Pos < 0)
 		{
@@ -120,10 +120,10 @@ public class IMain
 		{
 			OWRFile.writeInt(0, list);
 		}
-		OWRFile.writeInt(list2.Count, list);
-		for (int j = 0; j < list2.Count; j++)
+		OWRFile.writeInt(indents.Count, list);
+		for (int j = 0; j < indents.Count; j++)
 		{
-			list2[j].SaveData(list);
+			indents[j].SaveData(list);
 		}
 	}
 
@@ -134,38 +134,38 @@ public class IMain
 
 	public DLogic SubStoryCount(DLogic dLogic)
 	{
-		List<object> list = new List<object>();
-		bool flag = true;
-		list.Add(this);
-		while (flag)
+		List<object> chain = new List<object>();
+		bool searching = true;
+		chain.Add(this);
+		while (searching)
 		{
-			if (((IMain)list[list.Count - 1]).SubStory != null)
+			if (((IMain)chain[chain.Count - 1]).SubStory != null)
 			{
-				list.Add(((IMain)list[list.Count - 1]).SubStory);
-				flag = true;
+				chain.Add(((IMain)chain[chain.Count - 1]).SubStory);
+				searching = true;
 				continue;
 			}
-			flag = false;
+			searching = false;
 			break;
 		}
-		List<object> list2 = new List<object>();
-		for (int num = list.Count - 1; num >= 0; num--)
+		List<object> logics = new List<object>();
+		for (int level = chain.Count - 1; level >= 0; level--)
 		{
 			int i_Depth = 0;
-			if (list.Count != 1)
+			if (chain.Count != 1)
 			{
-				i_Depth = num + 1;
+				i_Depth = level + 1;
 			}
-			list2.Add(SaveLogic((IMain)list[num], i_Depth));
+			logics.Add(SaveLogic((IMain)chain[level], i_Depth));
 		}
-		for (int i = 0; i < list2.Count; i++)
+		for (int i = 0; i < logics.Count; i++)
 		{
-			if (i < list2.Count - 1 && ((DLogic)list2[list2.Count - 1]).IsHaveSub == 1)
+			if (i < logics.Count - 1 && ((DLogic)logics[logics.Count - 1]).IsHaveSub == 1)
 			{
-				((DLogic)list2[i + 1]).SubStory = (DLogic)list2[i];
+				((DLogic)logics[i + 1]).SubStory = (DLogic)logics[i];
 			}
 		}
-		dLogic = (DLogic)list2[list2.Count - 1];
+		dLogic = (DLogic)logics[logics.Count - 1];
 		return dLogic;
 	}
 
@@ -225,10 +225,10 @@ public class IMain
 		return dLogic;
 	}
 
-	public void SaveLogic(DLogic logicModel, int depathlength)
+	public void SaveLogic(DLogic logicModel, int depth)
 	{
-		depathlength++;
-		logicModel.Depth = depathlength;
+		depth++;
+		logicModel.Depth = depth;
 		logicModel.StoryId = StoryId;
 		List<LogicInfo> list = new List<LogicInfo>();
 		for (int i = 0; i < IndentStack.Count; i++)
@@ -272,7 +272,7 @@ public class IMain
 		if (SubStory != null)
 		{
 			logicModel.SubStory = new DLogic();
-			SubStory.SaveLogic(logicModel.SubStory, depathlength);
+			SubStory.SaveLogic(logicModel.SubStory, depth);
 		}
 		logicModel.IndentStacks = new string[list.Count];
 		for (int j = 0; j < list.Count; j++)
@@ -284,45 +284,44 @@ public class IMain
 	public void LoadLogic(OReadData read)
 	{
 		JumpStory(read.ReadInt());
-		int num = read.ReadInt();
-		if (Story[num].Code == 251)
+		int pos = read.ReadInt();
+		if (Story[pos].Code == 251)
 		{
-			num++;
+			pos++;
 		}
 		// 文本处存的是前一个事件（Pos-1），读档从它重放到存档的那一句：那一句已在回顾里，不再追加；前一个也是文本时
 		// 重放它不等点击（OVal.bLoadPre，IText 结束时清除）。剧情开头、否则（211）和自动存档（218）之后存的是事件自己
-		bool pre = num > 0 && num + 1 < Story.Length && (IsText(Story[num + 1].Code) || Story[num + 1].Code == 204)
-			&& Story[num].Code != 211 && Story[num - 1].Code != 211 && Story[num - 1].Code != 218;
-		if (pre && IsText(Story[num + 1].Code))
+		bool pre = pos > 0 && pos + 1 < Story.Length && (IsText(Story[pos + 1].Code) || Story[pos + 1].Code == 204)
+			&& Story[pos].Code != 211 && Story[pos - 1].Code != 211 && Story[pos - 1].Code != 218;
+		if (pre && IsText(Story[pos + 1].Code))
 		{
-			OVal.canvas.message.SetShownText(Story[num + 1].Argv);
+			OVal.canvas.message.SetShownText(Story[pos + 1].Argv);
 		}
-		OVal.bLoadPre = pre && IsText(Story[num].Code);
-		JumpToIndex(num);
-		int num2 = read.ReadInt();
-		if (num2 != 0)
+		OVal.bLoadPre = pre && IsText(Story[pos].Code);
+		JumpToIndex(pos);
+		if (read.ReadInt() != 0)
 		{
 			SubStory = new IMain();
 			SubStory.LoadLogic(read);
 		}
 		IndentStack.Clear();
-		int num3 = read.ReadInt();
-		for (int i = 0; i < num3; i++)
+		int indentCount = read.ReadInt();
+		for (int i = 0; i < indentCount; i++)
 		{
-			int num4 = read.ReadInt();
-			if (num4 == 0)
+			int kind = read.ReadInt();
+			if (kind == 0)
 			{
 				IFInfo iFInfo = new IFInfo(0);
 				iFInfo.LoadData(read);
 				IndentStack.Add(iFInfo);
 			}
-			else if (num4 == 1)
+			else if (kind == 1)
 			{
 				LoopInfo loopInfo = new LoopInfo(0, 0);
 				loopInfo.LoadData(read);
 				IndentStack.Add(loopInfo);
 			}
-			else if (num4 == 2)
+			else if (kind == 2)
 			{
 				BranchInfo branchInfo = new BranchInfo(new int[0], 0);
 				branchInfo.LoadData(read);
@@ -352,43 +351,43 @@ public class IMain
 			SubStory.LoadLogic(logic.SubStory);
 		}
 		IndentStack.Clear();
-		int num = 0;
+		int indentCount = 0;
 		if (logic.IndentStacks != null)
 		{
-			num = logic.IndentStacks.Length;
+			indentCount = logic.IndentStacks.Length;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < indentCount; i++)
 		{
-			string[] array = logic.IndentStacks[i].Split("\\:".ToCharArray());
-			if (array != null)
+			string[] fields = logic.IndentStacks[i].Split("\\:".ToCharArray());
+			if (fields != null)
 			{
-				array = ((array.Length <= 1) ? array[0].Split("\\|".ToCharArray()) : array[1].Split("\\|".ToCharArray()));
-				int num2 = Convert.ToInt32(array[0]);
-				if (num2 == 0)
+				fields = ((fields.Length <= 1) ? fields[0].Split("\\|".ToCharArray()) : fields[1].Split("\\|".ToCharArray()));
+				int kind = Convert.ToInt32(fields[0]);
+				if (kind == 0)
 				{
 					IFInfo iFInfo = new IFInfo(0);
-					iFInfo.FinishJumpIndex = Convert.ToInt32(array[1]);
+					iFInfo.FinishJumpIndex = Convert.ToInt32(fields[1]);
 					IndentStack.Add(iFInfo);
 				}
-				else if (num2 == 1)
+				else if (kind == 1)
 				{
 					LoopInfo loopInfo = new LoopInfo(0, 0);
-					loopInfo.LoopIndex = Convert.ToInt32(array[1]);
-					loopInfo.BreakIndex = Convert.ToInt32(array[2]);
+					loopInfo.LoopIndex = Convert.ToInt32(fields[1]);
+					loopInfo.BreakIndex = Convert.ToInt32(fields[2]);
 					IndentStack.Add(loopInfo);
 				}
-				else if (num2 == 2)
+				else if (kind == 2)
 				{
 					BranchInfo branchInfo = new BranchInfo(new int[0], 0);
-					branchInfo.ChoiceJumpIndex = new int[Convert.ToInt32(array[1])];
-					int num3 = 1;
+					branchInfo.ChoiceJumpIndex = new int[Convert.ToInt32(fields[1])];
+					int field = 1;
 					for (int j = 0; j < branchInfo.ChoiceJumpIndex.Length; j++)
 					{
-						num3++;
-						branchInfo.ChoiceJumpIndex[j] = Convert.ToInt32(array[num3]);
+						field++;
+						branchInfo.ChoiceJumpIndex[j] = Convert.ToInt32(fields[field]);
 					}
-					num3++;
-					branchInfo.FinishJumpIndex = Convert.ToInt32(array[num3]);
+					field++;
+					branchInfo.FinishJumpIndex = Convert.ToInt32(fields[field]);
 					IndentStack.Add(branchInfo);
 				}
 			}
@@ -473,17 +472,17 @@ public class IMain
 				{
 					break;
 				}
-				List<int> list = new List<int>();
+				List<int> repeatedMenuCalls = new List<int>();
 				for (int i = 0; i < Story.Length; i++)
 				{
 					if (Story[i].Code == 214 && i >= 1 && Story[i - 1].Code == 214)
 					{
-						list.Add(i);
+						repeatedMenuCalls.Add(i);
 					}
 				}
-				for (int j = 0; j < list.Count; j++)
+				for (int j = 0; j < repeatedMenuCalls.Count; j++)
 				{
-					Story[list[j]] = new DEvent(107, Story[list[j]].Indent, 2, new string[] { string.Empty });
+					Story[repeatedMenuCalls[j]] = new DEvent(107, Story[repeatedMenuCalls[j]].Indent, 2, new string[] { string.Empty });
 				}
 				flag = true;
 				return;
@@ -601,65 +600,65 @@ public class IMain
 
 	public BranchInfo AuxFetchBranchinfo()
 	{
-		object obj = null;
+		object info = null;
 		while (true)
 		{
 			if (IndentStack.Count <= 0)
 			{
-				obj = null;
+				info = null;
 				break;
 			}
-			obj = IndentStack[IndentStack.Count - 1];
+			info = IndentStack[IndentStack.Count - 1];
 			IndentStack.RemoveAt(IndentStack.Count - 1);
-			if (obj == null || obj is BranchInfo)
+			if (info == null || info is BranchInfo)
 			{
 				break;
 			}
 		}
-		endLogic = (BranchInfo)obj;
-		return (BranchInfo)obj;
+		endLogic = (BranchInfo)info;
+		return (BranchInfo)info;
 	}
 
 	public LoopInfo AuxFetchLoopinfo()
 	{
-		object obj = null;
+		object info = null;
 		while (true)
 		{
 			if (IndentStack.Count <= 0)
 			{
-				obj = null;
+				info = null;
 				break;
 			}
-			obj = IndentStack[IndentStack.Count - 1];
+			info = IndentStack[IndentStack.Count - 1];
 			IndentStack.RemoveAt(IndentStack.Count - 1);
-			if (obj == null || obj is LoopInfo)
+			if (info == null || info is LoopInfo)
 			{
 				break;
 			}
 		}
-		endLogic = (LoopInfo)obj;
-		return (LoopInfo)obj;
+		endLogic = (LoopInfo)info;
+		return (LoopInfo)info;
 	}
 
 	public IFInfo AuxFetchIfinfo()
 	{
-		object obj = null;
+		object info = null;
 		while (true)
 		{
 			if (IndentStack.Count <= 0)
 			{
-				obj = null;
+				info = null;
 				break;
 			}
-			obj = IndentStack[IndentStack.Count - 1];
+			info = IndentStack[IndentStack.Count - 1];
 			IndentStack.RemoveAt(IndentStack.Count - 1);
-			if (obj == null || obj is IFInfo)
+			if (info == null || info is IFInfo)
 			{
 				break;
 			}
 		}
-		endLogic = (IFInfo)obj;
-		return (IFInfo)obj;
+		endLogic = (IFInfo)info;
+		return (IFInfo)info;
 	}
 
 	public abstract class LogicInfo
@@ -675,9 +674,9 @@ public class IMain
 	{
 		public int FinishJumpIndex;
 
-		public IFInfo(int FIndex)
+		public IFInfo(int finishJumpIndex)
 		{
-			FinishJumpIndex = FIndex;
+			FinishJumpIndex = finishJumpIndex;
 		}
 
 		public override void SaveData(List<byte> list)
@@ -703,10 +702,10 @@ public class IMain
 
 		public int BreakIndex;
 
-		public LoopInfo(int l, int b)
+		public LoopInfo(int loopIndex, int breakIndex)
 		{
-			LoopIndex = l;
-			BreakIndex = b;
+			LoopIndex = loopIndex;
+			BreakIndex = breakIndex;
 		}
 
 		public override void SaveData(List<byte> list)
@@ -734,10 +733,10 @@ public class IMain
 
 		public int[] ChoiceJumpIndex;
 
-		public BranchInfo(int[] Cindex, int FIndex)
+		public BranchInfo(int[] choiceJumpIndex, int finishJumpIndex)
 		{
-			ChoiceJumpIndex = Cindex;
-			FinishJumpIndex = FIndex;
+			ChoiceJumpIndex = choiceJumpIndex;
+			FinishJumpIndex = finishJumpIndex;
 		}
 
 		public int GetJumpIndex(int selectIndex)

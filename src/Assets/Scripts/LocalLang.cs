@@ -58,15 +58,14 @@ public class LocalLang
 		{
 			return;
 		}
-		string[] array = textAsset.text.Split('\n');
-		foreach (string text in array)
+		foreach (string line in textAsset.text.Split('\n'))
 		{
-			string[] array2 = text.Split('_');
-			if (array2.Length < 2 || array2[0].Length == 0 || array2[1].Length == 0)
+			string[] pair = line.Split('_');
+			if (pair.Length < 2 || pair[0].Length == 0 || pair[1].Length == 0)
 			{
 				continue;
 			}
-			fanLut[array2[0][0]] = array2[1][0];
+			fanLut[pair[0][0]] = pair[1][0];
 		}
 		Debug.Log("[SwithPlat.InitFanLut] lut count: " + fanLut.Count);
 	}
@@ -76,8 +75,7 @@ public class LocalLang
 		if (str != string.Empty)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			char[] array = str.ToCharArray();
-			foreach (char key in array)
+			foreach (char key in str)
 			{
 				stringBuilder.Append((!fanLut.ContainsKey(key)) ? key : fanLut[key]);
 			}

@@ -132,8 +132,8 @@ public class IEventList
     }
     public DEvent GenerateCommentArgs(DEvent e, IMain m)
     {
-        string text = e.Argv[0];
-        if (text.Equals("call_pay"))
+        string comment = e.Argv[0];
+        if (comment.Equals("call_pay"))
         {
             if (OVal.isNormalGame)
             {
@@ -164,7 +164,7 @@ public class IEventList
                 }
             }
         }
-        if (text.Equals("call_award") && !OVal.isNormalGame && OVal.scene is SCUI)
+        if (comment.Equals("call_award") && !OVal.isNormalGame && OVal.scene is SCUI)
         {
             (OVal.scene as SCUI).ButtonInter.JumpToIndex(m.Story.Length);
             OVal.scene.dispose();
@@ -184,19 +184,17 @@ public class IEventList
 
             }
         }
-        if (text.Equals("//退出游戏"))
+        if (comment.Equals("//退出游戏"))
         {
             Application.Quit();
         }
-        int num = text.IndexOf("@i~");
-        if (num != 0)
+        if (comment.IndexOf("@i~") != 0)
         {
             return null;
         }
         try
         {
-            string s = text.Substring(3);
-            string[] args = s.Split(new char[]
+            string[] args = comment.Substring(3).Split(new char[]
             {
                 '|'
             });
@@ -204,23 +202,23 @@ public class IEventList
             {
                 return null;
             }
-            int num2 = Convert.ToInt32(args[1]);
-            if (num2 != args.Length - 2)
+            int argc = Convert.ToInt32(args[1]);
+            if (argc != args.Length - 2)
             {
                 return null;
             }
-            int num3 = Convert.ToInt32(args[0]);
-            if (num3 == 107)
+            int code = Convert.ToInt32(args[0]);
+            if (code == 107)
             {
                 return null;
             }
-            string[] array = new string[args.Length - 2];
-            Array.ConstrainedCopy(args, 2, array, 0, array.Length);
-            return new DEvent(num3, e.Indent, num2, array);
+            string[] argv = new string[args.Length - 2];
+            Array.ConstrainedCopy(args, 2, argv, 0, argv.Length);
+            return new DEvent(code, e.Indent, argc, argv);
         }
-        catch (Exception arg)
+        catch (Exception ex)
         {
-            OVal.print(">>> IEventList : GenerateCommentArgs 146-Exception = " + arg);
+            OVal.print(">>> IEventList : GenerateCommentArgs 146-Exception = " + ex);
             return null;
         }
     }
