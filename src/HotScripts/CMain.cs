@@ -613,8 +613,8 @@ public class CMain
         {
             URawImage pic = GamePictrue[i];
             ULayerImage parentTmp = GgamePicParent[i];
-            string tmp2 = pic.path == null ? string.Empty : pic.path;
-            OWriteData.writeString(list, tmp2, -1); //图片名
+            string path = pic.path == null ? string.Empty : pic.path;
+            OWriteData.writeString(list, path, -1); //图片名
             OWriteData.writeInt(list, (int)parentTmp.X, -1); //x
             OWriteData.writeInt(list, 0 - (int)parentTmp.Y, -1); //y
             OWriteData.writeInt(list, (int)parentTmp.Opacity, -1); //透明度
@@ -632,11 +632,10 @@ public class CMain
         {
             URawImage pic = GamePictrue[i];
             ULayerImage parentTmp = GgamePicParent[i];
-            string tmp2 = pic.path == null ? string.Empty : pic.path;
-            string tmp = string.Empty;
+            string path = pic.path == null ? string.Empty : pic.path;
             int visible = parentTmp.Visible == true ? 1 : 0; //是否显示
-            tmp = tmp2.ToLower() + "|" + (int)parentTmp.X + "|" + (0 - (int)parentTmp.Y) + "|" + (int)parentTmp.Opacity + "|" + visible + "|" + (int)(parentTmp.ZoomX * 100) + "|" + (int)(parentTmp.ZoomY * 100);
-            list.Add(tmp);
+            string layer = path.ToLower() + "|" + (int)parentTmp.X + "|" + (0 - (int)parentTmp.Y) + "|" + (int)parentTmp.Opacity + "|" + visible + "|" + (int)(parentTmp.ZoomX * 100) + "|" + (int)(parentTmp.ZoomY * 100);
+            list.Add(layer);
         }
         dCanvas.Layers = new string[list.Count];
         for (int i = 0; i < list.Count; i++)
@@ -705,10 +704,9 @@ public class CMain
 
     private void LoadWeather(int weatherType)
     {
-        int t = weatherType;
-        if ((t > 0 && t < 4) || t == -1)
+        if ((weatherType > 0 && weatherType < 4) || weatherType == -1)
         {
-            this.weather.Start(t);
+            this.weather.Start(weatherType);
         }
     }
 
@@ -765,24 +763,24 @@ public class CMain
                 {
                     URawImage pic = GamePictrue[i];
                     ULayerImage parentTmp = GgamePicParent[i];
-                    string tmp2 = read.ReadString();
+                    string path = read.ReadString();
                     pic.Dispose();
-                    if (tmp2 == string.Empty)
+                    if (path == string.Empty)
                     {
                         pic.SetRImgPic(OBitmap.LoadBitmapFromResource("GameStart0.png"));
                     }
                     else
                     {
-                        pic.SetRImgPic(OBitmap.LoadBitmap("Game/" + tmp2));
+                        pic.SetRImgPic(OBitmap.LoadBitmap("Game/" + path));
                     }
-                    pic.path = tmp2;
+                    pic.path = path;
                     int x = read.ReadInt();
                     int y = read.ReadInt();
                     pic.Opacity = read.ReadInt();
                     pic.Visible = read.ReadInt() == 0 ? false : true;
                     parentTmp.Visible = pic.Visible;
 
-                    if (OVal.isCompatibleOldAndroid && tmp2 != string.Empty)
+                    if (OVal.isCompatibleOldAndroid && path != string.Empty)
                     {
                         pic.Visible = true;
                         parentTmp.Visible = pic.Visible;
@@ -795,8 +793,7 @@ public class CMain
                     if (!OVal.isCompatibleOldAndroid)
                     {
                         //是否左右反转
-                        bool mirror = read.ReadInt() == 1 ? true : false;
-                        parentTmp.Mirror = mirror;
+                        parentTmp.Mirror = read.ReadInt() == 1;
                     }
                     parentTmp.SetRImgLocation(x, y);
                 }
@@ -821,15 +818,15 @@ public class CMain
             URawImage pic = GamePictrue[i];
             ULayerImage parentTmp = GgamePicParent[i];
 
-            string tmp2 = Layers[i * 7];
+            string path = Layers[i * 7];
             Texture2D texture;
-            if (tmp2 == string.Empty)
+            if (path == string.Empty)
             {
                 texture = OBitmap.LoadBitmapFromResource("GameStart0.png");
             }
             else
             {
-                texture = OBitmap.LoadBitmap("Game/" + tmp2);
+                texture = OBitmap.LoadBitmap("Game/" + path);
             }
             if(texture == null){
                 pic.Visible = false;
@@ -837,7 +834,7 @@ public class CMain
             }else{
                 pic.Dispose();
                 pic.SetRImgPic(texture);
-                pic.path = tmp2;
+                pic.path = path;
                 int x = (int)Convert.ToDouble(Layers[i * 7 + 1]);
                 int y = (int)Convert.ToDouble(Layers[i * 7 + 2]);
                 parentTmp.Opacity = float.Parse(Layers[i * 7 + 3]) * 1.0f;

@@ -76,8 +76,7 @@ public class CTextChoice : CChoiceBase
 					UButtonFont btn = new UButtonFont(UCanvas.ChoiceManage);
 					btn.SetBG(new Texture2D[2] { bmp1, bmp2 });
 					btn.SetLocation((OVal.data.GWidth - bmp1.width) / 2, startY + row * (bmp1.height + choiceSpace));
-					string str = TextChange(list[i]);
-					btn.SetText(str, OVal.data.system.FontUiColor);
+					btn.SetText(TextChange(list[i]), OVal.data.system.FontUiColor);
 					btn.SetTextCenter();
 					int choiceIndex = row;
 					btn.iIndex = choiceIndex;
@@ -177,17 +176,13 @@ public class CTextChoice : CChoiceBase
 		int totalHeight = bmp1.height * list.Length + (list.Length - 1) * choiceSpace;
 		int areaHeight = (!OVal.canvas.message.IsShow()) ? OVal.data.GHeight : (OVal.data.GHeight - OVal.canvas.message.GetHeight());
 		int startY = (areaHeight - totalHeight) / 2;
-		int row = 0;
 		for (int i = 0; i < list.Length; i++)
 		{
 			UButtonFont uButtonFont = listUBtn[i];
 			uButtonFont.SetBG(new Texture2D[2] { bmp1, bmp2 });
-			string text = TextChange(list[i]);
-			uButtonFont.SetText(text, OVal.data.system.FontUiColor);
+			uButtonFont.SetText(TextChange(list[i]), OVal.data.system.FontUiColor);
 			uButtonFont.SetTextCenter();
-			int choiceIndex = row;
 			uButtonFont.SetDisplay(true);
-			row++;
 		}
 		m_bWaiting = true;
 	}
@@ -205,7 +200,6 @@ public class CTextChoice : CChoiceBase
 		int totalHeight = bmp1.height * list.Count + (list.Count - 1) * choiceSpace;
 		int areaHeight = (!OVal.canvas.message.IsShow()) ? OVal.data.GHeight : (OVal.data.GHeight - (int)((float)OVal.canvas.message.GetHeight() * OVal.zoomSceneF));
 		int startY = (areaHeight - totalHeight) / 2;
-		int row = 0;
 		foreach (DictionaryEntry item in list)
 		{
 			string text = TextChange((string)item.Value);
@@ -214,9 +208,7 @@ public class CTextChoice : CChoiceBase
 			uButtonFont.SetBG(new Texture2D[2] { bmp1, bmp2 });
 			uButtonFont.SetText(text, OVal.data.system.FontUiColor);
 			uButtonFont.SetTextCenter();
-			int choiceKey = (int)item.Key;
 			uButtonFont.SetDisplay(true);
-			row++;
 		}
 		m_bWaiting = true;
 	}
@@ -336,15 +328,15 @@ public class CTextChoice : CChoiceBase
 
 	private void SetCustomButton(string setting, int i, string name, List<int> listIndex)
 	{
-		string[] array = setting.Split(',');
-		int buttonIndex = Convert.ToInt32(array[0]);
-		Texture2D bmp = OBitmap.LoadBitmap("Game/Graphics/Button/" + OVal.data.system.Buttons[buttonIndex].dfnBtnNormal.strName);
-		Texture2D bmp2 = OBitmap.LoadBitmap("Game/Graphics/Button/" + OVal.data.system.Buttons[buttonIndex].dfnBtnHover.strName);
-		int px = Convert.ToInt32(array[1]);
-		int py = Convert.ToInt32(array[2]);
-		bool centerText = array[3].Equals("1");
+		string[] fields = setting.Split(',');
+		int buttonIndex = Convert.ToInt32(fields[0]);
+		Texture2D normalTex = OBitmap.LoadBitmap("Game/Graphics/Button/" + OVal.data.system.Buttons[buttonIndex].dfnBtnNormal.strName);
+		Texture2D hoverTex = OBitmap.LoadBitmap("Game/Graphics/Button/" + OVal.data.system.Buttons[buttonIndex].dfnBtnHover.strName);
+		int px = Convert.ToInt32(fields[1]);
+		int py = Convert.ToInt32(fields[2]);
+		bool centerText = fields[3].Equals("1");
 		UButtonFont btn = new UButtonFont(UCanvas.UIRoot);
-		btn.SetBG(new Texture2D[2] { bmp, bmp2 });
+		btn.SetBG(new Texture2D[2] { normalTex, hoverTex });
 		btn.SetLocation(px, py);
 		btn.SetText(name, OVal.data.system.FontUiColor);
 		if (centerText)

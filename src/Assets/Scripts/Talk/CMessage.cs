@@ -241,17 +241,17 @@ public class CMessage{
             {
                 // 是否改变文本框的位置
                 string[] highEndChangPos = highEnd[1].Split(',');
-                bool isvedio = false;
+                bool changePosition = false;
                 if (highEndChangPos[0].Equals("1"))
                 {
-                    isvedio = true;
+                    changePosition = true;
                 }
                 else
                 {
-                    isvedio = false;
+                    changePosition = false;
                 }
 
-                if (isvedio)
+                if (changePosition)
                 {
                     // 文本框位置
 
@@ -596,13 +596,13 @@ public class CMessage{
     /// <summary>
     /// Update 文本消息框状态。
     /// </summary>
-    /// <param name="f">true: 立即更新文本</param>
-    public void UpdateMessage(bool f, bool init = false)
+    /// <param name="showNow">true: 立即更新文本</param>
+    public void UpdateMessage(bool showNow, bool init = false)
     {
         #region Pause
 
         // 暂停
-        if (pause && !f && !IsSpeedread())
+        if (pause && !showNow && !IsSpeedread())
         {
             if(IsNextMessage() )
                 pause = false;
@@ -644,12 +644,12 @@ public class CMessage{
         #endregion
 
         // 快进
-        bool f2 = false;
+        bool fastForward = false;
 
         // 读取速度为瞬间时
         if (IsSpeedread())
         {
-            f2 = true;
+            fastForward = true;
             DrawSpeed = TempSpeed;
             DrawWait = 0;
         }
@@ -660,7 +660,7 @@ public class CMessage{
             // 点击继续
             if (IsNextMessage())
             {
-                f2 = true;
+                fastForward = true;
                 DrawSpeed = TempSpeed;
                 DrawWait = 0;
                 
@@ -770,7 +770,7 @@ public class CMessage{
                 else if (x == (Int32)DMessageCtrlKeyCode.WaitPress)
                 {
                     //直到点击等待
-                    if (!f2)
+                    if (!fastForward)
                     {
                         pause = true;
                         break;
@@ -825,7 +825,7 @@ public class CMessage{
                     Dmessageboxlis[currentMessage].SetTextAppend(temp, color);
                     bcolorchange = false;
                     // 多带描绘时
-                    if (!f2)
+                    if (!fastForward)
                     {
                         if (SHOWTEXTTYPE > 0 && SHOWTEXTTYPE <= 10)
                         {
@@ -923,13 +923,13 @@ public class CMessage{
         if (strs.Length <= 0 )
             return str;
 
-        string gugu = string.Empty;
+        string result = string.Empty;
         for (int i =0;i<strs.Length-1;i++)
         {
-            gugu += strs[i];
+            result += strs[i];
         }
-        gugu += strs[strs.Length - 1];
-        return gugu;
+        result += strs[strs.Length - 1];
+        return result;
     }
 
     /// <summary>
@@ -939,74 +939,74 @@ public class CMessage{
     /// <returns>返回包含原始标记的文本</returns>
     public static string TextAnalysis(string str)
     {
-        string shile = str;
+        string text = str;
         //|n or \n or \|n
-        shile = shile.Replace(@"|n", CharToAScII((int)DMessageCtrlKeyCode.n));
-        shile = Regex.Replace(shile, @"\\[Nn]", CharToAScII((int)DMessageCtrlKeyCode.n));
-        shile = Regex.Replace(shile, @"\\\|[Nn]", CharToAScII((int)DMessageCtrlKeyCode.n));
+        text = text.Replace(@"|n", CharToAScII((int)DMessageCtrlKeyCode.n));
+        text = Regex.Replace(text, @"\\[Nn]", CharToAScII((int)DMessageCtrlKeyCode.n));
+        text = Regex.Replace(text, @"\\\|[Nn]", CharToAScII((int)DMessageCtrlKeyCode.n));
         //\c[n,n,n]
-        shile = Regex.Replace(shile, @"\\[Cc]([[0-9]+,[0-9]+,[0-9]+])", CharToAScII((int)DMessageCtrlKeyCode.c) + "$1");
+        text = Regex.Replace(text, @"\\[Cc]([[0-9]+,[0-9]+,[0-9]+])", CharToAScII((int)DMessageCtrlKeyCode.c) + "$1");
         //\|
-        shile = Regex.Replace(shile, @"\\\|", CharToAScII((int)DMessageCtrlKeyCode.mergeWait));
+        text = Regex.Replace(text, @"\\\|", CharToAScII((int)DMessageCtrlKeyCode.mergeWait));
         //\.
-        shile = Regex.Replace(shile, @"\\\.", CharToAScII((int)DMessageCtrlKeyCode.dotMini));
+        text = Regex.Replace(text, @"\\\.", CharToAScII((int)DMessageCtrlKeyCode.dotMini));
         //\w
-        shile = Regex.Replace(shile, @"\\[Ww]([[0-9]+])", CharToAScII((int)DMessageCtrlKeyCode.w) + "$1");
+        text = Regex.Replace(text, @"\\[Ww]([[0-9]+])", CharToAScII((int)DMessageCtrlKeyCode.w) + "$1");
         //\>
-        shile = Regex.Replace(shile, @"\\>", CharToAScII((int)DMessageCtrlKeyCode.dotAll));
-        shile = Regex.Replace(shile, @"\\=", CharToAScII((int)DMessageCtrlKeyCode.WaitPress));
+        text = Regex.Replace(text, @"\\>", CharToAScII((int)DMessageCtrlKeyCode.dotAll));
+        text = Regex.Replace(text, @"\\=", CharToAScII((int)DMessageCtrlKeyCode.WaitPress));
         //\v
-        shile = Regex.Replace(shile, @"\\[Vv]([[0-9]+])", CharToAScII((int)DMessageCtrlKeyCode.v) + "$1");
+        text = Regex.Replace(text, @"\\[Vv]([[0-9]+])", CharToAScII((int)DMessageCtrlKeyCode.v) + "$1");
         //\x;
-        shile = Regex.Replace(shile, @"\\[Xx]([[0-9]+])", CharToAScII((int)DMessageCtrlKeyCode.x) + "$1");
+        text = Regex.Replace(text, @"\\[Xx]([[0-9]+])", CharToAScII((int)DMessageCtrlKeyCode.x) + "$1");
         //\t;
-        shile = Regex.Replace(shile, @"\\[Tt]([[0-9]+])", CharToAScII((int)DMessageCtrlKeyCode.t) + "$1");
+        text = Regex.Replace(text, @"\\[Tt]([[0-9]+])", CharToAScII((int)DMessageCtrlKeyCode.t) + "$1");
         //\s[n]
-        shile = Regex.Replace(shile, @"\\[Ss]([[0-9]+])", CharToAScII((int)DMessageCtrlKeyCode.s) + "$1");
+        text = Regex.Replace(text, @"\\[Ss]([[0-9]+])", CharToAScII((int)DMessageCtrlKeyCode.s) + "$1");
         //\m
-        shile = Regex.Replace(shile, @"\\[Mm]", CharToAScII((int)DMessageCtrlKeyCode.m));
+        text = Regex.Replace(text, @"\\[Mm]", CharToAScII((int)DMessageCtrlKeyCode.m));
         //\l
-        shile = Regex.Replace(shile, @"\\[Ll]", CharToAScII((int)DMessageCtrlKeyCode.l));
-        return shile;
+        text = Regex.Replace(text, @"\\[Ll]", CharToAScII((int)DMessageCtrlKeyCode.l));
+        return text;
 
     }
     public static string TextAnalysisNull(string str)
     {
-        string shile =  str;
+        string text =  str;
         
         Regex r = new Regex(@"\\[Nn]");
-        shile = r.Replace(shile, "\n");
+        text = r.Replace(text, "\n");
 
         r = new Regex(@"\\[Ww]\[([0-9| ]+)]");
-        shile = r.Replace(shile , string.Empty);
+        text = r.Replace(text , string.Empty);
 
         r = new Regex(@"\\[Cc]\[([0-9| ]+[，,][0-9| ]+[，,][0-9| ]+)]");
-        shile = r.Replace(shile , string.Empty);
+        text = r.Replace(text , string.Empty);
 
         r = new Regex(@"\\[Ss]\[([0-9| ]+)]");
-        shile = r.Replace(shile, string.Empty);
+        text = r.Replace(text, string.Empty);
 
         r = new Regex(@"\\\|");
-        shile = r.Replace(shile , string.Empty);
+        text = r.Replace(text , string.Empty);
 
         r = new Regex(@"\\\.");
-        shile = r.Replace(shile, string.Empty);
+        text = r.Replace(text, string.Empty);
 
         r = new Regex(@"\\\>");
-        shile = r.Replace(shile, string.Empty);
+        text = r.Replace(text, string.Empty);
 
         r = new Regex(@"\\\=");
-        shile = r.Replace(shile, string.Empty);
+        text = r.Replace(text, string.Empty);
 
         r = new Regex(@"\\[Vv]\[([0-9| ]+)]");
-        shile = r.Replace(shile, string.Empty);
+        text = r.Replace(text, string.Empty);
 
         r = new Regex(@"\\[Xx]\[([0-9| ]+)]");
-        shile = r.Replace(shile, string.Empty);
+        text = r.Replace(text, string.Empty);
 
         r = new Regex(@"\\[Tt]\[([0-9| ]+)]");
-        shile = r.Replace(shile, string.Empty);
-        return shile;
+        text = r.Replace(text, string.Empty);
+        return text;
     }
 
     /// <summary>
@@ -1105,9 +1105,7 @@ public class CMessage{
         ShowingText = ShowingText.Substring(length);
 
         // $1 => 123,123,123
-        string w = Regex.Replace(temp, rex, "$1");
-
-        return w;
+        return Regex.Replace(temp, rex, "$1");
     }
 
     /// <summary>
@@ -1209,14 +1207,14 @@ public class CMessage{
 
             for (int i = 0; i < m_menuButtons.Length; i++)
             {
-                DButton buttons = OVal.data.system.Buttons[data.Talk.buttons[i].iIndex];
+                DButton buttonInfo = OVal.data.system.Buttons[data.Talk.buttons[i].iIndex];
 
-                if (buttons.dfnBtnNormal.IsNull() || buttons.dfnBtnHover.IsNull())
+                if (buttonInfo.dfnBtnNormal.IsNull() || buttonInfo.dfnBtnHover.IsNull())
                     continue;
 
                 Texture2D[] tex = new Texture2D[] { 
-                OBitmap.LoadBitmap("Game/Graphics/Button/" + buttons.dfnBtnNormal.strName), 
-                OBitmap.LoadBitmap("Game/Graphics/Button/" + buttons.dfnBtnHover.strName) };
+                OBitmap.LoadBitmap("Game/Graphics/Button/" + buttonInfo.dfnBtnNormal.strName), 
+                OBitmap.LoadBitmap("Game/Graphics/Button/" + buttonInfo.dfnBtnHover.strName) };
 
                 UButton button = new UButton(Dmessageboxlis[o].messageBox);
                 button.SetBtnBG(tex);
