@@ -109,12 +109,12 @@ public class CloudJsonFile{
 				return;
 			}
 		}
-		using (System.IO.FileStream fileStream2 = new System.IO.FileStream(OVal.cloudFreeEXJsonPath, System.IO.FileMode.Create))
+		using (System.IO.FileStream fileStream = new System.IO.FileStream(OVal.cloudFreeEXJsonPath, System.IO.FileMode.Create))
 		{
-			System.IO.StreamWriter streamWriter2 = new System.IO.StreamWriter(fileStream2);
-			streamWriter2.Write(sEX);
-			streamWriter2.Close();
-			streamWriter2.Dispose();
+			System.IO.StreamWriter streamWriter = new System.IO.StreamWriter(fileStream);
+			streamWriter.Write(sEX);
+			streamWriter.Close();
+			streamWriter.Dispose();
 		}
 	}
 

@@ -18,11 +18,11 @@ public class CloudLoadFile{
 		Init(json, isjson);
 	}
 
-	private void Init(string text)
+	private void Init(string path)
 	{
 		try
 		{
-			OReadData oReadData = new OReadData(text);
+			OReadData oReadData = new OReadData(path);
 			string json = oReadData.ReadString();
 			jsonObject = MiniJsonExtensions.hashtableFromJson(json);
 		}
@@ -90,18 +90,18 @@ public class CloudLoadFile{
 			int storyId = Convert.ToInt32(json["StoryId"]);
 			int pos = Convert.ToInt32(json["Pos"]);
 			int haveSub = Convert.ToInt32(json["IsHaveSub"]);
-			string[] array = new string[0];
+			string[] indentStacks = new string[0];
 			if (json["IndentStack"].ToString() != string.Empty)
 			{
 				Hashtable hashtable = (Hashtable)json["IndentStack"];
 				int length = Convert.ToInt32(hashtable["length"]);
-				array = new string[length];
+				indentStacks = new string[length];
 				for (int i = 0; i < length; i++)
 				{
-					array[i] = hashtable[i + string.Empty].ToString();
+					indentStacks[i] = hashtable[i + string.Empty].ToString();
 				}
 			}
-			dLogic = new DLogic(depth, storyId, pos, haveSub, array, null);
+			dLogic = new DLogic(depth, storyId, pos, haveSub, indentStacks, null);
 			if (json["SubStory"].ToString() != string.Empty)
 			{
 				Hashtable subJson = (Hashtable)json["SubStory"];
@@ -126,8 +126,7 @@ public class CloudLoadFile{
 			Hashtable hashtable = (Hashtable)jsonObject["Canvas"];
 			dCanvas.FloatStatus = Convert.ToInt32(hashtable["FloatStatus"]);
 			dCanvas.WeatherType = Convert.ToInt32(hashtable["WeatherType"]);
-			string[] array = hashtable["Layers"].ToString().Split('|');
-			dCanvas.Layers = array;
+			dCanvas.Layers = hashtable["Layers"].ToString().Split('|');
 			dCanvas.CuiIndex = Convert.ToInt32(hashtable["CuiIndex"]);
 			return dCanvas;
 		}
@@ -179,10 +178,8 @@ public class CloudLoadFile{
 		try
 		{
 			Hashtable hashtable = (Hashtable)jsonObject["SystemDefine"];
-			string[] array = hashtable["Vars"].ToString().Split('|');
-			dSystemDefine.Vars = array;
-			string[] array2 = hashtable["String"].ToString().Split('|');
-			dSystemDefine.String = array2;
+			dSystemDefine.Vars = hashtable["Vars"].ToString().Split('|');
+			dSystemDefine.String = hashtable["String"].ToString().Split('|');
 			return dSystemDefine;
 		}
 		catch
@@ -198,19 +195,19 @@ public class CloudLoadFile{
 		{
 			Hashtable hashtable = (Hashtable)jsonObject["RePlay"];
 			int length = Convert.ToInt32(hashtable["length"]);
-			string[] array = new string[length];
+			string[] replayMessages = new string[length];
 			for (int i = 0; i < length; i++)
 			{
 				if (hashtable[i + string.Empty] != null)
 				{
-					array[i] = CMessage.TextAnalysisNull(hashtable[i + string.Empty].ToString());
+					replayMessages[i] = CMessage.TextAnalysisNull(hashtable[i + string.Empty].ToString());
 				}
 				else
 				{
-					array[i] = string.Empty;
+					replayMessages[i] = string.Empty;
 				}
 			}
-			dGameReplay.ReplayMessage = array;
+			dGameReplay.ReplayMessage = replayMessages;
 			return dGameReplay;
 		}
 		catch

@@ -135,19 +135,17 @@ public class OMain : MonoBehaviour
 
             if (LocalLang.curLang != LangType.EN)
             {
-                Transform rechage = GameObject.Find("Canvas").transform.Find("recharge");
-                if (rechage == null)
+                Transform rechargePanel = GameObject.Find("Canvas").transform.Find("recharge");
+                if (rechargePanel == null)
                     return;
-                Recharge recharge = rechage.GetComponent<Recharge>();
-                recharge.Hide();
+                rechargePanel.GetComponent<Recharge>().Hide();
             }
             else 
             {
-                Transform rechage = GameObject.Find("Canvas").transform.Find("recharge_en");
-                if (rechage == null)
+                Transform rechargePanel = GameObject.Find("Canvas").transform.Find("recharge_en");
+                if (rechargePanel == null)
                     return;
-                Recharge recharge = rechage.GetComponent<Recharge>();
-                recharge.Hide();
+                rechargePanel.GetComponent<Recharge>().Hide();
             }
         }
         else 
@@ -619,8 +617,7 @@ public class OMain : MonoBehaviour
     {
 
 
-        string Mark_Url = string.Empty;
-        Mark_Url = OperationCloud.urlBase + post_Type.ToString() + "?";
+        string Mark_Url = OperationCloud.urlBase + post_Type + "?";
         string Mark_CheckUrl = CombinationCheckUrl(post_Type);
         List<string> list_Get = CountGetList(post_Type);
         string s_Trans = string.Empty;
@@ -659,9 +656,9 @@ public class OMain : MonoBehaviour
         string[] s_MDFiveArray = s_MDFiveString.Split(',');
         //认证值
         string Mark_Auth = s_MDFiveArray[0];
-       string ss= s_MDFiveArray[0];
+       string authMd5= s_MDFiveArray[0];
        //md5 未及时返回时为空：照常发出，由服务器拒绝，走失败的处理
-       string jsonAuth = ss.Length > 3 ? ss.Substring(1,3) : ss;
+       string jsonAuth = authMd5.Length > 3 ? authMd5.Substring(1,3) : authMd5;
         Debug.Log("Auth-------------"+jsonAuth);
        Dictionary<string,string> jsonObject = new Dictionary<string, string>();
        jsonObject.Add("r",jsonAuth);
@@ -751,8 +748,7 @@ public class OMain : MonoBehaviour
         this.CountLimitFree();
         
         list_Get.Add("token=" + OVal.token);
-        string Mark_UnixTime = "ts=" + FunctionTools.DateTimeToUnixTime(DateTime.Now).ToString();
-        list_Get.Add(Mark_UnixTime);
+        list_Get.Add("ts=" + FunctionTools.DateTimeToUnixTime(DateTime.Now).ToString());
         //云存档上传获取最新的游戏变量值
         if (post_Type == "cloud_load_ex" || post_Type == "cloud_save_ex")
         {
@@ -831,8 +827,7 @@ public class OMain : MonoBehaviour
                                         {
                                             //取消标志避免循环上传
                                             f.Header.IsFreeLimit = false;
-                                            string saveTime = (long.Parse(f.Header.SaveTime) + 1000).ToString();//+1000 防止时间一致的问题
-                                            f.Header.SaveTime = saveTime;
+                                            f.Header.SaveTime = (long.Parse(f.Header.SaveTime) + 1000).ToString();//+1000 防止时间一致的问题
 
                                             OperationCloud.GetInstance().CloudUnAddArray.Add(i);
                                         }
@@ -936,9 +931,8 @@ public class OMain : MonoBehaviour
 
                 //ex存档
                 string s_EXTrans = GetExData();
-                string s_PostEx = "varsEx=" + s_EXTrans;
                 OperationCloud.GetInstance().ExString = s_EXTrans;
-                dic_PostList.Add("varsEx", s_PostEx);
+                dic_PostList.Add("varsEx", "varsEx=" + s_EXTrans);
                 if (post_Type == "cloud_save_ex")
                 {
                     if (s_Limit.Equals("0"))
@@ -972,8 +966,7 @@ public class OMain : MonoBehaviour
         this.CountLimitFree();
 
         string s_Trans = OVal.system.varsEx.SaveCloudExdata();
-        string mark_Ts = FunctionTools.DateTimeToUnixTimeTen(System.DateTime.Now).ToString();
-        s_Trans += "#time=" + mark_Ts;
+        s_Trans += "#time=" + FunctionTools.DateTimeToUnixTimeTen(System.DateTime.Now).ToString();
         s_Trans += "#limit=" + s_Limit;
         s_Trans+="#new=true";
         s_Trans+="#platform=IPhone";
@@ -1043,12 +1036,12 @@ public class OMain : MonoBehaviour
         try
         {
             inputString = EncryptFile.MDFiveEncryptNormal(inputString, Encoding.UTF8);
-            string inputString1 = inputString.Substring(1, 3);
-            Dictionary<string, string> obje = new Dictionary<string, string>();
+            string authCode = inputString.Substring(1, 3);
+            Dictionary<string, string> authJson = new Dictionary<string, string>();
             //convert to json
-            obje.Add("r", inputString1);
-            inputString1 = XUPorterJSON.MiniJSON.jsonEncode(obje);
-            s_Trans = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(inputString1));
+            authJson.Add("r", authCode);
+            authCode = XUPorterJSON.MiniJSON.jsonEncode(authJson);
+            s_Trans = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authCode));
             s_Trans = WWW.EscapeURL(s_Trans);
         }
         catch
@@ -1402,7 +1395,7 @@ public class OMain : MonoBehaviour
 
     IEnumerator CreateDMain()
     {
-        string tempPath = "jar:file://";
+        string jarUrlPrefix = "jar:file://";
         yield return null;
         
          OVal.data = new DMain();
@@ -1410,7 +1403,7 @@ public class OMain : MonoBehaviour
          //读取Game.bin
          OVal.print(">>> DMain：1. 加载Game.bin游戏配置文件 <" + OVal.strGameBinFile + ">, \n读取文件头，创建DHeader");
          LogUtils.GetInstance().WriteLog(">>> DMain：1. 加载Game.bin游戏配置文件 <" + OVal.strGameBinFile + ">, \n读取文件头，创建DHeader");
-         WWW www = new WWW(tempPath + OVal.strGameBinFile);
+         WWW www = new WWW(jarUrlPrefix + OVal.strGameBinFile);
          yield return www;
          if (www.error == null)
          {
@@ -1550,7 +1543,7 @@ public class OMain : MonoBehaviour
          byte[] fontListByte = null;
          byte[] fontXfiByte = null;
 
-         string fontlistUrl = tempPath + OVal.strFontFilePath + "font.list";
+         string fontlistUrl = jarUrlPrefix + OVal.strFontFilePath + "font.list";
          www = new WWW(fontlistUrl);
          yield return www;
          if (www.error == null)
@@ -1572,7 +1565,7 @@ public class OMain : MonoBehaviour
              LogUtils.GetInstance().WriteLog(e.Message);
          }
 
-         string fontxfiUrl = tempPath + OVal.strFontFilePath + UFont.BitmapFontName + "$" + UFont.BitmapFontSize + ".xfi";
+         string fontxfiUrl = jarUrlPrefix + OVal.strFontFilePath + UFont.BitmapFontName + "$" + UFont.BitmapFontSize + ".xfi";
 
          www = new WWW(fontxfiUrl);
          yield return www;

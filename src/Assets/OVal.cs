@@ -234,12 +234,12 @@ public static class OVal
         hashExVar = new Hashtable();
         if (strIapPath == null || !File.Exists(strIapPath))
             return;
-        OReadData read = new OReadData(strIapPath);
-        int num = read.ReadInt();
-        for (int i = 0; i < num; i++)
+        OReadData iapReader = new OReadData(strIapPath);
+        int itemCount = iapReader.ReadInt();
+        for (int i = 0; i < itemCount; i++)
         {
-            string item = read.ReadString();
-            hashExVar[item] = read.ReadInt();
+            string item = iapReader.ReadString();
+            hashExVar[item] = iapReader.ReadInt();
         }
     }
 
