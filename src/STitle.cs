@@ -68,12 +68,12 @@ public class STitle:SBase
 		}
 
 		bool showShort=false;
-		DButton[] bs=OVal.data.system.Buttons;
-		if(bs!=null){
-			for(int i=0; i<bs.Length; i++){
+		DButton[] buttons=OVal.data.system.Buttons;
+		if(buttons!=null){
+			for(int i=0; i<buttons.Length; i++){
 				Texture2D[] bmps0 = new Texture2D[]{
-					OBitmap.LoadBitmap("Game/Graphics/Button/"+bs[i].dfnBtnNormal.strName),
-					OBitmap.LoadBitmap("Game/Graphics/Button/"+bs[i].dfnBtnHover.strName)
+					OBitmap.LoadBitmap("Game/Graphics/Button/"+buttons[i].dfnBtnNormal.strName),
+					OBitmap.LoadBitmap("Game/Graphics/Button/"+buttons[i].dfnBtnHover.strName)
 				};
 				if(bmps0[0].height>=270 && bmps0[0].width>=480){
 					showShort=true;
@@ -87,42 +87,42 @@ public class STitle:SBase
 		
 		//载入按钮并设置
 		if(showShort){
-			for(int aaa=btns.Length-1;aaa>=0;aaa--)
+			for(int index=btns.Length-1;index>=0;index--)
 			{
-				DButton bb=OVal.data.system.Buttons[data.buttons[aaa].iIndex];
-				if(bb.dfnBtnNormal.IsNull() || bb.dfnBtnNormal.IsNull()){
+				DButton button=OVal.data.system.Buttons[data.buttons[index].iIndex];
+				if(button.dfnBtnNormal.IsNull() || button.dfnBtnNormal.IsNull()){
 					continue;
 				}
 				UButton b=new UButton(UCanvas.UIRoot);
-				b.SetBtnLocation(data.buttons[aaa].x,data.buttons[aaa].y);
+				b.SetBtnLocation(data.buttons[index].x,data.buttons[index].y);
 				bmps=new Texture2D[]{
-					OBitmap.LoadBitmap("Game/Graphics/Button/"+bb.dfnBtnNormal.strName),
-					OBitmap.LoadBitmap("Game/Graphics/Button/"+bb.dfnBtnHover.strName)
+					OBitmap.LoadBitmap("Game/Graphics/Button/"+button.dfnBtnNormal.strName),
+					OBitmap.LoadBitmap("Game/Graphics/Button/"+button.dfnBtnHover.strName)
 				};
 				b.SetBtnBG(bmps);
-				string clickType=types[aaa];
+				string clickType=types[index];
 				
 				b.btn.onClick.AddListener(()=>buttonClick(b, clickType));
-				btns[aaa]=b;
+				btns[index]=b;
 			}
 		} else {
-			for(int aaa=0;aaa<btns.Length;aaa++)
+			for(int index=0;index<btns.Length;index++)
 			{
-				DButton bb=OVal.data.system.Buttons[data.buttons[aaa].iIndex];
-				if(bb.dfnBtnNormal.IsNull() || bb.dfnBtnNormal.IsNull()){
+				DButton button=OVal.data.system.Buttons[data.buttons[index].iIndex];
+				if(button.dfnBtnNormal.IsNull() || button.dfnBtnNormal.IsNull()){
 					continue;
 				}
 				UButton b=new UButton(UCanvas.UIRoot);
-				b.SetBtnLocation(data.buttons[aaa].x,data.buttons[aaa].y);
+				b.SetBtnLocation(data.buttons[index].x,data.buttons[index].y);
 				bmps=new Texture2D[]{
-					OBitmap.LoadBitmap("Game/Graphics/Button/"+bb.dfnBtnNormal.strName),
-					OBitmap.LoadBitmap("Game/Graphics/Button/"+bb.dfnBtnHover.strName)
+					OBitmap.LoadBitmap("Game/Graphics/Button/"+button.dfnBtnNormal.strName),
+					OBitmap.LoadBitmap("Game/Graphics/Button/"+button.dfnBtnHover.strName)
 				};
 				b.SetBtnBG(bmps);
-				string clickType=types[aaa];
+				string clickType=types[index];
 
 				b.btn.onClick.AddListener(()=>buttonClick(b,clickType));
-				btns[aaa]=b;
+				btns[index]=b;
 			}
 		}
 		
@@ -161,9 +161,9 @@ public class STitle:SBase
 			OInput.SendValidClickToIOS();
 			DealSelect(type);
 		}else{
-			for(int num=0;num<btns.Length;num++){
-				if(btns[num] == btn){
-					for(int i=num-1;i>=0;i--){
+			for(int clickedIndex=0;clickedIndex<btns.Length;clickedIndex++){
+				if(btns[clickedIndex] == btn){
+					for(int i=clickedIndex-1;i>=0;i--){
 						if(btns[i]!=null && btns[i].isInRange() && btns[i].IsClickEffective()){
 							OInput.SendValidClickToIOS();
 							DealSelect(types[i]);

@@ -51,7 +51,7 @@ public class SCG : SBase
         UCanvas.SetViewport(data.viewport.x, data.viewport.y, data.viewport.width, data.viewport.height);
 
 		for (int i = 0; i < OVal.system.other.cg_index.Count; i++) {
-			OVal.print("CGindex"+OVal.system.other.cg_index[i]+string.Empty);
+			OVal.print("CGindex"+OVal.system.other.cg_index[i]);
 		}
 
         button 	= OVal.data.system.Buttons;
@@ -142,9 +142,9 @@ public class SCG : SBase
         if (path.Length <= 0)
             return string.Empty;
 
-        string c = path.Substring(path.LastIndexOf("."));
-        string b = path.Substring(0, path.LastIndexOf("."));
-        return b + "_S" + c;
+        string ext = path.Substring(path.LastIndexOf("."));
+        string stem = path.Substring(0, path.LastIndexOf("."));
+        return stem + "_S" + ext;
     }
 
     //---------------------------------------------------
@@ -222,7 +222,7 @@ public class SCG : SBase
 		}
 
         // 画像表示
-        Texture2D texture = OBitmap.LoadBitmap("Game/Graphics/Background/" + data.cgList[index].cgPath.strName + string.Empty);
+        Texture2D texture = OBitmap.LoadBitmap("Game/Graphics/Background/" + data.cgList[index].cgPath.strName);
         showCG.SetRImgPic(texture);
         showCG.SetDisplay(true);
         IsShow	= true;

@@ -7,7 +7,7 @@
     public bool isVisible;
     private IMain buttonInter;
     public ControlFather[] controlFathers;
-    private List<UButtonFont> btnsTex;
+    private List<UButtonFont> imageBtns;
 	public class ControlFather
 	{
         public List<UButtonFont> btns;
@@ -43,7 +43,7 @@
 
     public override void Init()
     {
-        btnsTex = new List<UButtonFont>();
+        imageBtns = new List<UButtonFont>();
         isVisible = false;
         controlFathers = new ControlFather[OVal.data.flaotButtonDatas.Length];
         for (int i = 0; i < OVal.data.flaotButtonDatas.Length; i++)
@@ -74,8 +74,7 @@
                 {
                     imagePath = imagePath.Replace("//", "/");
                     imagePath = imagePath.Replace("\\\\", "/");
-                    var t = OBitmap.LoadBitmap(imagePath);
-                    btn0.SetBG(new Texture2D[] { t });
+                    btn0.SetBG(new Texture2D[] { OBitmap.LoadBitmap(imagePath) });
                 }
                 btn0.SetDisplay(true);
                 int[] tcp0 = this.GetContrlPoint(c);
@@ -85,13 +84,12 @@
                 btn0.tag.Add("text", imagePath);
                 btn0.btn.onClick.AddListener(delegate () { cmdButton(btn0,index); });
                 cFather.btns.Add(btn0);
-                btnsTex.Add(btn0);
+                imageBtns.Add(btn0);
                 break;
             case 1://文字
                 UButtonFont btn1 = new UButtonFont(cFather.father.empty);
-                OColor fontTemp = c.fontColor;
-                string tem = CMessage.TextAnalysis(OVal.system.strGame.GetString(c.stringIndex));
-                btn1.SetText(tem, fontTemp);
+                string shownText = CMessage.TextAnalysis(OVal.system.strGame.GetString(c.stringIndex));
+                btn1.SetText(shownText, c.fontColor);
                 btn1.SetSzieFitText();
                 btn1.SetDisplay(true);
                 int[] tcp1 = this.GetContrlPoint(c);
@@ -140,25 +138,25 @@
                 }
                 else if(c.type == 1)
                 {
-                    string tem0 = OVal.system.strGame.GetString(c.stringIndex);
+                    string rawText = OVal.system.strGame.GetString(c.stringIndex);
                     string text = (string)btn.tag["text"];
-                    if (tem0 != text)
+                    if (rawText != text)
                     {
-                        string tem = CMessage.TextAnalysis(tem0);
-                        btn.SetText(tem, c.fontColor);
+                        string shownText = CMessage.TextAnalysis(rawText);
+                        btn.SetText(shownText, c.fontColor);
                         btn.SetSzieFitText();
-                        btn.tag["text"] = tem0;
+                        btn.tag["text"] = rawText;
                     }
                 }
                 else if (c.type == 2)
                 {
-                    int vatemp = OVal.system.vars.GetVar(c.varIndex);
-                    int text = (int)btn.tag["text"];
-                    if (vatemp != text)
+                    int value = OVal.system.vars.GetVar(c.varIndex);
+                    int shownValue = (int)btn.tag["text"];
+                    if (value != shownValue)
                     {
-                        btn.SetText(vatemp.ToString(), c.fontColor);
+                        btn.SetText(value.ToString(), c.fontColor);
                         btn.SetSzieFitText();
-                        btn.tag["text"] = vatemp;
+                        btn.tag["text"] = value;
                     }
                 }
                 int[] tcp = this.GetContrlPoint(c);
@@ -189,12 +187,12 @@
         {
             controlFathers[i].Dispose();
         }
-        foreach (UButtonFont btn in btnsTex)
+        foreach (UButtonFont btn in imageBtns)
         {
             btn.DestroyBtn();
         }
-        this.btnsTex.Clear();
-        this.btnsTex = null;
+        this.imageBtns.Clear();
+        this.imageBtns = null;
     }
 
     public override void update()
@@ -214,27 +212,27 @@
         updateControl();
     }
 
-    public void cmdButton(UButtonFont fBtn,int i)
+    public void cmdButton(UButtonFont fBtn,int groupIndex)
     {
         if(fBtn.IsClickEffective())
         {
             OInput.SendValidClickToIOS();
             buttonInter = new IMain();
-            buttonInter.JumpStory(OVal.data.flaotButtonDatas[i].eventList);
+            buttonInter.JumpStory(OVal.data.flaotButtonDatas[groupIndex].eventList);
             buttonInter.Update();
         }
         else
         {
-            var fBtnCount = btnsTex.FindIndex(j => { return j == fBtn; });
-            for (int p = fBtnCount - 1; p >= 0; p--)
+            var clickedIndex = imageBtns.FindIndex(j => { return j == fBtn; });
+            for (int p = clickedIndex - 1; p >= 0; p--)
             {
-                if (btnsTex[p].isInRange() && btnsTex[p].IsClickEffective())
+                if (imageBtns[p].isInRange() && imageBtns[p].IsClickEffective())
                 {
                     OInput.SendValidClickToIOS();
                     buttonInter = new IMain();
-                    // btnsTex 只有图片按钮，事件取按钮所在的组
-                    int g = Array.FindIndex(controlFathers, f => f.btns.Contains(btnsTex[p]));
-                    buttonInter.JumpStory(OVal.data.flaotButtonDatas[g].eventList);
+                    // imageBtns 只有图片按钮，事件取按钮所在的组
+                    int group = Array.FindIndex(controlFathers, f => f.btns.Contains(imageBtns[p]));
+                    buttonInter.JumpStory(OVal.data.flaotButtonDatas[group].eventList);
                     buttonInter.Update();
                     break;
                 }

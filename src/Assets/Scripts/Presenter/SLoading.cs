@@ -9,7 +9,7 @@ class SLoading : SBase
     private URawImage loadingTips;//显示读条界面的tips
     private float startLength;
     private Boolean isFinish = false;
-    private float result;
+    private float progressRatio;
     private int nowPicture = 1;
 
     public override void Init()
@@ -106,19 +106,19 @@ class SLoading : SBase
     }
     public override void update()
     {
-        int ips = OMain.GetInstance().GetCurProgress();
-        Debug.Log("============================"+ ips);
-        if (ips < 60) {
-            result = ips * 0.01f;
+        int progress = OMain.GetInstance().GetCurProgress();
+        Debug.Log("============================"+ progress);
+        if (progress < 60) {
+            progressRatio = progress * 0.01f;
         }
         else {
-            result = 0.59999996f + UFont.GetReadProgress() * 0.4f;
+            progressRatio = 0.59999996f + UFont.GetReadProgress() * 0.4f;
         }
         
-        if (result > 0 && result < 1)
+        if (progressRatio > 0 && progressRatio < 1)
         {
 
-            this.loadingScroll.SetSize(this.startLength * result, this.loadingScroll.Height);
+            this.loadingScroll.SetSize(this.startLength * progressRatio, this.loadingScroll.Height);
         }
         RotatePic();
         if (UFont.BitmapFontReady)

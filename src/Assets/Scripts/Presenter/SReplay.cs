@@ -7,7 +7,7 @@
     public class SReplay : SBase
     {
         private DReplay data;
-        private List<String> str;
+        private List<String> lines;
         private UButton btnClose;
         private Texture2D[] bmpsClose;
         private bool isExit = false;
@@ -38,10 +38,10 @@
 
             UCanvas.SetViewport(data.viewport.x, data.viewport.y, data.viewport.width, data.viewport.height);
 
-            str = OVal.system.replay.replay;
-            for(int i = 0;i < str.Count;i ++)
+            lines = OVal.system.replay.replay;
+            for(int i = 0;i < lines.Count;i ++)
             {
-                UFont.SetReplayFont(str[i], OVal.data.system.FontUiColor, ref index, ref writePoint);
+                UFont.SetReplayFont(lines[i], OVal.data.system.FontUiColor, ref index, ref writePoint);
                 writePoint.y -= UFont.fontHeight;
                 writePoint.x = 0;
             }
@@ -73,8 +73,7 @@
             for (int i = 0; i < textStack.Count; i++)
             {
                 StringBuilder sb = new StringBuilder(textStack[i]);
-                int writeLength = 0;
-                writeLength = (int)(data.viewport.width / fontWidth);
+                int writeLength = (int)(data.viewport.width / fontWidth);
                 for (int j = 0; j < sb.Length; j++)
                 {
                     if (j % writeLength == 0)

@@ -61,8 +61,7 @@ public class CloudSaveFile
             Header.Add("StoryName", c.Header.StoryName);
             Header.Add("SaveTime", c.Header.SaveTime);
             Header.Add("IsFreeLimit", c.Header.IsFreeLimit ? "1" : "0");
-            string s_Header = FunctionTools.JsonDateCombination(null, Header);
-            jsFrame.Add("Header", s_Header);
+            jsFrame.Add("Header", FunctionTools.JsonDateCombination(null, Header));
         }
         catch
         {
@@ -74,8 +73,7 @@ public class CloudSaveFile
     private void LogicCount(FrameInfo c, Dictionary<string, string> jsFrame)
     {
         List<System.Object> dLogicList = new List<object>();
-        DLogic dLogic = c.Logic;
-        dLogicList.Add(dLogic);
+        dLogicList.Add(c.Logic);
         bool i_IsCycle = true;
         while (i_IsCycle)
         {
@@ -127,8 +125,7 @@ public class CloudSaveFile
 
             IndentStackDic.Add("length", model.IndentStacks.Length.ToString());
 
-            string s_IndentStack = FunctionTools.SpecialJsonCombination(IndentStackDic, "length");
-            json.Add("IndentStack", s_IndentStack);
+            json.Add("IndentStack", FunctionTools.SpecialJsonCombination(IndentStackDic, "length"));
             string result;
             if (i_Depth == 0)
             {
@@ -155,8 +152,7 @@ public class CloudSaveFile
     #region 返回递归JSON字符串
     private void SetLogic(FrameInfo c, Dictionary<string, string> jsFrame)
     {
-        Dictionary<string, string> json = null;
-        SetLogic(c.Logic, json, 0, jsFrame);
+        SetLogic(c.Logic, null, 0, jsFrame);
     }
 
     private Dictionary<string, string> SetLogic(DLogic model, Dictionary<string, string> json, int allDepth, Dictionary<string, string> jsFrame)
@@ -171,8 +167,7 @@ public class CloudSaveFile
 
             if (model.IsHaveSub == 1)
             {
-                string s_Result = FunctionTools.JsonDateCombination(null, SetLogic(model.SubStory, null, allDepth++, null));
-                json.Add("SubStory", s_Result);
+                json.Add("SubStory", FunctionTools.JsonDateCombination(null, SetLogic(model.SubStory, null, allDepth++, null)));
             }
             else
             {
@@ -188,8 +183,7 @@ public class CloudSaveFile
             }
             IndentStackDic.Add("length", model.IndentStacks.Length.ToString());
 
-            string s_IndentStack = FunctionTools.SpecialJsonCombination(IndentStackDic, "length");
-            json.Add("IndentStack", s_IndentStack);
+            json.Add("IndentStack", FunctionTools.SpecialJsonCombination(IndentStackDic, "length"));
 
             if (allDepth == 0)
             {
@@ -221,8 +215,7 @@ public class CloudSaveFile
             Canvas.Add("Layers", s_Result);
 
             Canvas.Add("CuiIndex", c.Canvas.CuiIndex.ToString());
-            string mCanvas = FunctionTools.JsonDateCombination(null, Canvas);
-            jsFrame.Add("Canvas", mCanvas);
+            jsFrame.Add("Canvas", FunctionTools.JsonDateCombination(null, Canvas));
         }
         catch
         {
@@ -254,8 +247,7 @@ public class CloudSaveFile
             Music.Add("SystemBGSV", c.Music.SystemBGSV.ToString());
             Music.Add("VoiceFadeTime", c.Music.VoiceFadeTime.ToString());
             Music.Add("VoiceFadeTimeMax", c.Music.VoiceFadeTimeMax.ToString());
-            string mMusic = FunctionTools.JsonDateCombination(null, Music);
-            jsFrame.Add("Music", mMusic);
+            jsFrame.Add("Music", FunctionTools.JsonDateCombination(null, Music));
         }
         catch
         {
@@ -282,8 +274,7 @@ public class CloudSaveFile
                 s_Result = s_Result + c.SystemDefine.String[i] + "|";
             }
             SystemDefine.Add("String", s_Result);
-            string mSystemDefine = FunctionTools.JsonDateCombination(null, SystemDefine);
-            jsFrame.Add("SystemDefine", mSystemDefine);
+            jsFrame.Add("SystemDefine", FunctionTools.JsonDateCombination(null, SystemDefine));
         }
         catch
         {
@@ -304,8 +295,7 @@ public class CloudSaveFile
                 replay.Add(i + string.Empty, c.RePlay.ReplayMessage[i]);
             }
             replay.Add("length", i_Length.ToString());
-            string mReplay = FunctionTools.JsonDateCombination(null, replay, "length");
-            jsFrame.Add("RePlay", mReplay);
+            jsFrame.Add("RePlay", FunctionTools.JsonDateCombination(null, replay, "length"));
         }
         catch
         {
@@ -325,8 +315,7 @@ public class CloudSaveFile
             Thumbnail.Add("base64", "https://pic.covers.example/title/" + OVal.guid + "_" + OperationCloud.GetInstance().GameVersion + ".jpg!470x270");
             Thumbnail.Add("screenShot", DSaveFile.screenShotBase64 + string.Empty);
 
-            string mThumbnail = FunctionTools.JsonDateCombination(null, Thumbnail);
-            jsFrame.Add("Thumbnail", mThumbnail);
+            jsFrame.Add("Thumbnail", FunctionTools.JsonDateCombination(null, Thumbnail));
         }
         catch
         {

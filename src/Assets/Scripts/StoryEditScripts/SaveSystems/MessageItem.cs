@@ -7,8 +7,8 @@ using Assets.A.Module.Cloud;
 
 public class MessageItem : MonoBehaviour
 {
-    private object messageDate;
-    private int notifyFlag;
+    private object messageData;
+    private int messageType;
 
     private Dictionary<string, string> post_Fields;
 
@@ -17,7 +17,7 @@ public class MessageItem : MonoBehaviour
     {
 
         post_Fields = fields;
-        notifyFlag = i_MessageType;
+        messageType = i_MessageType;
         switch (i_MessageType)
         {
             case CloudStatic.S2C_FLOWER_COUNT:
@@ -51,21 +51,21 @@ public class MessageItem : MonoBehaviour
         if (getData.error != null)
         {
             OperationCloud.GetInstance().ServerNotFound = true;
-            if (notifyFlag == CloudStatic.S2C_FLOWER_COUNT)
+            if (messageType == CloudStatic.S2C_FLOWER_COUNT)
             {
-                NotifySystem.Send(notifyFlag, messageDate);
+                NotifySystem.Send(messageType, messageData);
                 //云鲜花数据 发出消息做出相应
             }
-            if (notifyFlag == CloudStatic.S2C_GAME_INFO)
+            if (messageType == CloudStatic.S2C_GAME_INFO)
             {
-                NotifySystem.Send(notifyFlag, messageDate);
+                NotifySystem.Send(messageType, messageData);
             }
         }
         else
         {
             OperationCloud.GetInstance().ServerNotFound = false;
-            messageDate = getData.text;
-            NotifySystem.Send(notifyFlag, messageDate);
+            messageData = getData.text;
+            NotifySystem.Send(messageType, messageData);
         }
 
         getData.Dispose();
@@ -81,14 +81,14 @@ public class MessageItem : MonoBehaviour
         }
         else
         {
-            messageDate = getData.texture;
+            messageData = getData.texture;
 
             if (OperationCloud.GetInstance().GetCloudTexture() == null)
             {
-                OperationCloud.GetInstance().SetCloudTexture(messageDate as Texture);
+                OperationCloud.GetInstance().SetCloudTexture(messageData as Texture);
             }
-            NotifySystem.Send(notifyFlag, messageDate);
-            NotifySystem.Send(CloudStatic.C2C_DOWN_SCREENSHOT, messageDate);
+            NotifySystem.Send(messageType, messageData);
+            NotifySystem.Send(CloudStatic.C2C_DOWN_SCREENSHOT, messageData);
         }
 
         getData.Dispose();
@@ -116,20 +116,20 @@ public class MessageItem : MonoBehaviour
         {
             OperationCloud.GetInstance().ServerNotFound = true;
             Debug.Log("server data" + getData.error);
-            if (notifyFlag == CloudStatic.S2C_LOAD_VAREX_CLOUD)
+            if (messageType == CloudStatic.S2C_LOAD_VAREX_CLOUD)
             {
-                NotifySystem.Send(notifyFlag, messageDate);
+                NotifySystem.Send(messageType, messageData);
             }
-            if (notifyFlag == CloudStatic.S2C_SAVE_CLOUD)
+            if (messageType == CloudStatic.S2C_SAVE_CLOUD)
             {
-                NotifySystem.Send(CloudStatic.S2C_SAVE_CLOUD, messageDate);
+                NotifySystem.Send(CloudStatic.S2C_SAVE_CLOUD, messageData);
             }
         }
         else
         {
             OperationCloud.GetInstance().ServerNotFound = false;
-            messageDate = getData.text;
-            NotifySystem.Send(notifyFlag, messageDate);
+            messageData = getData.text;
+            NotifySystem.Send(messageType, messageData);
         }
 
         getData.Dispose();
@@ -157,8 +157,8 @@ public class MessageItem : MonoBehaviour
         yield return getData;
         if (getData.error == null)
         {
-            messageDate = getData.text;
-            NotifySystem.Send(notifyFlag, messageDate);
+            messageData = getData.text;
+            NotifySystem.Send(messageType, messageData);
         }
 
         getData.Dispose();
