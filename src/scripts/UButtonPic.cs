@@ -153,8 +153,7 @@ public class UButtonPic {
     //初始化或不繁衍出按钮文字
     public void ClearChild(GameObject Parent) {
         foreach (Transform child in Parent.transform) {
-            Image tempImage = child.GetComponent<Image>();
-            tempImage.sprite = null;
+            child.GetComponent<Image>().sprite = null;
             child.localPosition = new Vector3(0,0,0);
             child.gameObject.SetActive(false);
         }

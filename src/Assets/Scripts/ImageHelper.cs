@@ -30,30 +30,30 @@ internal static class ImageHelper
 				{
 					for (int j = 0; j < width; j++)
 					{
-						int num = i * width + j;
-						Color32 pixel = pixels[num];
+						int index = i * width + j;
+						Color32 pixel = pixels[index];
 						if (pixel.a != 0)
 						{
 							continue;
 						}
-						bool flag = false;
-						if (!flag && j > 0)
+						bool filled = false;
+						if (!filled && j > 0)
 						{
-							flag = TryAdjacent(ref pixel, pixels[num - 1]);
+							filled = TryAdjacent(ref pixel, pixels[index - 1]);
 						}
-						if (!flag && j < width - 1)
+						if (!filled && j < width - 1)
 						{
-							flag = TryAdjacent(ref pixel, pixels[num + 1]);
+							filled = TryAdjacent(ref pixel, pixels[index + 1]);
 						}
-						if (!flag && i > 0)
+						if (!filled && i > 0)
 						{
-							flag = TryAdjacent(ref pixel, pixels[num - width]);
+							filled = TryAdjacent(ref pixel, pixels[index - width]);
 						}
-						if (!flag && i < height - 1)
+						if (!filled && i < height - 1)
 						{
-							flag = TryAdjacent(ref pixel, pixels[num + width]);
+							filled = TryAdjacent(ref pixel, pixels[index + width]);
 						}
-						pixels[num] = pixel;
+						pixels[index] = pixel;
 					}
 				}
 				tx.SetPixels32(pixels);

@@ -48,16 +48,16 @@ public class TImageDither {
                 pixels[index].g = ng;
                 pixels[index].b = nb;
 
-                int index_W = index + 1;
+                int index_E = index + 1;
                 int index_SW = index + width - 1;
                 int index_S = index + width;
                 int index_SE = index + width + 1;
 
                 if (x < width - 1) {
-                    pixels[index_W].a += ea * w4;
-                    pixels[index_W].r += er * w4;
-                    pixels[index_W].g += eg * w4;
-                    pixels[index_W].b += eb * w4;
+                    pixels[index_E].a += ea * w4;
+                    pixels[index_E].r += er * w4;
+                    pixels[index_E].g += eg * w4;
+                    pixels[index_E].b += eb * w4;
                 }
                 if (y < height - 1) {
                     pixels[index_S].a += ea * w3;

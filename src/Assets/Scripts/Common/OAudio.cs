@@ -566,22 +566,22 @@ public class OAudio
 		}
 	}
 	
-	// p解析的数据
+	// data解析的数据
 	// 秘钥钥匙
-	public static byte[] XOR(byte[] p, byte[] bb, byte[] key, int leng) {
-		int i = p.Length - (p.Length % leng);
-		for (int j = 0; j < i; j += leng) {
-			for (int n = 0; n < leng; n++) {
+	public static byte[] XOR(byte[] data, byte[] output, byte[] key, int keyLength) {
+		int i = data.Length - (data.Length % keyLength);
+		for (int j = 0; j < i; j += keyLength) {
+			for (int n = 0; n < keyLength; n++) {
 				try {
-					bb[j + n] = (byte)(p[j + n] ^ key[n]); // [0].第一个(第一)和秘钥钥匙[0]。
+					output[j + n] = (byte)(data[j + n] ^ key[n]); // [0].第一个(第一)和秘钥钥匙[0]。
 				} catch (Exception e) {
 				}
 			}
 		}
-		for (int j = 1; j <= p.Length - i; j++) {
-			bb[i + j - 1] = (byte) (p[i + j - 1] ^ key[j - 1]); //剩下的一些字节,如一个
+		for (int j = 1; j <= data.Length - i; j++) {
+			output[i + j - 1] = (byte) (data[i + j - 1] ^ key[j - 1]); //剩下的一些字节,如一个
 		}
-		return bb;
+		return output;
 	}
 	
 	static AndroidJavaObject androidObj;
@@ -647,8 +647,7 @@ public class OAudio
 					int fileResourceSize = (int)OVal.fileResources.Length;
 					if (pos[0] + pos[1] <= fileResourceSize)							// 如果读取图片信息不会检查越界
 					{
-						int needAlloc = pos[1];
-						fileBytes = new byte[needAlloc];								// 分配返回文件的字节内存
+						fileBytes = new byte[pos[1]];								// 分配返回文件的字节内存
 						OVal.fileResources.Read(fileBytes, 0, pos[1]);							// 读取文件内容到内存
 					}
 				}

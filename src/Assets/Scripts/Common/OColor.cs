@@ -65,7 +65,6 @@ public class OColor
 	// Get the color for Unity
 	public Color GetUnityColor()
 	{
-		Color color = new Color(R / 255f, G / 255f, B / 255f, A / 255f);
-		return color;
+		return new Color(R / 255f, G / 255f, B / 255f, A / 255f);
 	}
 }
