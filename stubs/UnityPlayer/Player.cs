@@ -153,7 +153,7 @@ namespace UnityPlayer
             return g;
         }
 
-        // The scene objects that the scripts look up by name (GAPS.md §6).
+        // The scene objects that the scripts look up by name.
         static void BuildScene(int w, int h)
         {
             Make("Main Camera", null).AddComponent<Camera>();
